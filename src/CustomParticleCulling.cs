@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no behaviour.
+/// </summary>
+public class CustomParticleCulling : MonoBehaviour {
+    
+}

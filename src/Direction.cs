@@ -1,0 +1,6 @@
+public class Direction : Model
+{
+    public string ID;
+    public string ExploreMessage;
+    public string ControlMessage;
+}

@@ -1,0 +1,28 @@
+namespace Events
+{
+    /// <summary>
+    /// Puts a new fire task on CurrentCell, chosen by RandomFireExecute among burning neighbours.
+    /// </summary>
+    public class RandomFirePropagated : GameEvent
+    {
+        public override void Begin()
+        {
+            UI.MoveCameraTo(CurrentCell);
+			
+			TaskTemplate.CreateTaskFrom<FireTaskTemplate>(CurrentCell, task =>
+            {
+                task.Visible = false;
+                task.Activated = false;
+                this.PlaySoundInQueue(EventSoundType.TaskNegative);
+                UI.FadeInTaskIcon(CurrentCell, task);
+            }, false);
+
+            UI.AddNotification(this, "icon_fire", "menu_red", "ShowResult", LM.Get("task_fire_propagated"), true);
+        }
+
+        public void ShowResult()
+        {
+            UI.MoveCameraTo(CurrentCell);
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace Events
+{
+	/// <summary>
+	/// Has no behaviour of its own here; it relies entirely on GameEvent defaults.
+	/// </summary>
+	public class StartNativeAntelopes : GameEvent
+	{
+		public StartNativeAntelopes()
+		{
+			
+		}
+	}
+}

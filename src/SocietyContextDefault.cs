@@ -1,0 +1,9 @@
+/// <summary>
+/// Adds nothing to SocietyContext beyond passing the society through.
+/// </summary>
+public class SocietyContextDefault : SocietyContext
+{
+    public SocietyContextDefault(Society society) : base(society)
+    {
+    }
+}
