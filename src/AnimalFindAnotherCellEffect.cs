@@ -23,7 +23,7 @@ public class AnimalFindAnotherCellEffect<T> : Effect where T : TaskTemplateSourc
         // notice appears only on an explored cell.
         if (Target == null)
         {
-            Source.Cell.CancelTask(Source.Cell.FindTask(_taskName), flip: true);
+            Source.Cell.CancelTask(Source.Cell.FindTask(_taskName));
 
             if(!string.IsNullOrEmpty(_iconId) && Source.Cell.IsExplored)
                 UserInterfaceProvider.AddNotification(Source.Cell, _iconId, _backgroundId, string.Empty, LocalizationManager.Get("effect_animals_migration_failed_text", LocalizationManager.Get(_animalNameKey)));
@@ -44,7 +44,7 @@ public class AnimalFindAnotherCellEffect<T> : Effect where T : TaskTemplateSourc
             task.Endless = sourceTask.Endless;
             // The source task is cancelled inside the callback, only after the new task exists and
             // has its values.
-            this.Source.Cell.CancelTask(this.Source.Cell.FindTask(_taskName), flip: true);
+            this.Source.Cell.CancelTask(this.Source.Cell.FindTask(_taskName));
         });
 
 

@@ -1,4 +1,3 @@
-using Assets.Scripts;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
@@ -84,7 +83,7 @@ public class AttackSocietyEffect : Effect
         var supplyComplexity = false;
         // The out flag is set by this call, so the default above is overwritten before it is read.
         var playerArmy =
-            CombatController.Instance.GetPlayerArmy(addSupplyComplexity: true, attackType: attackReasonType, cell,
+            CombatController.Instance.GetPlayerArmy(playerAttacked: true, attackReasonType: attackReasonType, cell,
                 out supplyComplexity);
         var text = LocalizationManager.Get("ability_attack_society_battle_sides_amount", playerArmy, societyArmy);
 

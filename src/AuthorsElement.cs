@@ -1,5 +1,4 @@
 using System;
-using Assets.Scripts.Steam;
 using Newtonsoft.Json;
 
 /// <summary>

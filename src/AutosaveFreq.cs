@@ -8,5 +8,7 @@ public enum AutosaveFreq
 	Every2Turns,
 	Every5Turns,
 	Every10Turns,
-	Every20Turns
+	Every20Turns,
+	// Saving once a year means saving every turn, as a turn spans at least a year.
+	YEARLY = EveryTurn
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using TheraBytes.BetweenWorlds;
 
 /// <summary>
 /// Task template for bird herds on shore cells: raises food yield on the cell by relationship, and
@@ -65,9 +64,9 @@ public class BirdsTaskTemplate : TaskTemplateSource
 				// background.
 				p.Effect = () => new RemoveTaskEffect(
 					TaskName,
-					text: LocalizationManager.Get("effect_animals_migration_failed_text", LocalizationManager.Get(TaskName)),
-					icon: IconId,
-					backgroundId: "menu_red");
+					notification: LocalizationManager.Get("effect_animals_migration_failed_text", LocalizationManager.Get(TaskName)),
+					iconId: IconId,
+					iconBackground: "menu_red");
 			})
 			.TriggeredAbility(p => AnimalsTaskTemplateHelper.MigrateAbility<BirdsTaskTemplate>(p, TaskName, IconId, TaskName, 
 				context => context.CellLandscape.ID == "h_shore"))
@@ -90,8 +89,8 @@ public class BirdsTaskTemplate : TaskTemplateSource
 			})
 			.ActivatedAbility(p => AnimalsTaskTemplateHelper.AttackAbility(p, TaskName, TaskName, "ability_attack_birds_start_text", "task_attack_birds_text",
 				LocalizationManager.Get("task_attack_birds_completed_text", FoodBonus),
-				IconId, FoodBonus, requiredWorkers: 40))
-			.ActivatedAbility(p => AnimalsTaskTemplateHelper.WorshipAbility(p, TaskName, TaskName, IconId))
+				IconId, FoodBonus, attackChance: 40))
+			.ActivatedAbility(p => AnimalsTaskTemplateHelper.WorshipAbility(p, TaskName, TaskName, IconId, false))
 			.ActivatedAbility(p => AnimalsTaskTemplateHelper.DomesticateAbility(p, TaskName, TaskName, IconId, DomesticatedBonus))
 			.ActivatedAbility(p => AnimalsTaskTemplateHelper.FeedAbility(p, TaskName, TaskName, IconId));
 	}

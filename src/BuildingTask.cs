@@ -1,4 +1,3 @@
-using Assets.GameLogic.Model;
 
 /// <summary>
 /// The Source is built from ModelID as it stands when the constructor runs, tagged with "builds".

@@ -13,8 +13,21 @@ public class ButtonsController : ContextView<UIContext>
 	public Button Techs;
 	public Button Buildings;
 	public Button Menu;
+	public GameObject[] CheatPanels = new GameObject[0];
 	
 	public static ButtonsController Instance;
+
+	/// <summary>
+	/// Shows the cheat panel of this number, counted from 1; 0 hides them all.
+	/// </summary>
+	public int CheatPanelIndex
+	{
+		set
+		{
+			for (int i = 0; i < CheatPanels.Length; i++)
+				CheatPanels[i].SetActive(i == value - 1);
+		}
+	}
 	
 	private LocalizeText _turnText;
 	private Image _mapButtonImage;

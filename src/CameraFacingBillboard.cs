@@ -1,5 +1,4 @@
 using System;
-using Debug = IsoEngine.Debug;
 using UnityEngine;
 using Random = UnityEngine.Random;
 

@@ -201,6 +201,9 @@ public class CellTask : Model
 
     public bool UpkeepForWonder;
 
+    // Tasks with a non-zero value are listed first on the cell view.
+    public int PrimaryPriority;
+
     public bool Active;
     public bool Activated;
     public bool Visible;

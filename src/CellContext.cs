@@ -120,7 +120,7 @@ public class CellContext : Context, ITarget
 		}
 	}
     
-	public void InvokeKilled(GameEvent source)
+	public void InvokeKilled(GameEvent source = null)
 	{
 		// When no listener is registered, the camera moves to this cell instead.
 		if (WorkerKilled != null)
@@ -1143,7 +1143,11 @@ public class CellContext : Context, ITarget
         NotifySubscribers();
     }
 
-    public void CancelTask(CellTaskContext taskContext, bool removeWorkers = true, bool immediately = true)
+    /// <summary>
+    /// silentMode skips the task's cancel event; disableTasksRefresh leaves the triggered
+    /// abilities of the remaining tasks alone.
+    /// </summary>
+    public void CancelTask(CellTaskContext taskContext, bool removeWorkers = true, bool immediately = true, bool silentMode = false, bool disableTasksRefresh = false)
     {
         if (taskContext == null)
         {
@@ -1164,7 +1168,7 @@ public class CellContext : Context, ITarget
         // Cancel events and cancel rules run only for unfinished tasks; removed rules always run.
         if (taskContext.Progress < taskContext.Complexity)
         {
-            if (!string.IsNullOrEmpty(taskContext.CancelEventId))
+            if (!silentMode && !string.IsNullOrEmpty(taskContext.CancelEventId))
             {
                 GameContext.Current.RunEvent(taskContext.CancelEventId, this);
             }
@@ -1199,7 +1203,7 @@ public class CellContext : Context, ITarget
 			}
         }
 
-		var assignedTasks = AssignedTasks;
+		var assignedTasks = disableTasksRefresh ? Enumerable.Empty<CellTaskContext>() : AssignedTasks;
         foreach (var task in assignedTasks)
         {
             var abilities = task.TriggeredAbilities.Where(x => x.CanActivate(TaskTimingPhase.OnSourceChanged));

@@ -33,6 +33,11 @@ public class CellTaskContext : Context
         private set { this.task = value; }
     }
 
+    public int PrimaryPriority
+    {
+        get { return task.PrimaryPriority; }
+    }
+
     public bool UpkeepForWonder
     {
         get { return task.UpkeepForWonder; }

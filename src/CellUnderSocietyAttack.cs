@@ -41,7 +41,7 @@ public class CellUnderSocietyAttack : TaskTemplateSource
         _typeName = combatEffectAction.Method.ReflectedType.AssemblyQualifiedName;
         _methodName = combatEffectAction.Method.Name;
         _societyAttacker = societyAttacker;
-        _startCombatEffect = new ActionOnResolveEffect(delegate
+        _startCombatEffect = new ActionOnResolveEffect(delegate()
         {
             combatEffectAction(societyAttacker, cell);
         });
@@ -162,7 +162,7 @@ public class CellUnderSocietyAttack : TaskTemplateSource
         // GetMethod by name alone fails on an overloaded name and finds only public methods.
         MethodInfo method = type.GetMethod(_methodName);
         
-        _startCombatEffect = new ActionOnResolveEffect(delegate
+        _startCombatEffect = new ActionOnResolveEffect(delegate()
         {
             // Invoked with a null target, which works only for static methods; the arguments are
             // the attacker and the cell in that order.

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Assets.Game.Combat;
+using static Consts;
 
 public class CombatController
 {

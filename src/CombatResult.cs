@@ -6,5 +6,7 @@ public enum CombatResult
 	PlayerWin,
 	PlayerLose,
 	PlayerRetreatBeforeBattle,
-	PlayerRetreatDuringBattle
+	PlayerRetreatDuringBattle,
+	// Other names of a player win.
+	Victory = PlayerWin, PlayerWon = PlayerWin, Win = PlayerWin, Recieved = PlayerWin, AttackerWon = PlayerWin
 }

@@ -155,7 +155,7 @@ public class CompleteWonderEffect : Effect
 				}
 
 				_wonder.BuildedWonder = new WonderSettings (wonderSettings);
-				originalWonderObject.OnWonderApplied.Invoke (wonderSettings, true, Source.Cell.CityCell);
+				originalWonderObject.OnWonderApplied.Invoke (wonderSettings, true, Source.Cell.CityCell, true);
 			} else {
 				MapDragController.Instance.LookTo (locker, Source.Cell);
             }
@@ -200,7 +200,7 @@ public class CompleteWonderEffect : Effect
 				}
 
 				_wonder.BuildedWonder = new WonderSettings (wonderSettings);
-				originalWonderObject.OnWonderApplied.Invoke (wonderSettings, !isCullObjectFound, isCullObjectFound);
+				originalWonderObject.OnWonderApplied.Invoke (wonderSettings, !isCullObjectFound, isCullObjectFound, true);
 			}
         }
 

@@ -107,6 +107,14 @@ public class Consts
 	}
 	#endregion
 
+	#region INCOME
+	public class Income {
+		public class Signs {
+			public const string AuthoritySign = Resource.Authority;
+		}
+	}
+	#endregion
+
 	#region CULTS
 	public class Cults {
 		public const string Horus = "horus";
@@ -121,6 +129,15 @@ public class Consts
 		public const string Ra = "ra";
 		public const string Thoth = "thoth";
 		public const string Osiris = "osiris";
+
+		/// <summary>
+		/// Horus and Seth as Global.SelectedStartBonusCult names them; UpperEgypt is a society cult id.
+		/// </summary>
+		public class EgyptCults {
+			public const string Horus = "Horus";
+			public const string Seth = "Seth";
+			public const string UpperEgypt = "upper_egypt";
+		}
 	}
 	#endregion
 

@@ -18,7 +18,7 @@ public abstract class ContextView : MonoBehaviour, IContextView
     this.UpdateState();
   }
 
-  private void Update()
+  protected virtual void Update()
   {
     if (!this.IsDirty)
       return;
@@ -27,7 +27,7 @@ public abstract class ContextView : MonoBehaviour, IContextView
     this.IsDirty = false;
   }
 
-  public void BindWith(IContext _context)
+  public virtual void BindWith(IContext _context)
   {
     _context.SubscribeView((IContextView) this);
     this.MarkDirty();

@@ -1,6 +1,4 @@
-using Effects;
 using Events;
-using Model;
 using System;
 using System.Collections.Generic;
 using System.Linq;

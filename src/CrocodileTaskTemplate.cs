@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using TheraBytes.BetweenWorlds;
 
 /// <summary>
 /// Task template for crocodile herds on river cells: may kill a worker on its own cell or an
@@ -131,9 +130,9 @@ public class CrocodileTaskTemplate : TaskTemplateSource
 				p.TargetSelector.ForEffect(trg => trg.Has.NoTask(TaskName));
 				// Destroys one worker on the target.
 				p.Effect = () => new DestroyWorkerEffect(1, true, false, false, 
-					text: LocalizationManager.Get("task_crocodile_attacked_text"),
-					icon: IconId,
-					backgroundId: "menu_red");
+					notification: LocalizationManager.Get("task_crocodile_attacked_text"),
+					iconId: IconId,
+					iconBackground: "menu_red");
 
 				// Expires every 3 turns.
 				p.AddTimingRule(new DefaultExpiredEveryTurn(3));
@@ -143,17 +142,17 @@ public class CrocodileTaskTemplate : TaskTemplateSource
 				p.Effect = () => 
 					new RemoveTaskEffect(
 						TaskName,
-						text: LocalizationManager.Get("effect_animals_migration_failed_text", LocalizationManager.Get(TaskName)),
-						icon: IconId,
-						backgroundId: "menu_red");
+						notification: LocalizationManager.Get("effect_animals_migration_failed_text", LocalizationManager.Get(TaskName)),
+						iconId: IconId,
+						iconBackground: "menu_red");
 			})
 			.TriggeredAbility(p => AnimalsTaskTemplateHelper.PredatorMigrateAbility<CrocodileTaskTemplate>(p, TaskName, IconId, TaskName, 
 				cell => cell.CellLandscape.ID == "h_river"))
 			.ActivatedAbility(p => AnimalsTaskTemplateHelper.AttackAbility(p, TaskName, TaskName, "ability_attack_crocodile_start_text", "task_attack_crocodile_text", 
 				LocalizationManager.Get("task_attack_crocodile_completed_text", ProductBonus),
-				IconId, FoodBonus, requiredWorkers: 30, productBonus: ProductBonus))
-			.ActivatedAbility(p => AnimalsTaskTemplateHelper.WorshipAbility(p, TaskName, TaskName, IconId, useProducts: true))
-			.ActivatedAbility(p => AnimalsTaskTemplateHelper.DomesticateAbility(p, TaskName, TaskName, IconId, DomesticatedBonus, useProducts: true))
+				IconId, FoodBonus, attackChance: 30, productBonus: ProductBonus))
+			.ActivatedAbility(p => AnimalsTaskTemplateHelper.WorshipAbility(p, TaskName, TaskName, IconId, badAnimal: true))
+			.ActivatedAbility(p => AnimalsTaskTemplateHelper.DomesticateAbility(p, TaskName, TaskName, IconId, DomesticatedBonus, predator: true))
 			.ActivatedAbility(p => AnimalsTaskTemplateHelper.FeedAbility(p, TaskName, TaskName, IconId));
 	}
 

@@ -7,5 +7,6 @@ public enum CultNameContext
 	/// </summary>
 	Map,
 	Task,
-	MapSocietyInfoIcon
+	MapSocietyInfoIcon,
+	Attack
 }

@@ -70,7 +70,7 @@ public class CustomizeWonderEffect : Effect
 		if (wonderTask != null)
 		{
             Global.CustomizeWonderInProgress = true;
-            Source.Cell.CancelTask(wonderTask, userCancel:false, disableTasksRefresh: true);
+            Source.Cell.CancelTask(wonderTask, disableTasksRefresh: true);
 			var buildEffect = new BuildWonderEffect (_wonder);
 			buildEffect.Initialize (new EffectParameters { Source = Source });
 			buildEffect.Resolve ();

@@ -52,7 +52,7 @@ public class DemolishImprovementTaskTemplate : TaskTemplateSource
                 // Removing the improvement also removes any "_ruined" task for the same id, so no
                 // ruin card is left behind; its abilities are skipped.
                 p.Effect = () => new CompoundEffect(
-                    new RemoveImprovementEffect(_improvement, doRemoveTask: true),
+                    new RemoveImprovementEffect(_improvement),
                     new RemoveTaskEffect(_improvement.Id + "_ruined", skipAbilities: true)
                 );
             });

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Assets.Scripts.UI.Services.Localization;
 using System.Collections.Generic;
 
 

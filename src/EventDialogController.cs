@@ -1,4 +1,3 @@
-using Assets.Utils.MapTooltip;
 using System;
 using System.Collections;
 using System.Collections.Generic;

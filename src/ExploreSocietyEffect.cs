@@ -1,6 +1,5 @@
 using System.Text;
 using System.Linq;
-using Common;
 using UnityEngine;
 using Newtonsoft.Json;
 
@@ -56,7 +55,7 @@ public class ExploreSocietyEffect : Effect
 						   productionBonusDescr,
 						   society.RelationToPlayerName);
 
-		EventDialogController.ShowDialog (null, title, text, society.FrescoId);
+		EventDialogController.ShowDialog (null, title, text, society.FrescoId, "top");
 	}
 
 	string GetSocietyShortDescription (SocietyContext society)
@@ -79,7 +78,7 @@ public class ExploreSocietyEffect : Effect
 
 		var controlledCells = map.Where (c => c.SocietyId == society.SocietyId).ToArray ();
 
-		var producedReseources = society.GetAllProductedResoures(includeSubjegatedCells: true);
+		var producedReseources = society.GetAllProductedResoures();
 
 		var sb = new StringBuilder ();
 		var isProductionEmpty = true;
@@ -105,7 +104,7 @@ public class ExploreSocietyEffect : Effect
 	/// </summary>
 	string GetProductionBonusString (SocietyContext society, bool isCityMap)
 	{
-		var bonusProductedResoures = society.GetAllBonusProductedResoures (includeSubjegatedCells: true);
+		var bonusProductedResoures = society.GetAllBonusProductedResoures ();
 		if (bonusProductedResoures == null || !bonusProductedResoures.Any ())
 			return string.Empty;
 

@@ -1,4 +1,3 @@
-using EvbeVik.LocalizationSystem;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using TheraBytes.BetweenWorlds;
 
 /// <summary>
 /// Task template for fish herds on river cells: raises food yield on the cell by relationship, and
@@ -64,9 +63,9 @@ public class FishTaskTemplate : TaskTemplateSource
 			{
 				p.Effect = () => new RemoveTaskEffect(
 					TaskName,
-					text: LocalizationManager.Get("effect_animals_migration_failed_text", LocalizationManager.Get(TaskName)),
-					icon: IconId,
-					backgroundId: "menu_red");
+					notification: LocalizationManager.Get("effect_animals_migration_failed_text", LocalizationManager.Get(TaskName)),
+					iconId: IconId,
+					iconBackground: "menu_red");
 			})
 			.TriggeredAbility(p => AnimalsTaskTemplateHelper.MigrateAbility<FishTaskTemplate>(p, TaskName, IconId, TaskName, 
 				cell => cell.CellLandscape.ID == "h_river"))
@@ -88,8 +87,8 @@ public class FishTaskTemplate : TaskTemplateSource
 			})
 			.ActivatedAbility(p => AnimalsTaskTemplateHelper.AttackAbility(p, TaskName, TaskName, "ability_attack_fish_start_text", "task_attack_fish_text",
 				LocalizationManager.Get("task_attack_fish_completed_text", FoodBonus),
-				IconId, FoodBonus, requiredWorkers: 40))
-			.ActivatedAbility(p => AnimalsTaskTemplateHelper.WorshipAbility(p, TaskName, TaskName, IconId))
+				IconId, FoodBonus, attackChance: 40))
+			.ActivatedAbility(p => AnimalsTaskTemplateHelper.WorshipAbility(p, TaskName, TaskName, IconId, false))
 			.ActivatedAbility(p => AnimalsTaskTemplateHelper.DomesticateAbility(p, TaskName, TaskName, IconId, DomesticatedBonus))
 			.ActivatedAbility(p => AnimalsTaskTemplateHelper.FeedAbility(p, TaskName, TaskName, IconId));
 	}

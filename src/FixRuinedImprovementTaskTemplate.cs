@@ -61,7 +61,7 @@ public class FixRuinedImprovementTaskTemplate : TaskTemplateSource
                 // On completion the cost is raised again, the ruin card for this improvement is
                 // removed without its abilities, and a notification is sent.
                 p.Effect = () => new CompoundEffect(
-                    new ChangeImprovementCostEffect(_improvement, increase: true, reduceUpgradeCost: true),
+                    new ChangeImprovementCostEffect(_improvement, toOriginalValues: true),
                     new RemoveTaskEffect(_improvement.Id + "_ruined", skipAbilities: true),
                     new SendNotificationEffect(
                         LocalizationManager.Get("fix_ruins_completed", LocalizationManager.Get(Improvement.ToAbilityName(_improvement.Id))),

@@ -327,8 +327,8 @@ public class GameEvent : Model, IQueueLocker
         SteamWrapper.SetStat(statID, someValInc);
     }
 
-    public void PlaySoundInQueue(EventSoundType soundType, bool switchMusic = true)
+    public void PlaySoundInQueue(EventSoundType soundType, bool switchMusic = true, bool forceStart = false)
     {
-        UI.ExecuteInQueue(() => { SS.PlayInQueue(soundType, switchMusic); });
+        UI.ExecuteInQueue(() => { SS.PlayInQueue(soundType, switchMusic, forceStart); });
     }
 }

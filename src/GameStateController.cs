@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using UnityEngine;
-using Math = ExtendedMath.Math;
 using Newtonsoft.Json;
 using JsonReader = Newtonsoft.Json.JsonReader;
 

@@ -3,11 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 
-using Assets.Scripts;
-using Assets.Scripts.Events;
-using Assets.Scripts.Model;
-using Assets.Scripts.UI.Common;
-using Assets.Scripts.UI.Managers;
 using Assets.Utils;
 
 using Events;
@@ -1230,7 +1225,7 @@ public static class Global
     /// Each call adds a new production source. Calling it twice for the same event gives two
     /// sources.
     /// </summary>
-    public static void AbsolutBonusSet(GameEvent ev, string resourceName, float bonus, string sourceName)
+    public static void AbsolutBonusSet(GameEvent ev, string resourceName, float bonus, string sourceName = "events")
     {
         SourceContext source = SourceContext.Create(ev, sourceName);
         source.Production = bonus;
@@ -1258,7 +1253,7 @@ public static class Global
         OnResourceChanged(resourceName);
     }
 
-    public static void EventModBonusSet(GameEvent ev, string resourceName, float bonus, string sourceName)
+    public static void EventModBonusSet(GameEvent ev, string resourceName, float bonus, string sourceName = "events")
     {
         SourceContext source = SourceContext.Create(ev, sourceName);
         source.GlobalProdBuff = bonus;
@@ -1589,7 +1584,7 @@ public static class Global
         return LocalizationManager.Get("tooltip_onetime_income_text", builder.ToString());
     }
 
-    public static string GetIncomeOneTimeString(string value, string[] resourceIds)
+    public static string GetIncomeOneTimeString(string value, params string[] resourceIds)
     {
         StringBuilder builder = new StringBuilder();
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Assets.Scripts.Tasks;
 
 public class HyenasTaskTemplate : TaskTemplateSource
 {

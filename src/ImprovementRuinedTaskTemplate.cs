@@ -43,7 +43,7 @@ public class ImprovementRuinedTaskTemplate : TaskTemplateSource
                 // sent.
                 p.Effect = () => new CompoundEffect(
                     new LockCellResourcesEffect(),
-                    new ChangeImprovementCostEffect(_improvement, increase: false, reduceUpgradeCost: true),
+                    new ChangeImprovementCostEffect(_improvement, toOriginalValues: false),
                     new SendNotificationEffect(LocalizationManager.Get("task_demolished_name"),
                         "icon_hammer", "menu_red"),
                     new ActionOnResolveEffect((cell) =>

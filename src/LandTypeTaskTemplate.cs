@@ -1,4 +1,3 @@
-using EvbeVik.LocalizationSystem;
 
 /// <summary>
 /// Passive, endless info task that shows what a cell's land offers. It is only assignable on river

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Assets.Scripts.Tasks;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 

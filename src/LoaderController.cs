@@ -3,7 +3,6 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 
-using Math = ExtendedMath.Math;
 
 /// <summary>
 /// Persistent loading screen; the slider creeps forward on its own but stays capped below 100%

@@ -1,13 +1,10 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Assets.Scripts.Steam;
 using MessagePack;
-using MessagePack.Unity;
 using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.Analytics.Experimental;
-using UnityEngine.Analytics.MiniJSON;
 using UnityEngine.PostProcessing;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;

@@ -1,5 +1,4 @@
 using System.Collections;
-using RuntimeAndEditor.Scripts;
 using UnityEngine;
 using UnityEngine.UI;
 using Assets.Utils;

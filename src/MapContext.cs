@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using d2;
 
 /// <summary>
 /// Wraps a map and builds one context per cell and per map object from the saved data.
@@ -33,14 +32,14 @@ public class MapContext : Context {
 		// Object ids are unique ignoring case; a duplicate is logged and skipped, and the first
 		// one stays.
 		MapObjects = new Dictionary<string, MapObjectContext>(StringComparer.OrdinalIgnoreCase);
-		foreach (d2.MapObject m in map.MapObjects) {
+		foreach (MapObject m in map.MapObjects) {
 		    try { MapObjects.Add(m.ID, new MapObjectContext(m, map.Name)); }
             catch { UnityEngine.Debug.LogError("Item alredy exists: " + m.ID); }
 		}
 		
 		// Cell ids use the default case-sensitive comparer, and a duplicate id throws here.
 		Cells   = new Dictionary<string, CellContext>();
-		foreach (d2.Cell c in map.Cells) {
+		foreach (Cell c in map.Cells) {
 			Cells.Add(c.ID, new CellContext(c));
 		}
 		

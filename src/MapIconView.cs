@@ -1,4 +1,3 @@
-using Assets.Scripts.UI.Services.Localization;
 using UnityEngine;
 
 /// <summary>

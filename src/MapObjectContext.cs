@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Collections;
-using d2;
 using UnityEngine;
 using UnityEngine.Events;
 using Object = UnityEngine.Object;

@@ -4,24 +4,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 using System.Linq;
-using Assets.Main.Scripts.Coroutines;
-using Assets.Main.Scripts.Quests.Constants;
-using Assets.Main.Scripts.TheAppearanceOfNewAreas.Signals;
-using Assets.PackedResources;
-using Assets.PackedResources.Signals;
-using Assets.Scripts.Controllers;
-using Core.Zones.UI.Scripts;
-using Zones;
-using MainScripts.GameDialogs.GameCouldNotBeCreated;
-using MainScripts.LoadCurrentGameState;
-using Main.Scripts.Lib.NovaEvents;
-using Main.Scripts.Quests;
 using MessagePack;
-using Models;
-using Security;
-using Security.Blowfish;
 using Spine.Unity;
-using TycoonCastle.Notifactions;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
@@ -1076,7 +1060,7 @@ public class MapViewController : ContextView<MapContext>
       {
         try
         {
-          var ctds = LZ4MessagePackSerializer.Deserialize<TerrainInfo[]>(m);
+          var ctds = LZ4MessagePackSerializer.Deserialize<TerrainInfo[]>(m, MessagePack.Resolvers.GeneratedResolver.Instance);
           for (var t = 0; t < ctds.Length; t++)
           {
             if (cell.TerrainId.Equals(ctds[t].TerrainId, StringComparison.Ordinal))

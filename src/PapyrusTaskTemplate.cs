@@ -1,6 +1,3 @@
-using Assets.Scripts.Core.Math;
-using Assets.Scripts.Model.Application;
-using Assets.Scripts.Resource.Localization;
 using Facebook.Unity;
 using System;
 using System.Collections.Generic;

@@ -72,7 +72,7 @@ public class PopulationViewController : ContextView<GameContext>
 			// draw at different layers.
 			WorkerSlotTooltip.GetComponent<Canvas>().sortingOrder = 10;
 			WorkerSlotTooltip.text = GetContext().UIState.WorkerSlotTooltip;
-			WorkerSlotTooltip.Lock(animate: false);
+			WorkerSlotTooltip.Lock(immediately: true);
 		}
 		else
 		{

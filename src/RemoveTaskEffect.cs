@@ -14,11 +14,12 @@ public class RemoveTaskEffect : Effect
     private bool _immediately;
     private bool _removeWorker;
     private string _iconBackground;
+    private bool _skipAbilities;
 
     /// <summary>
     /// Defaults keep the worker assigned, cancel immediately and show no notification.
     /// </summary>
-    public RemoveTaskEffect(string taskName, Action<CellContext, CellTaskContext> onCompleted = null, bool immediately = true, string notification = "", string iconId = "", string iconBackground = "menu_gray", bool removeWorker = false)
+    public RemoveTaskEffect(string taskName, Action<CellContext, CellTaskContext> onCompleted = null, bool immediately = true, string notification = "", string iconId = "", string iconBackground = "menu_gray", bool removeWorker = false, bool skipAbilities = false)
     {
         _targetTask = taskName;
         _notification = notification;
@@ -27,6 +28,7 @@ public class RemoveTaskEffect : Effect
         _immediately = immediately;
         _iconBackground = iconBackground;
         _removeWorker = removeWorker;
+        _skipAbilities = skipAbilities;
     }
 
     protected override void ResolveEffect()
@@ -35,7 +37,7 @@ public class RemoveTaskEffect : Effect
         var targetTask = Source.Cell.AssignedTasks.FirstOrDefault(x => x.Name == _targetTask);
         if (targetTask != null)
         {
-            Source.Cell.CancelTask(targetTask, _removeWorker, _immediately);
+            Source.Cell.CancelTask(targetTask, _removeWorker, _immediately, disableTasksRefresh: _skipAbilities);
 
             // Runs after cancellation, so callback code sees the cell without the task; the
             // upgrade choices use this to add resources and end their event.

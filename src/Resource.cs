@@ -20,6 +20,8 @@ public class Resource: Model
 	public string IconBackgroundId;
 	
 	public List<Source> Sources;
+
+	public static Dictionary<string, string> IconToResource { get { return Consts.Resource.IconToResource; } }
 	
 	public Resource () {
 		Sources = new List<Source>();

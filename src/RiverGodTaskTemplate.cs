@@ -1,5 +1,3 @@
-using Assets.Scripts.CrossPlatform;
-using Assets.Scripts.Resource.Localization;
 using Facebook.Unity;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using Assets.Scripts.Resource.Localization;
 using Facebook.Unity;
 using System;
 

@@ -1,4 +1,3 @@
-using EvbeVik.LocalizationSystem;
 using System;
 
 /// <summary>

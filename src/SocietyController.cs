@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UI;
 
 public class SocietyController
 {
@@ -104,7 +103,7 @@ public class SocietyController
 		EffectQueue.Add(locker, () =>
 			{
 				MapDragController.Instance.LookTo(locker, cell, 1f);
-				CombatController.Instance.Initialize(locker, society, cell, attackReasonType);
+				CombatController.Instance.Initialize(locker, society, cell, attackReasonType, res => { });
 			});
 	}
 
@@ -352,7 +351,7 @@ public class SocietyController
 		if (relationship.RelationshipId == "friendly")
 			return true;
 
-		if (society.GetAttackArmyCount(destroyBarbarians: false, attackReason: attackReason, attackedCell: attackedCell) == 0)
+		if (society.GetAttackArmyCount(playerAttacker: false, attackReason: attackReason, attackedCell: attackedCell) == 0)
 			return true;
 		return false;
 	}
@@ -1001,7 +1000,7 @@ public class SocietyController
 		return GameContext.Societies.Values.Where(s => s.EnemyUnion).OrderByDescending(s => s.Army).FirstOrDefault();
 	}
 
-    public List<SocietyContext> AddSocietiesToUnion(bool randomFilter)
+    public List<SocietyContext> AddSocietiesToUnion(bool randomFilter = true)
     {
         var societies = GameContext.Societies.Values.Where(s => s.CanBeAddedToUnion() && (s.PlayerRelationship().Level < 67)).ToList();
         var result = new List<SocietyContext>();
@@ -1090,10 +1089,10 @@ public class SocietyController
                 break;
         }
         var text = LocalizationManager.Get(resultText, LocalizationManager.Get("event_break_enemy_union_broken_result_text", leaderCultName));
-        EventDialogController.CreateDialog(null, LocalizationManager.Get("event_break_enemy_union_header"), text, "happy-4", "top", varyText: false);
+        EventDialogController.CreateDialog(null, LocalizationManager.Get("event_break_enemy_union_header"), text, "happy-4", "top");
 
         EventDialogController.AddCloseButton(null);
-        EventDialogController.DisplayCurrent(null, hideCloseOnFinish: false);
+        EventDialogController.DisplayCurrent(null, lockCloseButton: false);
     }
 
 	/// <summary>

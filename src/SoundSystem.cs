@@ -23,14 +23,14 @@ public class SoundSystem
 
     /// <summary>
     /// Each branch picks a random clip from its pool, so repeated events do not always sound the
-    /// same. Clips play with stopCurrent false, so they layer over whatever is already playing. A
-    /// type with no branch plays nothing.
+    /// same. forceStart restarts a clip that is already playing; without it such a clip is not
+    /// played again. A type with no branch plays nothing.
     /// </summary>
-    public void PlayInQueue(EventSoundType soundType, bool switchMusic = true)
+    public void PlayInQueue(EventSoundType soundType, bool switchMusic = true, bool forceStart = false)
     {
         if (soundType == EventSoundType.Positive)
         {
-            PlayImmediately(_positiveSounds.RandomElement(), false);
+            PlayImmediately(_positiveSounds.RandomElement(), forceStart);
             if (switchMusic)
             {
                 MusicController.instance.SwitchMusicToEffect(soundType);
@@ -39,7 +39,7 @@ public class SoundSystem
 
         if (soundType == EventSoundType.Negative)
         {
-            PlayImmediately(_negativeSounds.RandomElement(), false);
+            PlayImmediately(_negativeSounds.RandomElement(), forceStart);
             if (switchMusic)
             {
                 MusicController.instance.SwitchMusicToEffect(soundType);
@@ -48,7 +48,7 @@ public class SoundSystem
 
         if (soundType == EventSoundType.Neutral)
         {
-            PlayImmediately(_neutralSounds.RandomElement(), false);
+            PlayImmediately(_neutralSounds.RandomElement(), forceStart);
             if (switchMusic)
             {
                 MusicController.instance.SwitchMusicToEffect(soundType);
@@ -57,7 +57,7 @@ public class SoundSystem
 
         if (soundType == EventSoundType.Popup)
         {
-            PlayImmediately(_popupSounds.RandomElement(), false);
+            PlayImmediately(_popupSounds.RandomElement(), forceStart);
             if (switchMusic)
             {
                 MusicController.instance.SwitchMusicToEffect(soundType);
@@ -67,7 +67,7 @@ public class SoundSystem
         if (soundType == EventSoundType.BattleWin)
         {
             // BattleWin has a single fixed clip rather than a random pool.
-            PlayImmediately("battle_win", false);
+            PlayImmediately("battle_win", forceStart);
             if (switchMusic)
             {
                 MusicController.instance.SwitchMusicToEffect(soundType);
@@ -77,7 +77,7 @@ public class SoundSystem
         if (soundType == EventSoundType.BattleStart)
         {
             // BattleStart reuses the popup pool instead of having its own clip.
-            PlayImmediately(_popupSounds.RandomElement(), false);
+            PlayImmediately(_popupSounds.RandomElement(), forceStart);
             if (switchMusic)
             {
                 MusicController.instance.SwitchMusicToEffect(soundType);
@@ -87,12 +87,12 @@ public class SoundSystem
         // Task results never switch music, so switchMusic is ignored for them.
         if (soundType == EventSoundType.TaskPositive)
         {
-            PlayImmediately(_taskPositiveSounds.RandomElement(), false);
+            PlayImmediately(_taskPositiveSounds.RandomElement(), forceStart);
         }
 
         if (soundType == EventSoundType.TaskNegative)
         {
-            PlayImmediately(_taskNegativeSounds.RandomElement(), false);
+            PlayImmediately(_taskNegativeSounds.RandomElement(), forceStart);
         }
     }
 }

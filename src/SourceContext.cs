@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using DB;
 
 /// <summary>
 /// Wraps a production or consumption Source; all setters notify subscribers.

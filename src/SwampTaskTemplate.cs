@@ -1,4 +1,3 @@
-using EvbeVik.LocalizationSystem;
 
 /// <summary>
 /// Marks swamp land and offers clearing it once tech_public_works is explored.

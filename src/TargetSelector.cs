@@ -25,10 +25,11 @@ public class TargetSelector
         _validators.Add(new TargetValidator(isValid(new IsValidTargetBuilder()).IsValidTarget));
     }
 
-    public void From(Func<CellContext, IEnumerable<ITarget>> selector)
+    public TargetSelector From(Func<CellContext, IEnumerable<ITarget>> selector)
     {
         // A null selector keeps the previous generator.
         _targetGenerator = selector ?? _targetGenerator;
+        return this;
     }
 
     public IEnumerable<ITarget> GenerateTargets()

@@ -507,7 +507,12 @@ public abstract class TaskTemplateSource
 	/// <summary>
 	/// Returns a new template on each read.
 	/// </summary>
-	public TaskTemplate Template { get { return new TaskTemplate(); } }
+	public static TaskTemplate Template { get { return new TaskTemplate(); } }
+
+	public void CreateTaskFrom(CellContext cell)
+	{
+		TaskTemplate.CreateTaskFrom(this, cell);
+	}
 
     public abstract TaskTemplateSourceState GetState();
     public abstract void SetState(TaskTemplateSourceState state);

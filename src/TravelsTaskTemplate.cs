@@ -53,7 +53,7 @@ public class TravelsTaskTemplate : TaskTemplateSource
 						p.VisibleCondition = (CellContext context) => !travel.Completed;
 						p.Effect = delegate
 						{
-							return new ActionOnResolveEffect(delegate
+							return new ActionOnResolveEffect(delegate()
 							{
 								TravelProgressTaskTemplate travelProgressTaskTemplate = new TravelProgressTaskTemplate(travel.Id);
 								// Starting a journey spawns a separate progress task on the origin

@@ -166,8 +166,8 @@ public class UIProxy {
 	#endregion
 	
 	#region dialogs
-    public void CreateDialog(GameEvent e, string header, string message, string calsatroID, string frescoType = "top", string frescoForeground = "") {
-        EventDialogController.CreateDialog(e, header, message, calsatroID, frescoType, false, frescoForeground);
+    public void CreateDialog(GameEvent eventContext, string title, string text, string image, string imageAlign = "top", string iconName = "") {
+        EventDialogController.CreateDialog(eventContext, title, text, image, imageAlign, false, iconName);
     }
 
     public void AddCloseButton() {

@@ -1,4 +1,3 @@
-using Assets.Scripts.Resource.Localization;
 using Facebook.Unity;
 
 public class UltimateOrderTaskTemplate : TaskTemplateSource {

@@ -1,7 +1,5 @@
 using Events;
-using Effects;
 using UnityEngine;
-using Model;
 
 
 /// <summary>

@@ -1,5 +1,3 @@
-using Effects;
-using Model;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using ObjectModel;
 
 namespace Events
 {

@@ -1,6 +1,5 @@
 namespace Events
 {
-	using System;
 	using System.Collections.Generic;
 	using System.Linq;
 	using UnityEngine;
@@ -50,7 +49,7 @@ namespace Events
 			string evID = eventId;
 			// The special id picks one of the animal events at random before the start check.
 			if (eventId == "AnimalGroupRandom")
-				evID = RandomElementExtension.RandomElement("RandomAntelopeMagration", "RandomCrocodileAttack", "RandomHippo", "RandomHyenas", "RandomLionsAttacks");
+				evID = RandomElementExtension.RandomElement(new[] { "RandomAntelopeMagration", "RandomCrocodileAttack", "RandomHippo", "RandomHyenas", "RandomLionsAttacks" });
 
 			if (GC.Events[evID].CanWeStart())
 			{

@@ -73,7 +73,7 @@ namespace Events
             var header = LM.Get("task_cell_under_society_attack_dialog_header");
             // The description depends on whether the annexation would take the whole society or
             // only the land.
-            var desc = AnnexationSocietyTaskTemplate.CaptureWholeSociety(TargetCell) 
+            var desc = AnnexationSocietyTaskTemplate.CaptureWholeSociety(TargetCell, false) 
                 ? LM.Get("task_cell_under_society_attack_dialog_annexation_society_description", AttackingSociety.CultOnlyName) 
                 : LM.Get("task_cell_under_society_attack_dialog_annexation_land_description", AttackingSociety.CultOnlyName);
             var text = LM.Get("task_cell_under_society_attack_dialog_template",

@@ -16,6 +16,7 @@ namespace Events
     /// </summary>
     public class CivilWarTrial : GameEvent
     {
+        public const string Name = nameof(CivilWarTrial);
         private const float UpperEgyptRelationBonus = 50;
         /// <summary>
         /// Each row holds production, luxury, localization key, power boost and population boost.

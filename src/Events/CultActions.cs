@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 
 
-using BelteVan.Serializator.Json;
 using UnityEngine;
 
 

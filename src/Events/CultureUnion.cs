@@ -2,9 +2,7 @@ using System;
 using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
-using Core.Tasks;
 using Events;
-using UI;
 using UnityEngine;
 using Newtonsoft.Json;
 

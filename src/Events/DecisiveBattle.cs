@@ -204,7 +204,7 @@ namespace Events
             }
 
             EventDialogController.AddCloseButton();
-            EventDialogController.DisplayCurrent();
+            EventDialogController.DisplayCurrent(this);
         }
 
         /// <summary>

@@ -11,6 +11,7 @@ namespace Events
     /// </summary>
     public class EgyptUnionTrial : GameEvent
     {
+        public const string Name = nameof(EgyptUnionTrial);
         /// <summary>
         /// Trial length in turns. Begin assigns it to Duration.
         /// </summary>

@@ -64,7 +64,7 @@ namespace Events {
             }
             UI.AddEffect(this, "icon_weapons", "menu_red", "ShowDialog",
                          LM.Get("random_event_enemy_union_appear_header"));
-            PlaySoundInQueue(EventSoundType.Negative, addToPlayed: true);
+            PlaySoundInQueue(EventSoundType.Negative, forceStart: true);
             ShowDialog();
         }
 
@@ -119,13 +119,13 @@ namespace Events {
                                                    leader.CultOnlyName), () => { MoveCameraTo(leader.GetSocietyOriginCell()); },
                                             true);
             EventDialogController.AddCloseButton();
-            EventDialogController.DisplayCurrent();
+            EventDialogController.DisplayCurrent(this);
         }
 
         private void MoveCameraTo(CellContext cell) {
             // The camera only moves to cells the player has explored.
             if (cell.IsExplored) {
-                UI.MoveCameraTo(cell, completion: null);
+                UI.MoveCameraTo(cell);
             }
         }
     }

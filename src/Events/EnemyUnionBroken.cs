@@ -15,7 +15,7 @@ namespace Events {
         }
 
         public override void Begin() {
-            PlaySoundInQueue(EventSoundType.Positive, addToPlayed: true);
+            PlaySoundInQueue(EventSoundType.Positive, forceStart: true);
             string resultText = LocalizationManager.Get("event_break_enemy_union_broken_result_text",
                                                         LeaderCultName);
             // If Reason matches no case, the dialog body stays empty.
@@ -36,7 +36,7 @@ namespace Events {
             EventDialogController.CreateDialog(null, LocalizationManager.Get("event_break_enemy_union_header"),
                                                baseText, "happy-4");
             EventDialogController.AddCloseButton();
-            EventDialogController.DisplayCurrent();
+            EventDialogController.DisplayCurrent(this);
         }
     }
 }

@@ -71,7 +71,7 @@ namespace Events {
             }
             UI.AddEffect(this, "icon_weapons", "menu_red", "ShowDialog",
                          LM.Get("random_event_enemy_union_strengthening_header"));
-            PlaySoundInQueue(EventSoundType.Negative, addToPlayed: true);
+            PlaySoundInQueue(EventSoundType.Negative, forceStart: true);
             ShowDialog();
         }
 
@@ -93,7 +93,7 @@ namespace Events {
                                                    leader.CultOnlyName), () => { MoveCameraTo(leader.GetSocietyOriginCell()); },
                                             true);
             EventDialogController.AddCloseButton();
-            EventDialogController.DisplayCurrent();
+            EventDialogController.DisplayCurrent(this);
         }
 
         private void MoveCameraTo(CellContext cell) {

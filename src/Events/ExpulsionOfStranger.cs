@@ -76,7 +76,7 @@ namespace Events
 			Duration = 1;
 			PrayCost = Mathf.CeilToInt(0.02f * (float)GC.GetMaxMaatCultCost());
 			UI.AddEffect(this, _iconId, "menu_red", "ShowDialog", LM.Get(_headerKey));
-			PlaySoundInQueue(EventSoundType.Popup, force: true);
+			PlaySoundInQueue(EventSoundType.Popup, forceStart: true);
 			ShowDialog();
 			// The penalties are applied immediately when the dialog opens, not when it is closed.
 			societyContext.PlayerRelationship().Level -= _relationshipBonus;

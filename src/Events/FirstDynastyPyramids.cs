@@ -50,7 +50,7 @@ namespace Events
       var reward = LM.Get(_reward[0], _reward[1], _reward[2]);
       // The remaining count is the total minus the index, so at index 3 of 8 the text shows 5
       // left.
-      UI.CreateDialog(this, _title, LM.Get("event_wonder_text", dynastyName, _pyramids.Count - _pyramidIndex, reward, Duration, _pyramids.Count));
+      UI.CreateDialog(this, _title, LM.Get("event_wonder_text", dynastyName, _pyramids.Count - _pyramidIndex, reward, Duration, _pyramids.Count), "pharaoh_speak");
       UI.AddButton(LM.Get("button_move_text"), string.Empty, () =>
       {
         UI.MoveCameraTo(_targetCell, 1.5f);

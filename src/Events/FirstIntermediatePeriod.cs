@@ -1,5 +1,4 @@
 using System.Linq;
-using I2.Loc;
 using UnityEngine;
 using Newtonsoft.Json;
 

@@ -65,7 +65,7 @@ namespace Events
     {
       var dynastyName = LM.Get("event_wonder_forth_dynasty");
       var reward = LM.Get(_reward[0], _reward[1], _reward[2]);
-      UI.CreateDialog(this, _title, LM.Get("event_wonder_text", dynastyName, _pyramids.Count - _pyramidIndex, reward, Duration, _pyramids.Count));
+      UI.CreateDialog(this, _title, LM.Get("event_wonder_text", dynastyName, _pyramids.Count - _pyramidIndex, reward, Duration, _pyramids.Count), "pharaoh_speak");
       UI.AddButton(LM.Get("button_move_text"), string.Empty, () =>
       {
         UI.MoveCameraTo(_targetCell, 1.5f);

@@ -80,7 +80,7 @@ namespace Events
       if (GC.Events["FirstIntermediatePeriod"].IsRun)
         reward += LM.Get("event_wonder_chaos_power", "green", -10);
       
-      UI.CreateDialog(this, _title, LM.Get("event_wonder_text", dynastyName, _pyramids.Count - _pyramidIndex, reward, Duration, _pyramids.Count));
+      UI.CreateDialog(this, _title, LM.Get("event_wonder_text", dynastyName, _pyramids.Count - _pyramidIndex, reward, Duration, _pyramids.Count), "pharaoh_speak");
       UI.AddButton(LM.Get("button_move_text"), string.Empty, () =>
       {
         UI.MoveCameraTo(_targetCell, 1.5f);

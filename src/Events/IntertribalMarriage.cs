@@ -76,7 +76,7 @@ namespace Events
 			_relationshipBonus = GetRelationshipBonus();
 			_assimilationBonus = GetAssimilationBonus();
 			UI.AddEffect(this, _iconId, "menu_green", "ShowStartDialog", LM.Get(_headerKey));
-			PlaySoundInQueue(EventSoundType.Popup, force: true);
+			PlaySoundInQueue(EventSoundType.Popup, forceStart: true);
 			ShowStartDialog();
 		}
 
@@ -157,7 +157,7 @@ namespace Events
 			{
 				stringBuilder.Append(LM.Get("random_event_cultrelation_failed", GetRelationBonusString(_relationshipBonus), GetAssimilationBonusString(positive: false, _assimilationBonus / 2)));
 			}
-			PlaySoundInQueue(flag ? EventSoundType.Positive : EventSoundType.Negative, force: true);
+			PlaySoundInQueue(flag ? EventSoundType.Positive : EventSoundType.Negative, forceStart: true);
 			ShowResultDialog(header, stringBuilder.ToString(), _calsatroId, _cultName, _societyCell);
 			SocietyContext societyContext = GC.FindSociety(_society);
 			// Relationship changes are skipped if the society is gone, but the worker or
@@ -197,7 +197,7 @@ namespace Events
 		public void OnRefuse()
 		{
 			_eventIgnored = false;
-			PlaySoundInQueue(EventSoundType.Negative, force: true);
+			PlaySoundInQueue(EventSoundType.Negative, forceStart: true);
 			string header = LM.Get("random_event_cultrelation_result_refuse_header") + " " + LM.Get(_headerKey);
 			string text = LM.Get(_cancelKey, _cultName);
 			ShowResultDialog(header, text, _calsatroId, _cultName, _societyCell);

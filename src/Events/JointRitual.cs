@@ -83,7 +83,7 @@ namespace Events
 			_relationshipBonus = GetRelationshipBonus();
 			_assimilationBonus = GetAssimilationBonus();
 			UI.AddEffect(this, _iconId, "menu_green", "ShowStartDialog", LM.Get(_headerKey));
-			PlaySoundInQueue(EventSoundType.Popup, force: true);
+			PlaySoundInQueue(EventSoundType.Popup, forceStart: true);
 			ShowStartDialog();
 		}
 
@@ -161,7 +161,7 @@ namespace Events
 			{
 				stringBuilder.Append(LM.Get("random_event_cultrelation_failed", GetRelationBonusString(_relationshipBonus), GetAssimilationBonusString(positive: false, _assimilationBonus / 2)));
 			}
-			PlaySoundInQueue(flag ? EventSoundType.Positive : EventSoundType.Negative, force: true);
+			PlaySoundInQueue(flag ? EventSoundType.Positive : EventSoundType.Negative, forceStart: true);
 			ShowResultDialog(header, stringBuilder.ToString(), _calsatroId, _cultName, _societyCell);
 			// A missing society skips only the relationship change; the assimilation or authority
 			// result still applies.
@@ -203,7 +203,7 @@ namespace Events
 		public void OnRefuse()
 		{
 			_eventIgnored = false;
-			PlaySoundInQueue(EventSoundType.Negative, force: true);
+			PlaySoundInQueue(EventSoundType.Negative, forceStart: true);
 			string header = LM.Get("random_event_cultrelation_result_refuse_header") + " " + LM.Get(_headerKey);
 			string text = LM.Get(_cancelKey, _cultName);
 			ShowResultDialog(header, text, _calsatroId, _cultName, _societyCell);

@@ -66,7 +66,7 @@ namespace Events
     {
       var dynastyName = LM.Get("event_wonder_khasekhemwy_project");
       var reward = LM.Get(_reward[0], _reward[1], _reward[2]);
-      UI.CreateDialog(this, _title, LM.Get("event_wonder_text", dynastyName, _pyramids.Count - _pyramidIndex, reward, Duration, _pyramids.Count));
+      UI.CreateDialog(this, _title, LM.Get("event_wonder_text", dynastyName, _pyramids.Count - _pyramidIndex, reward, Duration, _pyramids.Count), "pharaoh_speak");
       UI.AddButton(LM.Get("button_move_text"), string.Empty, () =>
       {
         UI.MoveCameraTo(_targetCell, 1.5f);
@@ -92,8 +92,8 @@ namespace Events
       {
         // On failure both the placement task and the build-in-progress task are cancelled
         // silently.
-        _targetCell.CancelTask(_targetCell.FindTask(CreateWonderTaskTemplate.TaskName), force: false, silentMode: true);
-        _targetCell.CancelTask(_targetCell.FindTask(WonderInProgressTaskTemplate.TaskName), force: false, silentMode: true);
+        _targetCell.CancelTask(_targetCell.FindTask(CreateWonderTaskTemplate.TaskName), silentMode: true);
+        _targetCell.CancelTask(_targetCell.FindTask(WonderInProgressTaskTemplate.TaskName), silentMode: true);
         PlaySoundInQueue(EventSoundType.Negative, true);
         UI.CreateDialog(this, LM.Get("wonder_quest_failed_title"), 
           LM.Get("wonder_quest_failed_text", _pyramids.Count - _pyramidIndex, _reward[1], _reward[2]), 

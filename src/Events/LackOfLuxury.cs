@@ -1,9 +1,7 @@
 namespace Events
 {
-	using Model;
 	using System;
 	using System.Linq;
-	using UI.ModalWindows;
 	using UnityEngine;
 	
 	/// <summary>

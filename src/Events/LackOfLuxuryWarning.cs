@@ -1,8 +1,6 @@
 namespace Events
 {
-	using Model;
 	using System.Linq;
-	using UI.ModalWindows;
 	using UnityEngine;
 
 	/// <summary>

@@ -1,11 +1,8 @@
 namespace Events
 {
-	using Model;
-	using Model.Templates;
 	using Newtonsoft.Json;
 	using System.Collections.Generic;
 	using System.Linq;
-	using UI.ModalWindows;
 	using UnityEngine;
 
 	/// <summary>

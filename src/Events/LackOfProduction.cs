@@ -1,9 +1,6 @@
 namespace Events
 {
-	using Model;
-	using Model.Templates;
 	using System.Linq;
-	using UI.ModalWindows;
 	using UnityEngine;
 
 	/// <summary>

@@ -35,7 +35,7 @@ namespace Events
 
       PlaySoundInQueue(EventSoundType.Popup);
       UI.ShowDialog(LM.Get("quest_new_capital_start_title"), 
-        LM.Get("quest_new_capital_start_text", _waterfloodDebuff, _foodBonus));
+        LM.Get("quest_new_capital_start_text", _waterfloodDebuff, _foodBonus), "pharaoh_speak");
       
       // When started by cheat the tasks are never created and IsEnded already returns true.
       if (!StartedByCheat)

@@ -2,7 +2,6 @@ using Events;
 using System.Linq;
 using System.Collections.Generic;
 
-using BelteVan.Serializator.Json;
 
 
 

@@ -60,7 +60,7 @@ namespace Events
 			PrayCost = Mathf.CeilToInt(0.02f * (float)GC.GetMaxMaatCultCost());
 			_assimilationBonus = GetAssimilationBonus();
 			UI.AddEffect(this, _iconId, "menu_green", "ShowDialog", LM.Get(_headerKey));
-			PlaySoundInQueue(EventSoundType.Popup, force: true);
+			PlaySoundInQueue(EventSoundType.Popup, forceStart: true);
 			ShowDialog();
 			// Applied once at Begin, while the dialog recomputes the same value for display.
 			GC.ResourcesContext["culture"].Count += GetCultureBonus();

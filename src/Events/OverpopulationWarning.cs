@@ -49,7 +49,7 @@ namespace Events
         {
             // The effect stays listed until RunEnd deletes it, and clicking it reopens the dialog
             // via ShowEffect.
-            UI.AddEffect(this, "icon_egyptian_man", "menu_red", "ShowEffect", LM.Get("overpopulation_warning_title"), tint: null);
+            UI.AddEffect(this, "icon_egyptian_man", "menu_red", "ShowEffect", LM.Get("overpopulation_warning_title"));
 
             // tutorial
             if (GC.Events["globals"].Get<bool>("is_first_limit_reached") && GC.Events["globals"].Get<bool>("tutorial_mode"))
@@ -69,7 +69,7 @@ namespace Events
             UI.CreateDialog(this, LM.Get("overpopulation_warning_title"), LM.Get("overpopulation_warning_text"), "village_egyptian", "top");
             UI.AddButton(LM.Get("quest_button_help_text"), LM.Get("quest_button_help_tooltip"), "ShowHelp");
             UI.AddCloseButton();
-            UI.ShowDialog(sound: false);
+            UI.ShowDialog();
         }
 
         // Help
@@ -84,7 +84,7 @@ namespace Events
             UI.AddButton(LM.Get("overpopulation_warning_help_target_text"), target, "ShowTarget", true, locked);
             UI.AddButton(LM.Get("quest_new_society_button_back_text"), LM.Get("quest_new_society_button_back_tooltip"), "ShowEffect");
             UI.AddCloseButton();
-            UI.ShowDialog(sound: false);
+            UI.ShowDialog();
         }
 
         bool FindTarget()

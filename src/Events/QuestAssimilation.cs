@@ -12,6 +12,7 @@ namespace Events
     /// </summary>
     public class QuestAssimilation : GameEvent
     {
+        public const string Name = nameof(QuestAssimilation);
         private int _gameTarget = 100;
         private int _rewardBonus = 50;
 

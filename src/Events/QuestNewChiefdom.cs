@@ -12,6 +12,8 @@ namespace Events
 	/// </summary>
 	public class QuestNewChiefdom : GameEvent
 	{
+		public const string Name = nameof(QuestNewChiefdom);
+		public const string BattleEvent = Consts.SocietyAttackType.ChiefdomFormation;
 		private int _targetsTotal;
 
 		private int _targetsReal;

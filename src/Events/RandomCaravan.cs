@@ -1,5 +1,4 @@
 using System;
-using Consts;
 using Newtonsoft.Json;
 
 namespace Events

@@ -115,7 +115,7 @@ namespace Events
             }
             if (_currentDynasty.ResourcesLost != null)
             {
-                description.Append(Global.GetExpensesPerTurnString(_currentDynasty.ResourcesLostValue, _currentDynasty.ResourcesLost));
+                description.Append(Global.GetExpensesPerTurnString(_currentDynasty.ResourcesLostValue, _currentDynasty.ResourcesLost, true));
             }
             description.Append(Global.GetTurnsLeftString((Duration)));
 

@@ -60,7 +60,7 @@ namespace Events
                     CurrentCell.InvokeKilled(null);
                     CurrentCell.RemoveWorker();
                     GC.KillWorker();
-                    UI.AddNotification(CurrentCell, "icon_egyptian_man", "menu_red", string.Empty, LM.Get("task_fire_fight_worker_killed"), 1);
+                    UserInterfaceProvider.AddNotification(CurrentCell, "icon_egyptian_man", "menu_red", string.Empty, LM.Get("task_fire_fight_worker_killed"), 1);
                 }
             }
 
@@ -118,7 +118,7 @@ namespace Events
 							},
 						});
 						block.Resolve();
-						UI.AddNotification(CurrentCell, iconId, "menu_red", string.Empty, LM.Get("task_fire_fight_improvement_removed", LM.Get(abilityName)), 1);
+						UserInterfaceProvider.AddNotification(CurrentCell, iconId, "menu_red", string.Empty, LM.Get("task_fire_fight_improvement_removed", LM.Get(abilityName)), 1);
                     }
                 }
             }

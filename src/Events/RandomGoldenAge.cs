@@ -1,4 +1,3 @@
-using Consts;
 using System.Linq;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using Consts;
 using Newtonsoft.Json;
 using System.Linq;
 using UnityEngine;

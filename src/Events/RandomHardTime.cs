@@ -106,7 +106,7 @@ namespace Events
 				
                 // The task is created hidden and inactive, so it only marks the place on the map
                 // while the event runs.
-                TaskTemplate.CreateTaskFrom<Events.HardTimeTaskTemplate>(cell, (cellTask) =>
+                TaskTemplate.CreateTaskFrom<HardTimeTaskTemplate>(cell, (cellTask) =>
 				{
 					cellTask.Visible = false;
 					cellTask.Activated = false;

@@ -44,7 +44,7 @@ namespace Events
 
         public void RunEffect()
         {
-            EF.SetRain();
+            EF.SetRain(1);
         }
 
         public override void Step()

@@ -86,7 +86,7 @@ namespace Events {
 
             UI.AddEffect(this, _target.CultIconId, "menu_green", "ShowDialog",
                          LM.Get("random_society_gift_title"));
-            PlaySoundInQueue(EventSoundType.Positive, addToPlayed: true);
+            PlaySoundInQueue(EventSoundType.Positive, forceStart: true);
             ShowDialog();
         }
     
@@ -137,13 +137,13 @@ namespace Events {
             
             if (_gifted) {
                 UI.AddNotification(this, _target.CultIconId, "menu_gray", "ShowGifted", LM.Get("random_society_gift_accepted_title"), true);
-                PlaySoundInQueue(EventSoundType.Positive, addToPlayed: true);
+                PlaySoundInQueue(EventSoundType.Positive, forceStart: true);
                 ShowGifted();
             }
 
             if (_giftedPtah) {
                 UI.AddNotification(this, _target.CultIconId, "menu_gray", "ShowPtahGifted", LM.Get("random_society_gift_ptah_accepted_title"), true);
-                PlaySoundInQueue(EventSoundType.Positive, addToPlayed: true);
+                PlaySoundInQueue(EventSoundType.Positive, forceStart: true);
                 ShowPtahGifted();
             }
         }

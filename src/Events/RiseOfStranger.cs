@@ -69,7 +69,7 @@ namespace Events
 			Duration = 1;
 			PrayCost = Mathf.CeilToInt(0.02f * (float)GC.GetMaxMaatCultCost());
 			UI.AddEffect(this, _iconId, "menu_green", "ShowDialog", LM.Get(_headerKey));
-			PlaySoundInQueue(EventSoundType.Popup, force: true);
+			PlaySoundInQueue(EventSoundType.Popup, forceStart: true);
 			ShowDialog();
 			GC.Societies[_society].PlayerRelationship().Level += _relationshipBonus;
 			// Assimilation is added even if the assimilation task is inactive, unlike

@@ -1,5 +1,4 @@
 using Events;
-using UI.Popups;
 
 namespace Events
 {

@@ -8,6 +8,7 @@ namespace Events
     /// </summary>
     public class SethCult : GameEvent
     {
+        public const string Name = nameof(SethCult);
         [JsonIgnore]
         private CultContext _cult { get { return GC.Cults["seth"]; } }
 

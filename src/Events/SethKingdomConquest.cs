@@ -47,7 +47,7 @@ namespace Events
                 text: LM.Get("quest_seth_kingdom_conquest_text", Progress(), Target(), _reward, _rewardCulture),
                 image: "background_desert_half",
                 imageAlign: "top",
-                imageFile: "expedition_military_3");
+                iconName: "expedition_military_3");
 
             if (Global.GameParamSelected("company_full"))
             {
@@ -93,7 +93,7 @@ namespace Events
                 text: LM.Get("quest_seth_kingdom_conquest_info_text"),
                 image: "background_desert_half",
                 imageAlign: "top",
-                imageFile: "expedition_military_3");
+                iconName: "expedition_military_3");
 
             UI.AddButton(LM.Get("quest_new_society_button_back_text"), LM.Get("quest_new_society_button_back_tooltip"), "ShowDialog");
             UI.AddCloseButton();
@@ -138,7 +138,7 @@ namespace Events
                 text: LM.Get("quest_seth_kingdom_conquest_complete_text", Target(), _reward, _rewardCulture),
                 image: "background_desert_half",
                 imageAlign: "top",
-                imageFile: "expedition_military_3");
+                iconName: "expedition_military_3");
             UI.AddCloseButton();
             UI.ShowDialog();
             // The achievement needs both the Horus start cult and completion before turn 230; it

@@ -1,6 +1,5 @@
 using Events;
 using System.Collections.Generic;
-using UI.Popups;
 
 namespace Events
 {

@@ -200,7 +200,7 @@ namespace Events
             var attackForce = LM.Get("task_cell_under_society_attack_dialog_attack_force",
                 AttackingSociety.GetAttackArmyCount(false, "annexation", cell));
             var forScore =
-                AnnexationSocietyTaskTemplate.CaptureWholeSociety(cell) ?
+                AnnexationSocietyTaskTemplate.CaptureWholeSociety(cell, false) ?
                     "task_cell_under_society_attack_dialog_annexation_society_description" :
                     "task_cell_under_society_attack_dialog_annexation_land_description";
             var description = LM.Get(forScore, AttackingSociety.CultOnlyName);

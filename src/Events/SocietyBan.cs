@@ -67,7 +67,7 @@ namespace Events {
                     cellTask.Complexity = _debuffDuration;
                     cellTask.Visible = false;
                     cellTask.Activated = false;
-                    PlaySoundInQueue(EventSoundType.TaskNegative, addToPlayed: true);
+                    PlaySoundInQueue(EventSoundType.TaskNegative, forceStart: true);
                     UI.FadeInTaskIcon(_cell, cellTask);
                 }, false);
                 CellTaskContext task = cell.ActiveEffectTask;
@@ -94,7 +94,7 @@ namespace Events {
 
         private IEnumerator Run() {
             yield return new WaitForSeconds(0.5f);
-            PlaySoundInQueue(EventSoundType.Negative, addToPlayed: true);
+            PlaySoundInQueue(EventSoundType.Negative, forceStart: true);
             ShowDialog();
             yield return null;
         }

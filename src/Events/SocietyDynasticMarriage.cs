@@ -78,7 +78,7 @@ namespace Events {
             UpdatePretender();
             
             UI.AddEffect(this, "icon_regalia", "menu_green", "ShowDialog", LM.Get("event_society_dynastic_marriage_title"));
-            PlaySoundInQueue(EventSoundType.Positive, addToPlayed: true);
+            PlaySoundInQueue(EventSoundType.Positive, forceStart: true);
             ShowDialog();
         }
 
@@ -135,7 +135,7 @@ namespace Events {
                 Accept();
             }
             UI.AddNotification(this, "icon_regalia", "menu_gray", "ShowResult", LM.Get("event_society_dynastic_marriage_title"), true);
-            PlaySoundInQueue(EventSoundType.Positive, addToPlayed: true);
+            PlaySoundInQueue(EventSoundType.Positive, forceStart: true);
             ShowResult();
         }
 

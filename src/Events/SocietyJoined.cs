@@ -1,13 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using Assets.SimpleLocalization;
-using Assets.Victoria.Ai;
-using Logic;
 using Newtonsoft.Json;
-using Object;
-using Object.CellTasks;
-using Object.Resource;
 using UnityEngine;
 
 namespace Events

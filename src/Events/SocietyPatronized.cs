@@ -1,10 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using Assets.SimpleLocalization;
-using Logic;
 using Newtonsoft.Json;
-using Object;
 using UnityEngine;
 
 namespace Events

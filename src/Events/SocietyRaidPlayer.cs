@@ -1,10 +1,5 @@
 using System.Collections.Generic;
-using Assets.SimpleLocalization;
-using Logic;
-using Logic.Ai;
 using Newtonsoft.Json;
-using Object;
-using Object.CellTasks;
 using UnityEngine;
 
 namespace Events

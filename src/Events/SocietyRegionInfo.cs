@@ -1,6 +1,3 @@
-using Logic;
-using Object;
-using Object.Resource;
 using UnityEngine;
 
 namespace Events

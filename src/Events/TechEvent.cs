@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Orb.Game;
 using UnityEngine;
 
 namespace Events

@@ -1,5 +1,4 @@
 using System;
-using Orb.Game;
 using UnityEngine;
 
 namespace Events

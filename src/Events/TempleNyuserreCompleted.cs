@@ -17,8 +17,8 @@ namespace Events
       var title = LM.Get("wonder_title_" + wonderId);
       var conceptTitle = LM.Get("wonder_concept_title", title, LM.Get(GC.Regions["ED03"].Title), LM.Get("wonder_year", GC.Year));
 
-      UI.ShowFullScreen(GC.DefaultWonders[wonderId].ConceptImageId, conceptTitle, clearPercent: 0,
-        textLifeTimer: 0.8f, textFontSize: 50, textColor: "871c00FF");
+      UI.ShowFullScreen(GC.DefaultWonders[wonderId].ConceptImageId, conceptTitle, 0,
+         0.8f, 50, "871c00FF");
 
       UI.ExecuteInQueue("ShowSelectionDialog");
     }

@@ -42,8 +42,8 @@ namespace Events
 
         var conceptTitle = LM.Get("wonder_concept_title", _title, LM.Get(GC.Regions["ED03"].Title),
           LM.Get("wonder_year", GC.Year));
-        UI.ShowFullScreen(GC.DefaultWonders[wonderId].ConceptImageId, conceptTitle, clearPercent: 0,
-          textLifeTimer: 0.8f, textFontSize: 50, textColor: "5a2512FF");
+        UI.ShowFullScreen(GC.DefaultWonders[wonderId].ConceptImageId, conceptTitle, 0,
+           0.8f, 50, "5a2512FF");
 
         UI.AddNotification(this, "icon_pyramid_true", "menu_gray", "ShowDialog", _title);
         UI.ExecuteInQueue("ShowSelectionDialog");

@@ -34,8 +34,8 @@ namespace Events
 
         var conceptTitle = LM.Get("wonder_concept_title", _title, LM.Get(GC.Regions["ED03"].Title),
           LM.Get("wonder_year", GC.Year));
-        UI.ShowFullScreen(GC.DefaultWonders[wonderId].ConceptImageId, conceptTitle, clearPercent: 0, 
-          textLifeTimer: 0.8f, textFontSize: 50, textColor: "#ed8863FF");
+        UI.ShowFullScreen(GC.DefaultWonders[wonderId].ConceptImageId, conceptTitle, 0, 
+           0.8f, 50, "#ed8863FF");
 
         UI.AddNotification(this, "icon_tech", "menu_gray", "ShowDialog", _title);
         UI.ExecuteInQueue("ShowSelectionDialog");

@@ -1,6 +1,4 @@
 using Newtonsoft.Json;
-using Object;
-using Object.Resource;
 using UnityEngine;
 
 namespace Events

@@ -202,7 +202,7 @@ namespace Events
 
 			_targetCell = GC.City.Cells[Global.GetExploringCellForTutorial()];
 			Global.AddExploreTask(_targetCell);
-			UI.MoveCameraTo(_targetCell, onMoveFinished: null);
+			UI.MoveCameraTo(_targetCell);
 			_targetCell.TooltipText = LM.Get("tutorial_explore");
 			_targetCell.IsTooltipLocked = true;
 
@@ -464,7 +464,7 @@ namespace Events
 		public void Begin2()
 		{
 			_targetCell = GC.City.Cells[Global.GetExploringCellForTutorial()];
-			UI.MoveCameraTo(_targetCell, onMoveFinished: null);
+			UI.MoveCameraTo(_targetCell);
 			_targetTaskName = "task_improvements_name";
 			
 			var isMicroContrusction = Global.GameParamSelected("micromanagement_construction");
@@ -728,7 +728,7 @@ namespace Events
 			GC.Events["globals"].Set("TutorialKillAnimalMode", true);
 
 			if (_targetCell != null)
-				UI.MoveCameraTo(_targetCell, onMoveFinished: null);
+				UI.MoveCameraTo(_targetCell);
 
 			_targetTaskName = "task_hyenas_name";
 			_targetCell.FindTask(_targetTaskName).TutorialTooltipText = LM.Get("tutorial_attack_hyenas");

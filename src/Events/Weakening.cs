@@ -203,7 +203,7 @@ namespace Events
                 EventDialogController.AddButton(LM.Get("ability_raid_society_success_button_watch"), LM.Get("ability_raid_society_success_button_watch_tooltip"), "MoveCameraToTarget");
             }
             EventDialogController.AddCloseButton();
-            EventDialogController.DisplayCurrent();
+            EventDialogController.DisplayCurrent(this);
         }
 
         private string GetRaidWeakeningLosts()

@@ -7,6 +7,27 @@ namespace MessagePack.Resolvers
     using MessagePack;
 
     /// <summary>
+    /// The resolver over GeneratedResolverGetFormatterHelper. A type the helper has no formatter
+    /// for (string, int, float, ...) is left to the standard resolver.
+    /// </summary>
+    public class GeneratedResolver : global::MessagePack.IFormatterResolver
+    {
+        public static readonly global::MessagePack.IFormatterResolver Instance = new GeneratedResolver();
+
+        public global::MessagePack.Formatters.IMessagePackFormatter<T> GetFormatter<T>()
+        {
+            return FormatterCache<T>.formatter;
+        }
+
+        static class FormatterCache<T>
+        {
+            public static readonly global::MessagePack.Formatters.IMessagePackFormatter<T> formatter =
+                (global::MessagePack.Formatters.IMessagePackFormatter<T>)GeneratedResolverGetFormatterHelper.GetFormatter(typeof(T))
+                ?? StandardResolver.Instance.GetFormatter<T>();
+        }
+    }
+
+    /// <summary>
     /// Maps each supported type to a formatter. A type's index in the lookup table must equal the
     /// switch case in GetFormatter that builds its formatter, so any change to one side has to be
     /// made on the other as well.
@@ -66,7 +87,7 @@ namespace MessagePack.Resolvers
                 {typeof(global::UnityEngine.PostProcessing.ScreenSpaceReflectionModel.SSRReflectionBlendType), 34 },
                 {typeof(global::UnityEngine.PostProcessing.VignetteModel.Mode), 35 },
                 {typeof(global::QuestionDifficulty), 36 },
-                {typeof(global::MessagePackType), 37 },
+                {typeof(global::MessagePack.MessagePackType), 37 },
                 {typeof(global::UnityEngine.Analytics.Experimental.AcquisitionSource), 38 },
                 {typeof(global::UnityEngine.Analytics.Experimental.AcquisitionType), 39 },
                 {typeof(global::UnityEngine.Analytics.Experimental.AdvertisingNetwork), 40 },
@@ -180,7 +201,7 @@ namespace MessagePack.Resolvers
                 case 34: return new MessagePack.Formatters.UnityEngine.PostProcessing.SSRReflectionBlendTypeFormatter();
                 case 35: return new MessagePack.Formatters.UnityEngine.PostProcessing.VignetteModeFormatter();
                 case 36: return new MessagePack.Formatters.QuestionDifficultyFormatter();
-                case 37: return new MessagePack.Formatters.MessagePack.MessagePackTypeFormatter();
+                case 37: return new MessagePack.Formatters.MessagePackTypeFormatter();
                 case 38: return new MessagePack.Formatters.UnityEngine.Analytics.Experimental.AcquisitionSourceFormatter();
                 case 39: return new MessagePack.Formatters.UnityEngine.Analytics.Experimental.AcquisitionTypeFormatter();
                 case 40: return new MessagePack.Formatters.UnityEngine.Analytics.Experimental.AdvertisingNetworkFormatter();
@@ -248,7 +269,7 @@ namespace MessagePack.Formatters
     /// member's underlying numeric value, never its name. Renumbering members, or inserting members
     /// without explicit values, changes what earlier saved data reads back as.
     /// </summary>
-    public sealed class eOrientationModeFormatter : global::MessagePack.IMessagePackFormatter<global::eOrientationMode>
+    public sealed class eOrientationModeFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::eOrientationMode>
     {
 
         public eOrientationModeFormatter()
@@ -282,7 +303,7 @@ namespace MessagePack.Formatters
     /// <summary>
     /// Lookup index 7. It is stored as a whole number, like eOrientationMode.
     /// </summary>
-    public sealed class eEndPointsModeFormatter : global::MessagePack.IMessagePackFormatter<global::eEndPointsMode>
+    public sealed class eEndPointsModeFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::eEndPointsMode>
     {
 
         public eEndPointsModeFormatter()
@@ -304,7 +325,7 @@ namespace MessagePack.Formatters
     /// <summary>
     /// Lookup index 8.
     /// </summary>
-    public sealed class eWrapModeFormatter : global::MessagePack.IMessagePackFormatter<global::eWrapMode>
+    public sealed class eWrapModeFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::eWrapMode>
     {
 
         public eWrapModeFormatter()
@@ -326,7 +347,7 @@ namespace MessagePack.Formatters
     /// <summary>
     /// Lookup index 12.
     /// </summary>
-    public sealed class CombatResultFormatter : global::MessagePack.IMessagePackFormatter<global::CombatResult>
+    public sealed class CombatResultFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::CombatResult>
     {
 
         public CombatResultFormatter()
@@ -348,7 +369,7 @@ namespace MessagePack.Formatters
     /// <summary>
     /// Lookup index 13.
     /// </summary>
-    public sealed class AutosaveFreqFormatter : global::MessagePack.IMessagePackFormatter<global::AutosaveFreq>
+    public sealed class AutosaveFreqFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::AutosaveFreq>
     {
 
         public AutosaveFreqFormatter()
@@ -370,7 +391,7 @@ namespace MessagePack.Formatters
     /// <summary>
     /// Lookup index 14.
     /// </summary>
-    public sealed class SocietyControlTypeFormatter : global::MessagePack.IMessagePackFormatter<global::SocietyControlType>
+    public sealed class SocietyControlTypeFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::SocietyControlType>
     {
 
         public SocietyControlTypeFormatter()
@@ -392,7 +413,7 @@ namespace MessagePack.Formatters
     /// <summary>
     /// Lookup index 15. It handles the BreakUnionReason nested in SocietyController.
     /// </summary>
-    public sealed class BreakUnionReasonFormatter : global::MessagePack.IMessagePackFormatter<global::SocietyController.BreakUnionReason>
+    public sealed class BreakUnionReasonFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::SocietyController.BreakUnionReason>
     {
 
         public BreakUnionReasonFormatter()
@@ -414,7 +435,7 @@ namespace MessagePack.Formatters
     /// <summary>
     /// Lookup index 16.
     /// </summary>
-    public sealed class EventSoundTypeFormatter : global::MessagePack.IMessagePackFormatter<global::EventSoundType>
+    public sealed class EventSoundTypeFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::EventSoundType>
     {
 
         public EventSoundTypeFormatter()
@@ -436,7 +457,7 @@ namespace MessagePack.Formatters
     /// <summary>
     /// Lookup index 17. It handles the MenuState nested in StartBonusController.
     /// </summary>
-    public sealed class MenuStateFormatter : global::MessagePack.IMessagePackFormatter<global::StartBonusController.MenuState>
+    public sealed class MenuStateFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::StartBonusController.MenuState>
     {
 
         public MenuStateFormatter()
@@ -458,7 +479,7 @@ namespace MessagePack.Formatters
     /// <summary>
     /// Lookup index 18.
     /// </summary>
-    public sealed class WonderParamGroupFormatter : global::MessagePack.IMessagePackFormatter<global::WonderParamGroup>
+    public sealed class WonderParamGroupFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::WonderParamGroup>
     {
 
         public WonderParamGroupFormatter()
@@ -480,7 +501,7 @@ namespace MessagePack.Formatters
     /// <summary>
     /// Lookup index 19.
     /// </summary>
-    public sealed class CultNameContextFormatter : global::MessagePack.IMessagePackFormatter<global::CultNameContext>
+    public sealed class CultNameContextFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::CultNameContext>
     {
 
         public CultNameContextFormatter()
@@ -502,7 +523,7 @@ namespace MessagePack.Formatters
     /// <summary>
     /// Lookup index 20.
     /// </summary>
-    public sealed class EventStateFormatter : global::MessagePack.IMessagePackFormatter<global::EventState>
+    public sealed class EventStateFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::EventState>
     {
 
         public EventStateFormatter()
@@ -524,7 +545,7 @@ namespace MessagePack.Formatters
     /// <summary>
     /// Lookup index 21.
     /// </summary>
-    public sealed class ImprovementModifiersTypeFormatter : global::MessagePack.IMessagePackFormatter<global::ImprovementModifiersType>
+    public sealed class ImprovementModifiersTypeFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::ImprovementModifiersType>
     {
 
         public ImprovementModifiersTypeFormatter()
@@ -546,7 +567,7 @@ namespace MessagePack.Formatters
     /// <summary>
     /// Lookup index 22.
     /// </summary>
-    public sealed class RaidFrequencyTypeFormatter : global::MessagePack.IMessagePackFormatter<global::RaidFrequencyType>
+    public sealed class RaidFrequencyTypeFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::RaidFrequencyType>
     {
 
         public RaidFrequencyTypeFormatter()
@@ -568,7 +589,7 @@ namespace MessagePack.Formatters
     /// <summary>
     /// Lookup index 23.
     /// </summary>
-    public sealed class GameScaleFormatter : global::MessagePack.IMessagePackFormatter<global::GameScale>
+    public sealed class GameScaleFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::GameScale>
     {
 
         public GameScaleFormatter()
@@ -591,7 +612,7 @@ namespace MessagePack.Formatters
     /// Lookup index 24. The name matches the Spine.BlendModeFormatter of case 58, but this class
     /// handles MapObjectView.BlendMode.
     /// </summary>
-    public sealed class BlendModeFormatter : global::MessagePack.IMessagePackFormatter<global::MapObjectView.BlendMode>
+    public sealed class BlendModeFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::MapObjectView.BlendMode>
     {
 
         public BlendModeFormatter()
@@ -613,7 +634,7 @@ namespace MessagePack.Formatters
     /// <summary>
     /// Lookup index 36.
     /// </summary>
-    public sealed class QuestionDifficultyFormatter : global::MessagePack.IMessagePackFormatter<global::QuestionDifficulty>
+    public sealed class QuestionDifficultyFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::QuestionDifficulty>
     {
 
         public QuestionDifficultyFormatter()
@@ -635,7 +656,7 @@ namespace MessagePack.Formatters
     /// <summary>
     /// Lookup index 65.
     /// </summary>
-    public sealed class CharacteristicTypeFormatter : global::MessagePack.IMessagePackFormatter<global::CharacteristicType>
+    public sealed class CharacteristicTypeFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::CharacteristicType>
     {
 
         public CharacteristicTypeFormatter()
@@ -657,7 +678,7 @@ namespace MessagePack.Formatters
     /// <summary>
     /// Lookup index 66.
     /// </summary>
-    public sealed class TaskTimingPhaseFormatter : global::MessagePack.IMessagePackFormatter<global::TaskTimingPhase>
+    public sealed class TaskTimingPhaseFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::TaskTimingPhase>
     {
 
         public TaskTimingPhaseFormatter()
@@ -679,7 +700,7 @@ namespace MessagePack.Formatters
     /// <summary>
     /// Lookup index 67. It handles the KeyEvent nested in BindKey.
     /// </summary>
-    public sealed class KeyEventFormatter : global::MessagePack.IMessagePackFormatter<global::BindKey.KeyEvent>
+    public sealed class KeyEventFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::BindKey.KeyEvent>
     {
 
         public KeyEventFormatter()
@@ -701,7 +722,7 @@ namespace MessagePack.Formatters
     /// <summary>
     /// Lookup index 77. It handles the Socials nested in ScreenshotTaker.
     /// </summary>
-    public sealed class SocialsFormatter : global::MessagePack.IMessagePackFormatter<global::ScreenshotTaker.Socials>
+    public sealed class SocialsFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::ScreenshotTaker.Socials>
     {
 
         public SocialsFormatter()
@@ -724,7 +745,7 @@ namespace MessagePack.Formatters
     /// Lookup index 78. This class is for ScreenshotTaker.ShareType. The Analytics ShareType in
     /// case 43 uses a separate class in the Analytics namespace.
     /// </summary>
-    public sealed class ShareTypeFormatter : global::MessagePack.IMessagePackFormatter<global::ScreenshotTaker.ShareType>
+    public sealed class ShareTypeFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::ScreenshotTaker.ShareType>
     {
 
         public ShareTypeFormatter()

@@ -1,6 +1,4 @@
 using System;
-using Assets.Game.Cells;
-using Core.Localization;
 
 namespace Assets.Game.Combat
 {

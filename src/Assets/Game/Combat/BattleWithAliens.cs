@@ -1,4 +1,3 @@
-using Core.Localization;
 
 namespace Assets.Game.Combat {
     /// <summary>

@@ -1,5 +1,3 @@
-using Assets.Game.Cells;
-using Core.Localization;
 
 namespace Assets.Game.Combat
 {

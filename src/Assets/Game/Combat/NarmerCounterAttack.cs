@@ -1,6 +1,3 @@
-using Assets.Game.Cells;
-using Assets.Game.Events;
-using Core.Localization;
 
 namespace Assets.Game.Combat
 {

@@ -1,7 +1,4 @@
 using System;
-using Assets.Game.Cells;
-using Assets.Game.Events;
-using Core.Localization;
 
 namespace Assets.Game.Combat
 {

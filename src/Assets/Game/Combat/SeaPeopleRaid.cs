@@ -1,6 +1,3 @@
-using Assets.Game.Cells;
-using Assets.Game.Events;
-using Core.Localization;
 
 namespace Assets.Game.Combat
 {
@@ -23,7 +20,7 @@ namespace Assets.Game.Combat
 
         public override string GetCombatStartDescription()
         {
-			return LocalizationManager.Get ("combat_seapeople_raid_description", GameContext.Current.GetEvent<SeaRaiders>().GetDebuffText());
+			return LocalizationManager.Get ("combat_seapeople_raid_description", GameContext.Current.GetEvent<Events.SeaRaiders>().GetDebuffText());
         }
 
 		/// <summary>
@@ -44,7 +41,7 @@ namespace Assets.Game.Combat
 			{
 				// The loss text repeats the event's debuff so the player sees what the defeat
 				// costs.
-				description = LocalizationManager.Get("combat_seapeople_raid_enemy_win", GameContext.Current.GetEvent<SeaRaiders>().GetDebuffText());
+				description = LocalizationManager.Get("combat_seapeople_raid_enemy_win", GameContext.Current.GetEvent<Events.SeaRaiders>().GetDebuffText());
 				return GetActionsOnDefeat (playerArmyCaptured);
 			}
         }

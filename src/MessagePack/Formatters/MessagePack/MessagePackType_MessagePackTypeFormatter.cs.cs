@@ -1,4 +1,4 @@
-namespace MessagePack.Formatters.MessagePack
+namespace MessagePack.Formatters
 {
     /// <summary>
     /// Uses one byte instead of an int, so the enum's values must fit in 0 to 255 to survive the

@@ -1,7 +1,6 @@
 namespace Com.Google.Android.Gms.Games.Stats
 {
     using Com.Google.Android.Gms.Common.Api;
-    using GooglePlayGames.OurUtils;
 
     public interface Stats
     {

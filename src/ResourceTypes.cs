@@ -1,0 +1,4 @@
+public static class ResourceTypes
+{
+	public const string Army = Consts.Resource.Army;
+}
