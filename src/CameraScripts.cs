@@ -14,7 +14,7 @@ public class CameraScripts : MonoBehaviour
     /// </summary>
     public static bool CameraMoveLocked;
 
-    public float ZoomedScale = 2f;
+    private const float ZoomedScale = 2f;
 
     private void Awake()
     {

@@ -26,10 +26,9 @@ public class MapDragController : MonoBehaviour
     /// </summary>
     public static bool DragWithJoystick;
 
-    public const float DefaultFieldOfView = 30f;
-
-    public float MoveTime = 1f;
-    public float JoystickSpeed = 1f;
+    private const float DefaultFieldOfView = 30f;
+    private const float MoveTime = 1f;
+    private const float JoystickSpeed = 1f;
 
     public bool disableDrag;
     public bool IsMapLoadedDirty;

@@ -9,8 +9,8 @@ public class MusicController : MonoBehaviour
 {
     public static MusicController instance;
 
-    public float DecreasedVolume = 0.3f;
-    public float DecreasedTime = 5f;
+    private const float DecreasedVolume = 0.3f;
+    private const float DecreasedTime = 5f;
 
     private AudioSource _source;
     private string _current = string.Empty;

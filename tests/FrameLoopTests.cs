@@ -1,42 +1,36 @@
 using UnityEngine;
+using UnityEngine.PostProcessing;
 using UnityEngine.SceneManagement;
 using Xunit;
 
 public class FrameLoopTests
 {
-    // A fade runs frame by frame on the CoroutineHelper, which outlives a scene change; the faded
-    // object goes with its scene, and so does its fade.
+    // A scene switch goes through the Loading Scene; the target stays held at 0.9 until activation
+    // is allowed, and the persistent controller outlives both loads.
     [Fact]
-    public void FadeAdvancesEachFrameAndStopsWhenItsSceneIsReplaced()
+    public void MainControllerSwitchesSceneOnceActivationIsAllowed()
     {
-        Application.targetFrameRate = 30;
-        EngineLoop.RegisterScene("FadeMenu", () =>
-        {
-            var panel = new GameObject("Panel");
-            panel.AddComponent<FadeController>();
-            panel.SetActive(false);
-        });
-        EngineLoop.RegisterScene("FadeGame", () => new GameObject("Board"));
-        SceneManager.LoadScene("FadeMenu");
-        EngineLoop.RunFrame();
+        EngineLoop.RegisterScene("main", () =>
+            new GameObject("Main").AddComponent<MainController>().postProcessingProfile = new PostProcessingProfile());
+        EngineLoop.RegisterScene("Loading Scene", () => new GameObject("Loader"));
+        EngineLoop.RegisterScene("Menu Scene", () => new GameObject("Menu"));
+        SceneManager.LoadScene("main");
+        for (int i = 0; i < 3; i++) EngineLoop.RunFrame();
+        float progress = 0;
+        MainController.AddLoadingListener(p => progress = p);
 
-        var fader = Resources.FindObjectsOfTypeAll<FadeController>()[0];
-        var panel = fader.gameObject;
-        bool done = false;
-        fader.FadeIn(1f, () => done = true);
-        var helper = CoroutineHelper.Instance;
-        var group = panel.GetComponent<CanvasGroup>();
-        for (int i = 0; i < 14; i++) EngineLoop.RunFrame();
+        MainController.SwitchScene("Menu Scene");
+        for (int i = 0; i < 10; i++) EngineLoop.RunFrame();
+        Assert.Equal("Loading Scene", SceneManager.GetActiveScene().name);
+        Assert.Equal(0.9f, progress);
+        Assert.False(MainController.HideLoader());
 
-        Assert.True(panel.activeSelf);
-        Assert.InRange(group.alpha, 0.45f, 0.55f);
-
-        SceneManager.LoadScene("FadeGame");
-        for (int i = 0; i < 30; i++) EngineLoop.RunFrame();
-
-        Assert.True(panel == null);
-        Assert.False(done);
-        Assert.Same(helper, CoroutineHelper.Instance);
-        Assert.Equal("FadeGame", SceneManager.GetActiveScene().name);
+        MainController.CanActivate();
+        for (int i = 0; i < 10; i++) EngineLoop.RunFrame();
+        Assert.Equal("Menu Scene", SceneManager.GetActiveScene().name);
+        Assert.Equal("Menu Scene", MainController.CurrentScene);
+        Assert.True(MainController.HideLoader());
+        Assert.NotNull(GameObject.Find("Main"));
+        Assert.Null(GameObject.Find("Loader"));
     }
 }

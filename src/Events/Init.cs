@@ -31,10 +31,10 @@ namespace Events
 			
 			GC.RunEvent("TechesInit");
 			GC.RunEvent("InitCultActions");
-			GC.RunEvent("general_gameover_alldead");
+			GC.RunEvent("GeneralGameoverAllDead");
 			GC.RunEvent("consumption");
 			GC.RunEvent("Rot");
-			GC.RunEvent ("pop_culture");
+			GC.RunEvent ("PopCulture");
 			GC.RunEvent ("PrologConsumption");
 			if (!sandboxMode)
 			GC.RunEvent ("Inefficiency");

@@ -5,7 +5,7 @@ namespace UnityEngine
 {
     public partial class Behaviour : Component
     {
-        [NonSerialized] private bool _enabled = true;
+        private bool _enabled = true;
 
         public bool enabled
         {

@@ -13,15 +13,11 @@ namespace UnityEngine
 
         public Transform transform => go.transform;
 
-        public string tag { get => go.tag; set => go.tag = value; }
-
         public bool CompareTag(string tag) => go.tag == tag;
 
         public T GetComponent<T>() => go.GetComponent<T>();
 
         public Component GetComponent(Type type) => go.GetComponent(type);
-
-        public T[] GetComponents<T>() => go.GetComponents<T>();
 
         public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
 

@@ -35,8 +35,6 @@ namespace UnityEngine
 
         public Transform transform => (Transform)components[0];
 
-        public GameObject gameObject => this;
-
         public bool activeSelf => active;
 
         public bool activeInHierarchy => active && !dying && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
@@ -55,11 +53,9 @@ namespace UnityEngine
             return c;
         }
 
-        public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
-
-        public Component AddComponent(Type type)
+        public T AddComponent<T>() where T : Component
         {
-            var c = Attach((Component)Activator.CreateInstance(type, true));
+            var c = (T)Attach(Activator.CreateInstance<T>());
             EngineLoop.Refresh(this);
             return c;
         }
@@ -72,8 +68,11 @@ namespace UnityEngine
 
         public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
 
+        // As in Unity, an object counts as active here when it and its parents up to this one are active.
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => Descendants(this)
-            .Where(g => includeInactive || g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).ToArray();
+            .Where(g => includeInactive || ActiveUpTo(g, this)).SelectMany(g => g.components.OfType<T>()).ToArray();
+
+        private static bool ActiveUpTo(GameObject g, GameObject root) => g.active && !g.dying && (g == root || ActiveUpTo(g.transform.parent.gameObject, root));
 
         public T GetComponentInParent<T>()
         {

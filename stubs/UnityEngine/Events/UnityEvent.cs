@@ -1,7 +1,9 @@
 // Stand-in for UnityEngine.Events (Unity engine): UnityAction delegates and UnityEvent, a list of
-// listeners that Invoke calls in the order they were added.
+// listeners that Invoke calls in the order they were added, after the persistent ones set in the scene
+// (which RemoveAllListeners keeps).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine.Events
 {
@@ -11,11 +13,12 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         protected readonly List<Delegate> Listeners = new List<Delegate>();
+        internal readonly List<Delegate> PersistentCalls = new List<Delegate>();
 
         public void RemoveAllListeners() => Listeners.Clear();
 
         // A copy, so a listener may add or remove listeners while the event runs.
-        protected Delegate[] Calls => Listeners.ToArray();
+        protected Delegate[] Calls => PersistentCalls.Concat(Listeners).ToArray();
     }
 
     public class UnityEvent : UnityEventBase

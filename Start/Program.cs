@@ -1,0 +1,134 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Object = UnityEngine.Object;
+
+/// <summary>
+/// Plays Unity's part: loads the first scene, "main", and runs the frame loop until Application.Quit.
+/// A console device stands in for mouse and keyboard: one command per line from standard input.
+/// </summary>
+public static class Program
+{
+    const int FramesPerCommand = 5, FrameLimit = 10000;
+    const string Help = "commands: screen | click PATH | key NAME | set PATH VALUE | wait N | quit";
+
+    public static void Main()
+    {
+        Scenes.Register();
+        SceneManager.LoadScene("main");
+        Frames(FramesPerCommand);
+        Console.WriteLine(Help);
+        string line;
+        while (!EngineLoop.HasQuit && (line = Console.ReadLine()) != null)
+        {
+            if (Console.IsInputRedirected) Console.WriteLine("> " + line);
+            try { Console.Write(Command(line.Trim())); }
+            catch (Exception e) { Console.WriteLine(e.Message); }
+            Frames(FramesPerCommand);
+        }
+        Frames(FrameLimit);
+    }
+
+    static void Frames(int n)
+    {
+        for (int i = 0; i < n && !EngineLoop.HasQuit; i++) EngineLoop.RunFrame();
+    }
+
+    /// <summary>Carries out one command; returns what it prints.</summary>
+    public static string Command(string line)
+    {
+        var words = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+        string Arg(int i) => words.Length > i ? words[i] : throw new ArgumentException(Help);
+        switch (words.FirstOrDefault())
+        {
+            case null: return "";
+            case "screen": return Screen();
+            case "click": return Click(Find(Arg(1)));
+            case "key":
+                var key = Enum.Parse<KeyCode>(Arg(1), true);
+                Input.SetKey(key, true);
+                EngineLoop.RunFrame();
+                Input.SetKey(key, false);
+                return "";
+            case "wait": Frames(int.Parse(Arg(1))); return "";
+            case "set": return Set(Find(Arg(1)), Arg(2));
+            case "quit": Application.Quit(); return "";
+            default: return Help + "\n";
+        }
+    }
+
+    // A click goes, as in Unity, to the nearest object up from the one pointed at that handles it; an
+    // exception of a handler is logged.
+    static string Click(GameObject go)
+    {
+        var click = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left };
+        try
+        {
+            for (var t = go.transform; t != null; t = t.parent)
+                if (ExecuteEvents.Execute(t.gameObject, click, ExecuteEvents.pointerClickHandler)) return "";
+        }
+        catch (Exception e) { Debug.LogError(e); return ""; }
+        return "nothing to click there\n";
+    }
+
+    static string Set(GameObject go, string value)
+    {
+        if (go.GetComponent<InputField>() is InputField f) f.text = value;
+        else if (go.GetComponent<Slider>() is Slider s) s.value = float.Parse(value, CultureInfo.InvariantCulture);
+        else if (go.GetComponent<Dropdown>() is Dropdown d) d.value = int.Parse(value);
+        else if (go.GetComponent<Toggle>() is Toggle t) t.isOn = bool.Parse(value);
+        else return "no input field, slider, dropdown or toggle there\n";
+        return "";
+    }
+
+    // An object's name, with its index among active siblings of the same name when there are several.
+    static string Name(Transform t)
+    {
+        if (t.parent == null) return t.name;
+        var same = t.parent.Cast<Transform>().Where(s => s.gameObject.activeSelf && s.name == t.name).ToList();
+        return same.Count > 1 ? t.name + "[" + same.IndexOf(t) + "]" : t.name;
+    }
+
+    static string Path(Transform t) => t.parent == null ? Name(t) : Path(t.parent) + "/" + Name(t);
+
+    static IEnumerable<Transform> Active() =>
+        Object.FindObjectsOfType<Transform>().Where(t => t.gameObject.activeInHierarchy);
+
+    // The active object whose path ends with the one given.
+    static GameObject Find(string path) =>
+        Active().FirstOrDefault(t => ("/" + Path(t)).EndsWith("/" + path.TrimStart('/')))?.gameObject
+        ?? throw new ArgumentException("no active object " + path);
+
+    /// <summary>The screen in words: the active controls and texts under the canvases, one per line.</summary>
+    public static string Screen()
+    {
+        var lines = new List<string>();
+        void Walk(Transform t)
+        {
+            var go = t.gameObject;
+            if (!go.activeInHierarchy || go.GetComponent<Canvas>() is Canvas cv && !cv.enabled || go.GetComponent<CanvasGroup>() is CanvasGroup cg && cg.alpha == 0) return;
+            string kind = go.GetComponent<Button>() is Button b ? (b.interactable ? "[button]" : "[button, locked]")
+                : go.GetComponent<Toggle>() is Toggle tg ? "[toggle " + (tg.isOn ? "on]" : "off]")
+                : go.GetComponent<Slider>() is Slider s ? "[slider " + s.value.ToString("0.##", CultureInfo.InvariantCulture) + "]"
+                : go.GetComponent<InputField>() is InputField f ? "[input \"" + f.text + "\"]"
+                : go.GetComponent<Dropdown>() is Dropdown d ? "[dropdown " + d.value + "]"
+                : go.GetComponent<IPointerClickHandler>() != null ? "[clickable]" : null;
+            var texts = (kind == null ? go.GetComponents<Text>() : go.GetComponentsInChildren<Text>())
+                .Select(x => x.text.Replace("\n", " / ").Trim()).Where(x => x != "").ToList();
+            if (kind != null || texts.Count > 0)
+            {
+                var text = string.Join(" | ", texts);
+                lines.Add(Path(t) + (kind == null ? "" : " " + kind) + (text == "" ? "" : " \"" + (text.Length > 120 ? text[..117] + "..." : text) + "\""));
+            }
+            if (kind == null) foreach (Transform c in t) Walk(c);
+        }
+        foreach (var canvas in Object.FindObjectsOfType<Canvas>().Where(c => c.transform.parent?.GetComponentInParent<Canvas>() == null))
+            Walk(canvas.transform);
+        return string.Join("\n", lines) + "\n";
+    }
+}

@@ -1,0 +1,33 @@
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class GameDataTests
+{
+    // A new game made from the shipped data starts, through the init event, on one of the code's
+    // start cells with explore tasks on its neighbours, with the default start bonus paid, the three
+    // Libyan tribes on the city map and Upper Egypt on the Egypt map.
+    [Fact]
+    public void NewGameStartsOnAStartCellWithItsBonusAndSocieties()
+    {
+        // The first game of a session takes its bonuses from the data, a later one from the game before.
+        typeof(GameModelProvider).GetField("gameModel", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        Scenes.Register();
+        GameModelProvider.InstantiateNewGame();
+        SceneManager.LoadScene("Game Scene");
+        for (int i = 0; i < 10; i++) EngineLoop.RunFrame();
+
+        var game = GameContext.Current;
+        Assert.Contains(Global.StartCell, new[] { "MH02", "MH04", "MH12", "MH14", "MH16" });
+        Assert.True(game.City.Cells[Global.StartCell].IsExplored);
+        Assert.All(game.CellConnections[Global.StartCell].ConnectedCellIds,
+            id => Assert.True(game.City.Cells[id].HasTask(ExploreTaskTemplate.TaskName)));
+        Assert.True(game.Bonuses["start_resettlement_organized"].Selected);
+        Assert.Equal(GlobalConfig.Instance.Population + 1, game.Population);
+        Assert.Equal(10 + 15, game.ResourcesContext["food"].Count);
+        Assert.Equal(3, game.Societies.Values.Count(s => s.IsOnCityMap && !s.PlayerSociety));
+        Assert.Contains(game.Societies.Values, s => s.CultId == "upper_egypt");
+    }
+}
