@@ -12,10 +12,10 @@ using Object = UnityEngine.Object;
 /// Plays Unity's part: loads the first scene, "main", and runs the frame loop until Application.Quit.
 /// A console device stands in for mouse and keyboard: one command per line from standard input.
 /// </summary>
-public static class Program
+static class Program
 {
     const int FramesPerCommand = 5, FrameLimit = 10000;
-    const string Help = "commands: screen | click PATH | key NAME | set PATH VALUE | wait N | quit";
+    const string Help = "commands: screen | click PATH | point PATH | key NAME | set PATH VALUE | wait N | quit";
 
     public static void Main()
     {
@@ -28,7 +28,7 @@ public static class Program
         {
             if (Console.IsInputRedirected) Console.WriteLine("> " + line);
             try { Console.Write(Command(line.Trim())); }
-            catch (Exception e) { Console.WriteLine(e.Message); }
+            catch (Exception e) { if (e is ArgumentException || e is FormatException) Console.WriteLine(e.Message); else Debug.LogError(e); }
             Frames(FramesPerCommand);
         }
         Frames(FrameLimit);
@@ -39,8 +39,8 @@ public static class Program
         for (int i = 0; i < n && !EngineLoop.HasQuit; i++) EngineLoop.RunFrame();
     }
 
-    /// <summary>Carries out one command; returns what it prints.</summary>
-    public static string Command(string line)
+    // Carries out one command; returns what it prints.
+    static string Command(string line)
     {
         var words = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
         string Arg(int i) => words.Length > i ? words[i] : throw new ArgumentException(Help);
@@ -49,6 +49,7 @@ public static class Program
             case null: return "";
             case "screen": return Screen();
             case "click": return Click(Find(Arg(1)));
+            case "point": ExecuteEvents.Execute(Find(Arg(1)), new PointerEventData(EventSystem.current), ExecuteEvents.pointerEnterHandler); return "";
             case "key":
                 var key = Enum.Parse<KeyCode>(Arg(1), true);
                 Input.SetKey(key, true);
@@ -56,7 +57,7 @@ public static class Program
                 Input.SetKey(key, false);
                 return "";
             case "wait": Frames(int.Parse(Arg(1))); return "";
-            case "set": return Set(Find(Arg(1)), Arg(2));
+            case "set": return Set(Find(Arg(1)), words.Length > 2 ? words[2] : "");
             case "quit": Application.Quit(); return "";
             default: return Help + "\n";
         }
@@ -99,13 +100,13 @@ public static class Program
     static IEnumerable<Transform> Active() =>
         Object.FindObjectsOfType<Transform>().Where(t => t.gameObject.activeInHierarchy);
 
-    // The active object whose path ends with the one given.
-    static GameObject Find(string path) =>
-        Active().FirstOrDefault(t => ("/" + Path(t)).EndsWith("/" + path.TrimStart('/')))?.gameObject
+    // The active object whose path ends with the one given, a control if there is one.
+    static GameObject Find(string path) => Active().Where(t => ("/" + Path(t)).EndsWith("/" + path.TrimStart('/')))
+        .OrderBy(t => t.GetComponent<IPointerClickHandler>() == null && t.GetComponent<Selectable>() == null).FirstOrDefault()?.gameObject
         ?? throw new ArgumentException("no active object " + path);
 
-    /// <summary>The screen in words: the active controls and texts under the canvases, one per line.</summary>
-    public static string Screen()
+    // The screen in words: the active controls and texts under the canvases, one per line.
+    static string Screen()
     {
         var lines = new List<string>();
         void Walk(Transform t)

@@ -31,14 +31,20 @@ public static class SceneFiller
 
     // Components that sit beside a component of this type, or on the object of this field, for the code gets them there.
     static readonly Dictionary<string, Type[]> Beside = new Dictionary<string, Type[]> {
-        ["TooltipView"] = new[] { typeof(Canvas), typeof(VerticalLayoutGroup), typeof(FadeController) }, ["ButtonWithTooltip"] = new[] { typeof(Button) },
-        ["IconsRichText"] = new[] { typeof(Text) }, ["ClickSound"] = new[] { typeof(Button) }, ["LocalizeText"] = new[] { typeof(Text) }, ["EventsScrollView"] = new[] { typeof(ScrollRect) },
-        ["EventDialogController"] = new[] { typeof(GraphicRaycaster) }, ["Terrain"] = new[] { typeof(TerrainCollider) },
-        ["AuthorsController.Empty"] = new[] { typeof(LayoutElement) }, ["PopulationViewController.FixedWorkerCards"] = new[] { typeof(FadeController) },
-        ["CultController.honorButton"] = new[] { typeof(ButtonWithTooltip) }, ["MapViewController.CloudRemover"] = new[] { typeof(MeshFilter), typeof(MeshRenderer), typeof(CloudFader) },
-        ["EventDialogController.ButtonPrefab"] = new[] { typeof(ButtonWithTooltip), typeof(LocalizeText) }, ["DialogDecorator.TopDecor"] = new[] { typeof(Image) },
-        ["EventDialogController.CloseButton"] = new[] { typeof(ClickSound) }, ["MapViewController.CellPrefab"] = new[] { typeof(CellView), typeof(PolygonCollider2D) },
-        ["EffectTooltipView"] = new[] { typeof(Canvas), typeof(FadeController) }, ["CellView.MapIconPrefab"] = new[] { typeof(MapIcon2DView) } };
+        ["TooltipView"] = new[] { typeof(Canvas), typeof(VerticalLayoutGroup), typeof(FadeController) },
+        ["EffectTooltipView"] = new[] { typeof(Canvas), typeof(FadeController) }, ["ButtonWithTooltip"] = new[] { typeof(Button) },
+        ["ClickSound"] = new[] { typeof(Button) }, ["IconsRichText"] = new[] { typeof(Text) }, ["LocalizeText"] = new[] { typeof(Text) },
+        ["EventsScrollView"] = new[] { typeof(ScrollRect) }, ["EventDialogController"] = new[] { typeof(GraphicRaycaster) },
+        ["Terrain"] = new[] { typeof(TerrainCollider) }, ["AuthorsController.Empty"] = new[] { typeof(LayoutElement) },
+        ["PopulationViewController.FixedWorkerCards"] = new[] { typeof(FadeController) }, ["CultController.honorButton"] = new[] { typeof(ButtonWithTooltip) },
+        ["GameMenuController.SaveButton"] = new[] { typeof(ButtonWithTooltip) },
+        ["MapViewController.CellPrefab"] = new[] { typeof(CellView), typeof(PolygonCollider2D) }, ["CellView.MapIconPrefab"] = new[] { typeof(MapIcon2DView) },
+        ["MapViewController.CloudRemover"] = new[] { typeof(MeshFilter), typeof(MeshRenderer), typeof(CloudFader) },
+        ["EventDialogController.ButtonPrefab"] = new[] { typeof(ButtonWithTooltip), typeof(LocalizeText) },
+        ["EventDialogController.CloseButton"] = new[] { typeof(ClickSound) }, ["DialogDecorator.TopDecor"] = new[] { typeof(Image) } };
+
+    // Fields the code sets at run time (the current selection), which the scene leaves empty.
+    static readonly HashSet<string> RunTime = new HashSet<string> { "TechController.SelectedTechView", "CultController.SelectedCultView" };
 
     // Arrays the code indexes up to a fixed length.
     static readonly Dictionary<string, int> Lengths = new Dictionary<string, int> { ["StartBonusController.ColumnHeaders"] = 4 };
@@ -62,11 +68,11 @@ public static class SceneFiller
         return c;
     }
 
-    /// <summary>A button with its label, calling the action when clicked (a call set in the scene).</summary>
-    public static Button Button(string name, GameObject parent, Action onClick = null, string label = null)
+    /// <summary>A button labelled with its name, calling the action when clicked (a call set in the scene).</summary>
+    public static Button Button(string name, GameObject parent, Action onClick = null)
     {
         var b = Obj(name, parent).Add<Button>(false);
-        b.GetComponentInChildren<Text>(true).text = label ?? name;
+        b.GetComponentInChildren<Text>(true).text = name;
         if (onClick != null) UnityEventTools.AddPersistentListener(b.onClick, () => onClick());
         return b;
     }
@@ -79,8 +85,8 @@ public static class SceneFiller
         ToFill.Clear();
     }
 
-    /// <summary>A prefab asset (not in any scene) with the component of this type, its fields filled.</summary>
-    public static Object Prefab(Type type, string key, Action<GameObject> more = null, int depth = 0)
+    // A prefab asset (in no scene) with the component of this type, its fields filled.
+    static Object Prefab(Type type, string key, int depth)
     {
         var name = key.Split('.').Last();
         var path = "~prefabs/" + key.Replace('.', '/');
@@ -91,7 +97,6 @@ public static class SceneFiller
             var go = Obj(name);
             foreach (var t in Beside.GetValueOrDefault(key, Type.EmptyTypes)) Make(go, t, depth);
             if (type != typeof(GameObject)) Make(go, type, depth);
-            more?.Invoke(go);
             _inPrefab = outer;
             return go;
         });
@@ -115,13 +120,22 @@ public static class SceneFiller
         return c;
     }
 
+    // A canvas field (fooCanvas) that the scene leaves to the filler is the component's dialog, which the code
+    // shows and hides: it is filled first and holds the objects of the other fields.
+    static bool IsDialog(FieldInfo f) => f.FieldType == typeof(Canvas) && f.Name.Length > 6 && f.Name.EndsWith("Canvas");
+
     static void Fill(object obj, GameObject owner, int depth)
     {
+        var fields = new List<FieldInfo>();
         for (var t = obj.GetType(); t != null && t.Assembly == Game; t = t.BaseType)
-            foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                if (!f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField))) && f.GetValue(obj) == null
-                    && Value(f.FieldType, t.Name + "." + f.Name, f.Name, owner, depth) is object v)
-                    f.SetValue(obj, v);
+            fields.AddRange(t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                .Where(f => !f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField)))));
+        foreach (var f in fields.OrderBy(f => !IsDialog(f)))
+            if (f.GetValue(obj) == null && Value(f.FieldType, f.DeclaringType.Name + "." + f.Name, f.Name, owner, depth) is object v)
+            {
+                f.SetValue(obj, v);
+                if (IsDialog(f) && obj is Component) owner = ((Canvas)v).gameObject;
+            }
     }
 
     static object Value(Type type, string key, string name, GameObject owner, int depth)
@@ -136,12 +150,12 @@ public static class SceneFiller
         if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
         if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
         {
+            if (RunTime.Contains(key)) return null;
             if (type != typeof(GameObject) && !typeof(Transform).IsAssignableFrom(type) && owner.GetComponent(type) is Component beside) return beside;
             var placed = Placed.FirstOrDefault(c => c && type.IsInstanceOfType(c) && c.GetType().Assembly == Game);
             if (placed != null) return _inPrefab ? null : placed;
             if (depth >= MaxDepth || type.IsAbstract) return null;
-            if (key.EndsWith("Prefab", StringComparison.OrdinalIgnoreCase) || Prefabs.Contains(key)) return Prefab(type, key, null, depth + 1);
-            // A canvas of its own is a dialog, shown by the code.
+            if (key.EndsWith("Prefab", StringComparison.OrdinalIgnoreCase) || Prefabs.Contains(key)) return Prefab(type, key, depth + 1);
             var child = Obj(name, owner, !(type == typeof(Canvas) && name.Length > 6 && name.EndsWith("Canvas")));
             foreach (var t in Beside.GetValueOrDefault(key, Type.EmptyTypes)) Make(child, t, depth + 1);
             return type == typeof(GameObject) ? child : Make(child, type, depth + 1);

@@ -10,8 +10,8 @@ public static class Scenes
 {
     public static void Register()
     {
-        EngineLoop.RegisterScene("main", Menu);
-        EngineLoop.RegisterScene("Menu Scene", Menu);
+        EngineLoop.RegisterScene("main", () => Menu(true));
+        EngineLoop.RegisterScene("Menu Scene", () => Menu(false));
         EngineLoop.RegisterScene("Loading Scene", Loading);
         EngineLoop.RegisterScene("Game Scene", Game);
         EngineLoop.RegisterScene("EgyptMap", () => { Terrain("egypt", null); FillPlaced(); });
@@ -42,23 +42,31 @@ public static class Scenes
         Obj("GameState").Add<GameStateController>();
     }
 
-    // "main" on first launch, and "Menu Scene" on the way back from a game: the main menu.
-    static void Menu()
+    // The main menu: "main" on first launch, with the objects that then live on across scenes, and
+    // "Menu Scene" on the way back from a game.
+    static void Menu(bool first)
     {
-        var main = Obj("Main").Add<MainController>();
-        main.Config = Resources.Load<TextAsset>("config/global");
+        if (first)
+        {
+            Obj("Main").Add<MainController>().Config = Resources.Load<TextAsset>("config/global");
+            Obj("Music").Add<MusicController>();
+            Obj("Purchaser").Add<Purchaser>();
+        }
         Common();
-        Obj("Music").Add<MusicController>();
-        Obj("Purchaser").Add<Purchaser>();
 
         var tutorial = Canvas("TutorialMode", false).Add<TutorialModeController>();
         var saveLoad = Canvas("SaveLoad", false).Add<SaveLoadController>();
         var settings = Canvas("Settings", false).Add<SettingsController>();
         var authors = Obj("Credits").Add<AuthorsController>();
-        Canvas("Gallery", false).Add<GalleryConceptController>();
-        Canvas("Achievements", false).Add<AchievementsView>();
-        Canvas("Social").Add<SocialController>();
-        Canvas("Dlc").Add<DlcController>();
+        var gallery = Canvas("Gallery", false).Add<GalleryConceptController>();
+        var achievements = Canvas("Achievements", false).Add<AchievementsView>();
+        var social = Canvas("Social").Add<SocialController>();
+        foreach (var (name, open) in new (string, System.Action)[] { ("FB", social.FB), ("VK", social.VK), ("Twitter", social.Twitter),
+            ("Website", social.Website), ("Weibo", social.Weibo), ("Troubleshooting", social.Troubleshooting) })
+            Button(name, social.gameObject, open);
+        var dlc = Canvas("Dlc").Add<DlcController>();
+        Button("Soundtrack", dlc.gameObject, dlc.OnOstClick);
+        Button("Artbook", dlc.gameObject, dlc.OnArtbookClick);
         Obj("Logo").Add<StartLogoAnimation>();
 
         var menu = Canvas("MainMenu").Add<MainMenuController>();
@@ -71,9 +79,17 @@ public static class Scenes
         menu.LoadButton = Button("Load", buttons, saveLoad.ShowLoad);
         Button("Settings", buttons, settings.Show);
         Button("Credits", buttons, authors.Show);
+        Button("Gallery", buttons, () => gallery.gameObject.SetActive(true));
+        Button("Achievements", buttons, () => achievements.gameObject.SetActive(true));
         menu.ExtraButtonText = Button("Extras", buttons, menu.ShowBuyFullVersionDialog).GetComponentInChildren<Text>();
         Button("Exit", buttons, menu.Exit);
         authors.MainMenuContent = buttons;
+        authors.CreditsCanvas = Canvas("CreditsCanvas", false).GetComponent<Canvas>();
+        authors.Container = Obj("Container", authors.CreditsCanvas.gameObject);
+        // The unlock window of the demo: buy from the store, or close.
+        menu.UnlockFullVersion = Canvas("UnlockFullVersion", false);
+        Button("Buy", menu.UnlockFullVersion, menu.OpenStore);
+        Button("Close", menu.UnlockFullVersion, () => menu.UnlockFullVersion.SetActive(false));
 
         menu.NotificationCanvas = Canvas("Notification", false).GetComponent<Canvas>();
         menu.NotificationLayout = menu.NotificationCanvas.gameObject.Add<InformationLayout>();
@@ -81,14 +97,39 @@ public static class Scenes
         for (int i = 0; i < 3; i++) Button("Button" + i, menu.NotificationLayout.ButtonsGroup);
 
         FillPlaced();
-        UnityEventTools.AddPersistentListener(bonus.BackButton.onClick, () => menu.NewGameContent.SetActive(false));
-        authors.Container.transform.SetParent(authors.CreditsCanvas.transform, false);
+        foreach (var (b, a) in new (ButtonWithTooltip, System.Action)[] { (gallery.OpenButton, gallery.ShowConcept),
+            (gallery.DetailsButton, gallery.ShowDetails), (gallery.CloseButton, () => gallery.gameObject.SetActive(false)) })
+            UnityEventTools.AddPersistentListener(b.GetComponent<Button>().onClick, () => a());
+        achievements.AddAchievements(); // the tiles the editor made
+        SaveLoad(saveLoad);
         Button("Change", tutorial.TutorialHardMode, menu.TutorialRestart);
         Button("Continue", tutorial.TutorialHardMode, tutorial.ShowConfrimDialog);
         Button("Yes", tutorial.TutorialConfirm, () => menu.TutorialAnswer(true));
         Button("No", tutorial.TutorialConfirm, () => menu.TutorialAnswer(false));
         bonus.PlayButton.gameObject.AddComponent<ClickSound>();
         bonus.BackButton.gameObject.AddComponent<ClickSound>();
+        Settings(settings);
+    }
+
+    // The settings sliders step through the autosave choices and the camera sensitivity indices; a login button.
+    static void Settings(SettingsController s)
+    {
+        s.AutosaveSlider.maxValue = (int)AutosaveFreq.Every20Turns;
+        s.CameraKeyboardSensitiveSlider.maxValue = s.CameraMouseSensitiveSlider.maxValue = 6;
+        Button("Login", s.gameObject, s.LoginToGPGs);
+    }
+
+    // The save panel: its delete button, and its two dialogs, which hold their message and button and open only when
+    // the code opens them.
+    static void SaveLoad(SaveLoadController saveLoad)
+    {
+        UnityEventTools.AddPersistentListener(saveLoad.DeleteButton.onClick, saveLoad.DeleteButtonClicked);
+        foreach (var (dialog, parts) in new[] { (saveLoad.ConfirmationDialog, new Component[] { saveLoad.ConfirmationMessage, saveLoad.YesButton }),
+            (saveLoad.WrongVersionDialog, new Component[] { saveLoad.WrongVersionMessage, saveLoad.ConfirmWrongVersionButton }) })
+        {
+            dialog.SetActive(false);
+            foreach (var c in parts) c.transform.SetParent(dialog.transform, false);
+        }
     }
 
     static TerrainPrefab Terrain(string name, GameObject parent)
@@ -119,15 +160,20 @@ public static class Scenes
         Obj("FogRemovers").Add<FogRemoversLinker>();
         Obj("MapObjects").Add<MapObjectLinker>();
 
+        TechController techs = Obj("Techs").Add<TechController>();
+        CultController cults = Obj("Cults").Add<CultController>();
+        BuildController buildings = Obj("Buildings").Add<BuildController>();
+        var gameMenu = Canvas("GameMenu", false).Add<GameMenuController>();
+        gameMenu.MenuCanvas = gameMenu.GetComponent<Canvas>(); // the menu is its own canvas: saving hides it
         var buttons = Canvas("Buttons").Add<ButtonsController>();
         buttons.Turn = Button("Turn", buttons.gameObject, game.Turn);
         buttons.Turn.GetComponentInChildren<Text>().gameObject.AddComponent<LocalizeText>();
         buttons.Map = Button("Map", buttons.gameObject, game.SwitchMap);
         Obj("Image", buttons.Map.gameObject).Add<Image>(false);
-        buttons.Cults = Button("Cults", buttons.gameObject, () => new UIProxy(null).OpenCults());
-        buttons.Techs = Button("Techs", buttons.gameObject, () => new UIProxy(null).OpenTechs());
-        buttons.Buildings = Button("Buildings", buttons.gameObject, () => new UIProxy(null).OpenBuildings());
-        buttons.Menu = Button("Menu", buttons.gameObject, () => GameMenuController.Instance.ShowInQueue());
+        buttons.Cults = Button("Cults", buttons.gameObject, cults.ShowInQueue);
+        buttons.Techs = Button("Techs", buttons.gameObject, techs.ShowInQueue);
+        buttons.Buildings = Button("Buildings", buttons.gameObject, buildings.ShowInQueue);
+        buttons.Menu = Button("Menu", buttons.gameObject, gameMenu.ShowInQueue);
         foreach (var b in buttons.GetComponentsInChildren<Button>())
         {
             b.gameObject.Add<ButtonWithTooltip>(false);
@@ -136,17 +182,16 @@ public static class Scenes
 
         Canvas("EventDialog").Add<EventDialogController>();
         Canvas("Interface").Add<UserInterfaceProvider>();
-        var turn = Canvas("NextTurn").Add<NextTurnPanelView>();
+        Canvas("NextTurn").Add<NextTurnPanelView>();
         Canvas("Stats").Add<StatsViewController>();
-        Canvas("Population").Add<PopulationViewController>();
-        var loading = new MonoBehaviour[] { Obj("Techs").Add<TechController>(), Obj("Cults").Add<CultController>(), Obj("Buildings").Add<BuildController>() };
+        var population = Canvas("Population").Add<PopulationViewController>();
+        var loading = new MonoBehaviour[] { techs, cults, buildings };
         foreach (var c in loading) c.enabled = false;
         Obj("PostLoading").Add<PostLoading>().Controllers = loading;
         Obj("WonderBuilder").Add<WonderBuilderController>();
-        Obj("GameMenu").Add<GameMenuController>();
-        Canvas("SaveLoad", false).Add<SaveLoadController>();
-        Canvas("Settings", false).Add<SettingsController>();
-        Canvas("FullScreen", false).Add<FullScreenController>();
+        var saveLoad = Canvas("SaveLoad", false).Add<SaveLoadController>();
+        var settings = Canvas("Settings", false).Add<SettingsController>();
+        var fullScreen = Obj("FullScreen").Add<FullScreenController>();
         var effects = Obj("Effects").Add<EffectController>();
         Obj("Rain").Add<DigitalRuby.RainMaker.RainScript2D>();
         Canvas("AchievementNotification").Add<AchievementNotification>();
@@ -161,8 +206,17 @@ public static class Scenes
         Obj("SavesMonitor").Add<SavesMonitor>();
         Obj("Screenshots").Add<ScreeshotController>();
         Obj("Cursor").Add<CursorController>();
-        game.TurnView = turn;
         FillPlaced();
+        UnityEventTools.AddPersistentListener(gameMenu.SaveButton.onClick, saveLoad.ShowSave);
+        SaveLoad(saveLoad);
+        UnityEventTools.AddPersistentListener(gameMenu.LoadButton.onClick, saveLoad.ShowLoad);
+        Settings(settings);
+        UnityEventTools.AddPersistentListener(population.AddWorkerButton.GetComponent<Button>().onClick, population.CreateWorker);
+        UnityEventTools.AddPersistentListener(population.KillWorkerButton.GetComponent<Button>().onClick, population.KillWorker);
+        Button("AddWarriorButton", population.gameObject, population.CreateWarrior);
+        Button("KillWarriorButton", population.gameObject, population.KillWarrior);
+        Button("FullScreenClose", fullScreen.GetComponentInChildren<Canvas>(true).gameObject, fullScreen.Hide);
+        map.CellPrefab.GetComponent<CellView>().RootCanvas.gameObject.SetActive(true); // shown and hidden by enabled
         effects.earthquakeScript.enabled = false; // on only while an earthquake shakes the camera
         // The scene holds a cell view for every cell of both maps, made by the editor's PrepareCells.
         var model = GameModelProvider.GetGameModel();

@@ -38,7 +38,7 @@ public class WeakEventWrapper
 public class GameEvent : Model, IQueueLocker
 {
     [JsonIgnore] private static readonly BindingFlags bindingFlags =
-        BindingFlags.Instance | BindingFlags.Public | BindingFlags.InvokeMethod;
+        BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.InvokeMethod;
 
     public string ID;
     public EventState State;
@@ -196,7 +196,7 @@ public class GameEvent : Model, IQueueLocker
     public T SafeCall<T>(string methodName)
     {
         if (string.IsNullOrEmpty(methodName)) return default(T);
-        // Public instance methods only. A missing method gives default(T), and a wrong return type
+        // Instance methods, private ones too. A missing method gives default(T), and a wrong return type
         // throws on the cast.
         var methodInfo = GetType().GetMethod(methodName, bindingFlags);
         if (methodInfo != null)

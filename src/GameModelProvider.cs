@@ -286,7 +286,7 @@ public class GameModelProvider
     }
 
     /// <summary>
-    /// Allow-list: the game's own assembly, models, events, basic value types, generic collections
+    /// Allow-list: the game's own assembly, models, events, object, basic value types, generic collections
     /// and UnityEngine structs. Arrays and closed generics are checked element by element.
     /// </summary>
     private static bool IsSaveGameType(Type type)
@@ -299,7 +299,7 @@ public class GameModelProvider
             return IsSaveGameType(type.GetGenericTypeDefinition()) && type.GetGenericArguments().All(IsSaveGameType);
         if (type.Assembly == typeof(GameModel).Assembly || typeof(Model).IsAssignableFrom(type) || typeof(GameEvent).IsAssignableFrom(type))
             return true;
-        if (type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(Guid) || type == typeof(decimal)
+        if (type.IsPrimitive || type.IsEnum || type == typeof(object) || type == typeof(string) || type == typeof(Guid) || type == typeof(decimal)
             || type == typeof(DateTime) || type == typeof(TimeSpan) || type == typeof(Nullable<>))
             return true;
         if (type.Namespace == "System.Collections.Generic")

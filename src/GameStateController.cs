@@ -197,10 +197,8 @@ public class GameStateController : MonoBehaviour
             return;
         }
 
-        if (SaveLoadController.saveCollection == null)
-        {
-            SaveLoadController.saveCollection = GetSaveMap();
-        }
+        // Read afresh, so a quicksave made since the list was last read is found.
+        SaveLoadController.saveCollection = GetSaveMap();
 
         // A blank save from GetSaveMap has no filename, so only an actual quicksave record matches
         // here.

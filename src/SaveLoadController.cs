@@ -317,10 +317,8 @@ public class SaveLoadController: UnityEngine.MonoBehaviour
                 var saveMinorVersion = Int32.Parse(saveVersions[1]);
                 var configMinorVersion = Int32.Parse(configVersions[1]);
 
-                // Counts as rollback only when both the major and the minor part of the save are
-                // below the rollback version. Save 1.2 against rollback 2.3 is a rollback; 1.5
-                // against 2.3 is not.
-                Rollback = (saveMinorVersion < configMinorVersion && saveMajorVersion < configMajorVersion);
+                // A save older than the rollback version is a rollback: 1.5 and 2.2 against 2.3 are.
+                Rollback = saveMajorVersion < configMajorVersion || (saveMajorVersion == configMajorVersion && saveMinorVersion < configMinorVersion);
             }
             catch
             {

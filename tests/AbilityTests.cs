@@ -6,21 +6,14 @@ using Xunit;
 
 public class AbilityTests
 {
-    // Needs a started game (GameController.Awake builds GameContext.Current from the game data).
-    static CellContext StartedGameCell()
-    {
-        GameModelProvider.InstantiateNewGame();
-        new GameObject("GameController").AddComponent<GameController>();
-        return GameContext.Current.City.Cells.Values.First();
-    }
+    static CellContext StartedGameCell() => TestGame.Start().City.Cells[Global.StartCell];
 
     [Fact]
     public void FireFightingStartsAnExtinguishTaskAndIsRefusedWhileItRuns()
     {
         var cell = StartedGameCell();
-        var fire = new FireTaskTemplate().CreateTemplate().Create(null);
-        var fight = fire.ActivatedAbilities.Single(a => a.Name == "ability_fire_fight_name");
-        fight.Initialize(cell, fire);
+        TaskTemplate.CreateTaskFrom<FireTaskTemplate>(cell);
+        var fight = cell.FindTask(FireTaskTemplate.TaskName).ActivatedAbilities.Single(a => a.Name == "ability_fire_fight_name");
 
         Assert.True(fight.CanActivate());
         fight.Activate();

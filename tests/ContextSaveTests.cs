@@ -30,13 +30,10 @@ public class ContextSaveTests
         Assert.Equal("up", loaded.City.Cells[0].StrategicImprovementUpgrades.Single().Id);
     }
 
-    // Needs a started game (GameController.Awake builds GameContext.Current from the game data).
     [Fact]
     public void SilentCancelRunsNoCancelEvent()
     {
-        GameModelProvider.InstantiateNewGame();
-        new GameObject("GameController").AddComponent<GameController>();
-        var cell = GameContext.Current.City.Cells.Values.First();
+        var cell = TestGame.Start().City.Cells.Values.First();
         var cancelEvent = GameContext.Current.Events["RandomCorruptionResult"];
         CellTaskContext Task(string name)
         {

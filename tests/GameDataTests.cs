@@ -1,7 +1,4 @@
 using System.Linq;
-using System.Reflection;
-using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 public class GameDataTests
@@ -12,14 +9,7 @@ public class GameDataTests
     [Fact]
     public void NewGameStartsOnAStartCellWithItsBonusAndSocieties()
     {
-        // The first game of a session takes its bonuses from the data, a later one from the game before.
-        typeof(GameModelProvider).GetField("gameModel", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        Scenes.Register();
-        GameModelProvider.InstantiateNewGame();
-        SceneManager.LoadScene("Game Scene");
-        for (int i = 0; i < 10; i++) EngineLoop.RunFrame();
-
-        var game = GameContext.Current;
+        var game = TestGame.Start();
         Assert.Contains(Global.StartCell, new[] { "MH02", "MH04", "MH12", "MH14", "MH16" });
         Assert.True(game.City.Cells[Global.StartCell].IsExplored);
         Assert.All(game.CellConnections[Global.StartCell].ConnectedCellIds,

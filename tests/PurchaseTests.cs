@@ -8,7 +8,7 @@ public class PurchaseTests
     [Fact]
     public void FullVersionIsUnlockedOnlyOnceTheStoreSaysPaid()
     {
-        GlobalConfig.Instance = new GlobalConfig();
+        TestGame.Reset();
         var purchaser = new GameObject("Purchaser").AddComponent<Purchaser>();
         try
         {

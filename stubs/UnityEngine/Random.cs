@@ -49,9 +49,9 @@ namespace UnityEngine
         {
             get
             {
-                Vector3 v;
-                do v = new Vector3(value * 2f - 1f, value * 2f - 1f, value * 2f - 1f); while (v.sqrMagnitude > 1f);
-                return v;
+                // Direct sampling, no rejection loop: a generator state of all zeros must not hang.
+                float z = value * 2f - 1f, a = value * 2f * MathF.PI, r = MathF.Cbrt(value), s = MathF.Sqrt(1f - z * z) * r;
+                return new Vector3(s * MathF.Cos(a), s * MathF.Sin(a), z * r);
             }
         }
     }

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.WWW (Unity engine): an HTTP request over System.Net.Http, GET or POST with the given body
 // and headers; a coroutine waits on it until it is done; error is set when the server fails or nothing answers.
+// The request goes to the server named by the setting GAME_FILE_SERVER (this machine), never to the host in the URL.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -26,7 +27,8 @@ namespace UnityEngine
         {
             try
             {
-                var request = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
+                var server = Environment.GetEnvironmentVariable("GAME_FILE_SERVER") ?? throw new HttpRequestException("no server: GAME_FILE_SERVER is not set");
+                var request = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, new Uri(new Uri(server), new Uri(url).PathAndQuery));
                 if (postData != null) request.Content = new ByteArrayContent(postData);
                 foreach (var h in headers)
                     if (!request.Headers.TryAddWithoutValidation(h.Key, h.Value))

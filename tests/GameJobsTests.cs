@@ -1,0 +1,81 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// Jobs of a game run from the start as a person plays them: a new game (no tutorial), then the commands.
+public class GameJobsTests
+{
+    const string NewGame = "click Notification/ButtonsGroup/Button1\nclick NewGame\nclick PlayButton\nclick PlayButton\n"
+        + "click Continue\nclick {0}\nwait 400\nclick Begin\nwait 1000\nclick auto_close_button\nwait 60\n";
+
+    static string[] Play(string commands, string tutorial = "No")
+    {
+        var data = Directory.CreateTempSubdirectory().FullName;
+        var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Start.dll"))
+        {
+            RedirectStandardInput = true, RedirectStandardOutput = true, Environment = { ["GAME_DATA_PATH"] = data }
+        };
+        using var process = Process.Start(start);
+        process.StandardInput.Write(string.Format(NewGame, tutorial) + commands + "quit\n");
+        process.StandardInput.Close();
+        var output = process.StandardOutput.ReadToEnd();
+        Assert.True(process.WaitForExit(120000));
+        return output.Split("> screen");
+    }
+
+    // Two clicks on Turn within 3 seconds end one turn: the turn and the year move on once.
+    [Fact]
+    public void TurnButtonEndsOneTurn()
+    {
+        var screens = Play("click Turn\nclick Turn\nwait 300\nscreen\n");
+        Assert.Contains("NextTurn/TurnText \"Turn 2\"", screens[1]);
+        Assert.Contains("Stats/YearLabel \"Turn 2, 3695 BC\"", screens[1]);
+    }
+
+    [Fact]
+    public void WorkersAreCreatedAndKilled()
+    {
+        var screens = Play("click AddWorkerButton\nscreen\nclick KillWorkerButton\nclick KillWorkerButton\nscreen\n");
+        Assert.Contains("Stats/PopulationLabel \"4/10\"", screens[1]);
+        Assert.Contains("Stats/PopulationLabel \"2/10\"", screens[2]);
+    }
+
+    // A notification's icon opens its event's dialog.
+    [Fact]
+    public void NotificationOpensItsEvent()
+    {
+        var screens = Play("click NotificationsView/ContentObject/EventIcon(Clone)/button\nscreen\n");
+        Assert.Contains("Header \"tutorial_food_title\"", screens[1]);
+    }
+
+    // With the tutorial on, its first step holds the turn until workers are placed; off, there is no step.
+    [Fact]
+    public void TutorialStepsOnlyWhenOn()
+    {
+        var on = Play("click Turn\nscreen\n", "Yes")[1];
+        Assert.Contains("Buttons/Turn [button, locked] \"ui_bottom_end_turn_place_group\"", on);
+        Assert.Contains("tutorial_place_workers_here", on);
+        var off = Play("screen\n")[1];
+        Assert.Contains("Buttons/Turn [button] \"End turn\"", off);
+        Assert.DoesNotContain("tutorial_", off.Replace("tutorial_food_title", ""));
+    }
+
+    // Past the demo turn an unpaid game ends in the demo dialog; its second choice locks the turn button.
+    [Fact]
+    public void DemoEndsAfterTheDemoTurn()
+    {
+        var game = TestGame.Start();
+        for (int i = 0; i < 300; i++) EngineLoop.RunFrame();
+        game.Turn = 52;
+        UnityEngine.Object.FindObjectOfType<GameController>().Turn();
+        EngineLoop.RunFrame();
+        Assert.NotEqual(EventState.Off, game.Events["GeneralDemo"].State);
+        ((Events.GeneralDemo)game.Events["GeneralDemo"]).Choice2();
+        EngineLoop.RunFrame();
+        Assert.False(UnityEngine.Object.FindObjectsOfType<Button>().First(b => b.name == "Turn").interactable);
+    }
+}

@@ -1,0 +1,158 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Newtonsoft.Json;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// Saving and loading (jobs 2-5 and 44): the start in a process of its own over one data folder, as a player
+// runs it, and the rules and the cloud in-process in the start's "Game Scene".
+public class SaveLoadTests
+{
+    const string NewGame = "click Notification/ButtonsGroup/Button1\nclick NewGame\nclick PlayButton\nclick PlayButton\nclick Continue\nclick No\nwait 400\nclick Begin\nwait 1000\nclick auto_close_button\nwait 60\n";
+    const string Save = "click Menu\nclick SaveButton\nclick SaveLoadPrefab(Clone)\nclick SaveLoadButton\n";
+    // The second slot of the load list: the autosave of turn 2 is newer and comes first.
+    const string LoadSecond = "click SaveLoadPrefab(Clone)[1]\nclick SaveLoadButton\nwait 600\nclick Begin\nwait 300\nscreen\n";
+
+    static string[] Run(string data, string commands)
+    {
+        var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Start.dll")) { RedirectStandardInput = true, RedirectStandardOutput = true };
+        start.Environment["GAME_DATA_PATH"] = data;
+        using var process = Process.Start(start);
+        process.StandardInput.Write(commands + "quit\n");
+        process.StandardInput.Close();
+        var output = process.StandardOutput.ReadToEnd();
+        Assert.True(process.WaitForExit(120000));
+        return output.Split("> screen");
+    }
+
+    static string NewFolder() => Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
+
+    [Fact]
+    public void SaveIntoASlotOverwriteItWhenConfirmedAndDeleteIt()
+    {
+        var s = Run(NewFolder(), NewGame + Save + "click Menu\nclick SaveButton\nclick SaveLoadPrefab(Clone)[1]\nclick SaveLoadButton\nscreen\nclick YesButton\n"
+            + "click Menu\nclick SaveButton\nscreen\nclick SaveLoadPrefab(Clone)[1]\nclick DeleteButton\nclick YesButton\nscreen\n");
+        Assert.Contains("ConfirmationDialog/ConfirmationMessage \"ui_want_to_rewrite\"", s[1]);
+        Assert.Contains("SaveLoadPrefab(Clone)[1] [clickable] \"Ruler |", s[2]);
+        Assert.DoesNotContain("SaveLoadPrefab(Clone)[2]", s[2]);
+        Assert.Contains("SaveLoadPrefab(Clone) [clickable] \"ui_empty_slot\"", s[3]);
+        Assert.DoesNotContain("\"Ruler", s[3]);
+    }
+
+    [Fact]
+    public void LoadFromTheGameMenuAndFromTheMainMenuBringsTheSavedGameBack()
+    {
+        var data = NewFolder();
+        var s = Run(data, NewGame + Save + "click Turn\nwait 300\nscreen\nclick Menu\nclick LoadButton\n" + LoadSecond);
+        Assert.Contains("NextTurn/TurnText \"Turn 2\"", s[1]);
+        Assert.Contains("NextTurn/TurnText \"Turn 1\"", s[2]);
+        Assert.Contains("Stats/PopulationLabel \"3/10\"", s[2]);
+        s = Run(data, "click Notification/ButtonsGroup/Button1\nclick Load\n" + LoadSecond);
+        Assert.Contains("NextTurn/TurnText \"Turn 1\"", s[1]);
+    }
+
+    [Fact]
+    public void QuicksaveWithF5AndQuickloadWithF9()
+    {
+        var s = Run(NewFolder(), NewGame + "key F5\nclick Turn\nwait 300\nscreen\nkey F9\nwait 600\nclick Begin\nwait 300\nscreen\n");
+        Assert.Contains("NextTurn/TurnText \"Turn 2\"", s[1]);
+        Assert.Contains("NextTurn/TurnText \"Turn 1\"", s[2]);
+    }
+
+    // With the free-will bonus (a default) the settings' frequency holds; it is every turn when unset.
+    [Fact]
+    public void EndingATurnAutosaves()
+    {
+        var data = NewFolder();
+        Run(data, NewGame + "click Turn\nwait 300\n");
+        var prefs = JsonConvert.DeserializeObject<PlayerPrefsFile>(File.ReadAllText(Path.Combine(data, "PlayerPrefs.json")));
+        Assert.Equal(2, JsonConvert.DeserializeObject<Save>(prefs.Strings["autosave_save"]).Turn);
+    }
+
+    class PlayerPrefsFile { public System.Collections.Generic.Dictionary<string, string> Strings; }
+
+    static T Root<T>(string name) => SceneManager.GetActiveScene().GetRootGameObjects().Single(g => g.name == name).GetComponent<T>();
+
+    static void Load(SaveLoadController saveLoad, Save save)
+    {
+        PlayerPrefs.SetString("save_map", save.Filename + ";");
+        PlayerPrefs.SetString(save.Filename + "_save", JsonConvert.SerializeObject(save));
+        saveLoad.ShowLoad();
+        saveLoad.Container.GetComponentInChildren<SaveLoadView>().OnPointerClick(null);
+        saveLoad.SaveLoadButton.onClick.Invoke();
+    }
+
+    [Fact]
+    public void SaveAndLoadAreRefusedWhereTheRulesSay()
+    {
+        var game = TestGame.Start();
+        var menu = Root<GameMenuController>("GameMenu");
+        void SaveAllowed(bool allowed) { menu.UpdateButtons(); Assert.Equal(allowed, menu.SaveButton.interactable); }
+        SaveAllowed(true);
+        foreach (var bonus in new[] { "start_random_lastjudgment", "start_random_predetermination" })
+        {
+            game.Bonuses[bonus].Selected = true;
+            SaveAllowed(false);
+            game.Bonuses[bonus].Selected = false;
+        }
+        var population = GameModelProvider.GetGameModel().Population;
+        GameModelProvider.GetGameModel().Population = 0;
+        SaveAllowed(false);
+        GameModelProvider.GetGameModel().Population = population;
+        var locked = typeof(GameStateController).GetField("SaveLoadLocked", BindingFlags.NonPublic | BindingFlags.Static);
+        locked.SetValue(null, true);
+        SaveAllowed(false);
+        locked.SetValue(null, false);
+
+        var saveLoad = Root<SaveLoadController>("SaveLoad");
+        var slot = new SaveContext(new Save { Turn = 53, GameVersion = GlobalConfig.Instance.Version }) { IsUsed = true, Filename = "slot" };
+        GameStateController.GameWasLoaded = false;
+        Load(saveLoad, slot.save);
+        Assert.True(EventDialogController.DialogController.UnlockFullVersion.activeSelf);
+        slot.save.Turn = 1;
+        slot.save.GameVersion = "0.9";
+        Load(saveLoad, slot.save);
+        Assert.Equal(LocalizationManager.Get("ui_wrong_version_message_rollback", "0.9"), saveLoad.WrongVersionMessage.text);
+        saveLoad.ConfirmWrongVersionButton.onClick.Invoke();
+        Assert.False(GameStateController.GameWasLoaded);
+
+        var data = GameModelProvider.SerializeGameModel();
+        var foreign = data.Replace("\"$type\":\"Tech, Game\"", "\"$type\":\"System.Diagnostics.Process, System.Diagnostics.Process\"");
+        Assert.NotEqual(data, foreign);
+        Assert.Throws<JsonSerializationException>(() => GameModelProvider.IstantiateWith(foreign));
+    }
+
+    // The cloud saves go to the file server stand-in on this machine, named by GAME_FILE_SERVER; the download
+    // asks for the file "this_one". With no server the download fails and nothing is stored.
+    [Fact]
+    public void SavesGoUpToTheFileServerAndComeBack()
+    {
+        TestGame.Start();
+        var folder = NewFolder();
+        var server = new FileServer(folder);
+        var slot = new SaveContext(new Save()) { Filename = "cloud" };
+        GameStateController.SaveGame(slot);
+        var saveLoad = Root<SaveLoadController>("SaveLoad");
+        saveLoad.ShowLoad();
+        saveLoad.SelectedSave = slot;
+        void RunEvent(string id) { GameContext.Current.RunEvent(id); for (int i = 0; i < 200; i++) { EngineLoop.RunFrame(); System.Threading.Thread.Sleep(5); } }
+        var game = PlayerPrefs.GetString("cloud_game");
+        Environment.SetEnvironmentVariable("GAME_FILE_SERVER", server.Address);
+        try
+        {
+            RunEvent("UploadSaves");
+            File.Move(Path.Combine(folder, "cloud"), Path.Combine(folder, "this_one"));
+            PlayerPrefs.DeleteKey("cloud_game");
+            RunEvent("DownloadSave");
+            Assert.Equal(game, PlayerPrefs.GetString("cloud_game"));
+        }
+        finally { Environment.SetEnvironmentVariable("GAME_FILE_SERVER", null); server.Stop(); }
+        PlayerPrefs.DeleteKey("cloud_game");
+        RunEvent("DownloadSave");
+        Assert.Equal("", PlayerPrefs.GetString("cloud_game"));
+    }
+}

@@ -1,0 +1,47 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class WonderQuestFlowTests
+{
+    class TwoTombs : Events.WonderQuest
+    {
+        public override void Begin()
+        {
+            _pyramids = new Dictionary<string, string[]> { { "Tomb_Aha", new[] { "MS02", "" } }, { "Tomb_Djer", new[] { "MS02", "" } } };
+            _reward = new[] { "event_wonder_reward_1", "10", "maat" };
+            Duration = 10;
+            CreatePyramidTask();
+        }
+    }
+
+    [Fact]
+    public void QuestStartsEachWonderWhenTheLastIsBuiltAndPaysWhenAllAre()
+    {
+        TestGame.Start();
+        var cell = GameContext.Current.City.Cells["MS02"];
+        var maat = GameContext.Current.ResourcesContext[Consts.Resource.IconToResource["maat"]];
+        var quest = new TwoTombs();
+        quest.InitEvent();
+        quest.DoBegin();
+
+        void Build(string tomb)
+        {
+            Assert.Equal(tomb, quest.CurrentWonder.Id);
+            Assert.NotNull(cell.FindTask(CreateWonderTaskTemplate.TaskName));
+            cell.CancelTask(cell.FindTask(CreateWonderTaskTemplate.TaskName), silentMode: true);
+            quest.CompleteCurrentWonderBase(new Events.CellSource { Cell = cell });
+            Assert.True(cell.HasTask(tomb));
+            Assert.Equal(tomb, quest.FindCompletedWonder(tomb).Id);
+        }
+
+        Build("Tomb_Aha");
+        Assert.False(quest.IsEnded());
+        quest.BeginNextWonder();
+        var before = maat.Count;
+        Build("Tomb_Djer");
+        Assert.True(quest.IsEnded());
+        quest.DoEnd();
+        Assert.Equal(before + 20, maat.Count);
+    }
+}
