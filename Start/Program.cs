@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -15,7 +16,7 @@ using Object = UnityEngine.Object;
 static class Program
 {
     const int FramesPerCommand = 5, FrameLimit = 10000;
-    const string Help = "commands: screen | click PATH | point PATH | key NAME | set PATH VALUE | wait N | quit";
+    const string Help = "commands: screen | click PATH | point PATH | key NAME | hold PATH N | drag FROM TO | set PATH VALUE | wait N | quit";
 
     public static void Main()
     {
@@ -56,6 +57,8 @@ static class Program
                 EngineLoop.RunFrame();
                 Input.SetKey(key, false);
                 return "";
+            case "hold": return Hold(Find(Arg(1)), int.Parse(Arg(2)));
+            case "drag": return Drag(Find(Arg(1)), Find(Arg(2)));
             case "wait": Frames(int.Parse(Arg(1))); return "";
             case "set": return Set(Find(Arg(1)), words.Length > 2 ? words[2] : "");
             case "quit": Application.Quit(); return "";
@@ -63,10 +66,11 @@ static class Program
         }
     }
 
-    // A click goes, as in Unity, to the nearest object up from the one pointed at that handles it; an
-    // exception of a handler is logged.
+    // A click, where the object is seen, goes as in Unity to the nearest object up from the one pointed at
+    // that handles it; an exception of a handler is logged.
     static string Click(GameObject go)
     {
+        Input.mousePosition = ScreenPoint(go);
         var click = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left };
         try
         {
@@ -75,6 +79,50 @@ static class Program
         }
         catch (Exception e) { Debug.LogError(e); return ""; }
         return "nothing to click there\n";
+    }
+
+    // A long press: the pointer goes down on the object, stays N frames, and comes up.
+    static string Hold(GameObject go, int frames)
+    {
+        var e = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left };
+        ExecuteEvents.Execute(go, e, ExecuteEvents.pointerDownHandler);
+        Frames(frames);
+        ExecuteEvents.Execute(go, e, ExecuteEvents.pointerUpHandler);
+        return "";
+    }
+
+    // A mouse drag: the button goes down over FROM (its pointer-down handler and OnMouseDown), the pointer moves
+    // to where TO is seen, and the button comes up there (pointer-up and OnMouseUp go to FROM, as in Unity).
+    static string Drag(GameObject from, GameObject to)
+    {
+        var e = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left };
+        Input.mousePosition = ScreenPoint(from);
+        Input.SetMouseButton(0, true);
+        for (var t = from.transform; t != null && !ExecuteEvents.Execute(t.gameObject, e, ExecuteEvents.pointerDownHandler); t = t.parent) { }
+        Message(from, "OnMouseDown");
+        Frames(1);
+        Input.mousePosition = ScreenPoint(to);
+        Frames(1);
+        Input.SetMouseButton(0, false);
+        ExecuteEvents.Execute(from, e, ExecuteEvents.pointerUpHandler);
+        Message(from, "OnMouseUp");
+        return "";
+    }
+
+    static void Message(GameObject go, string name)
+    {
+        foreach (var b in go.GetComponents<MonoBehaviour>())
+            b.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes)?.Invoke(b, null);
+    }
+
+    // Where the object is seen: through the camera of the nearest world-space canvas around it (the cards and
+    // icons of a cell share one), else at its position on a screen-space canvas.
+    static Vector3 ScreenPoint(GameObject go)
+    {
+        for (var t = go.transform; t != null; t = t.parent)
+            if (t.GetComponentsInChildren<Canvas>(true).FirstOrDefault(c => c.worldCamera != null) is Canvas c)
+                return c.worldCamera.WorldToScreenPoint(go.transform.position);
+        return go.transform.position;
     }
 
     static string Set(GameObject go, string value)
@@ -126,7 +174,7 @@ static class Program
                 var text = string.Join(" | ", texts);
                 lines.Add(Path(t) + (kind == null ? "" : " " + kind) + (text == "" ? "" : " \"" + (text.Length > 120 ? text[..117] + "..." : text) + "\""));
             }
-            if (kind == null) foreach (Transform c in t) Walk(c);
+            foreach (Transform c in t) if (kind == null || c.GetComponentInChildren<Button>() != null) Walk(c); // controls in a control too
         }
         foreach (var canvas in Object.FindObjectsOfType<Canvas>().Where(c => c.transform.parent?.GetComponentInParent<Canvas>() == null))
             Walk(canvas.transform);

@@ -32,15 +32,18 @@ public static class SceneFiller
     // Components that sit beside a component of this type, or on the object of this field, for the code gets them there.
     static readonly Dictionary<string, Type[]> Beside = new Dictionary<string, Type[]> {
         ["TooltipView"] = new[] { typeof(Canvas), typeof(VerticalLayoutGroup), typeof(FadeController) },
-        ["EffectTooltipView"] = new[] { typeof(Canvas), typeof(FadeController) }, ["ButtonWithTooltip"] = new[] { typeof(Button) },
-        ["ClickSound"] = new[] { typeof(Button) }, ["IconsRichText"] = new[] { typeof(Text) }, ["LocalizeText"] = new[] { typeof(Text) },
+        ["EffectTooltipView"] = new[] { typeof(Canvas), typeof(FadeController) }, ["EffectIconViewGui"] = new[] { typeof(FadeController) }, ["ButtonWithTooltip"] = new[] { typeof(Button) },
+        ["ClickSound"] = new[] { typeof(Button) }, ["ParticleSystem"] = new[] { typeof(Renderer) }, ["IconsRichText"] = new[] { typeof(Text) }, ["LocalizeText"] = new[] { typeof(Text) },
         ["EventsScrollView"] = new[] { typeof(ScrollRect) }, ["EventDialogController"] = new[] { typeof(GraphicRaycaster) },
         ["Terrain"] = new[] { typeof(TerrainCollider) }, ["AuthorsController.Empty"] = new[] { typeof(LayoutElement) },
-        ["PopulationViewController.FixedWorkerCards"] = new[] { typeof(FadeController) }, ["CultController.honorButton"] = new[] { typeof(ButtonWithTooltip) },
+        ["PopulationViewController.FixedWorkerCards"] = new[] { typeof(FadeController) }, ["CultController.honorButton"] = new[] { typeof(ButtonWithTooltip) }, ["CultController.cultCanvas"] = new[] { typeof(CanvasScaler) },
         ["GameMenuController.SaveButton"] = new[] { typeof(ButtonWithTooltip) },
+        ["QuizResultsLayout.ScoreIconPrefab"] = new[] { typeof(ScoresIconView) },
         ["MapViewController.CellPrefab"] = new[] { typeof(CellView), typeof(PolygonCollider2D) }, ["CellView.MapIconPrefab"] = new[] { typeof(MapIcon2DView) },
+        ["EffectIconAreaViewGui.AbilityIconViewPrefab"] = new[] { typeof(Button), typeof(FadeController), typeof(AbilityIconView) },
         ["MapViewController.CloudRemover"] = new[] { typeof(MeshFilter), typeof(MeshRenderer), typeof(CloudFader) },
-        ["EventDialogController.ButtonPrefab"] = new[] { typeof(ButtonWithTooltip), typeof(LocalizeText) },
+        ["EventDialogController.ButtonPrefab"] = new[] { typeof(ButtonWithTooltip), typeof(LocalizeText) }, ["WonderBuilderController.ButtonPrefab"] = new[] { typeof(ButtonWithTooltip), typeof(LocalizeText) },
+        ["WarLayout.ButtonPrefab"] = new[] { typeof(ButtonWithTooltip), typeof(LocalizeText) }, ["WarLayout.BattleActionButtonPrefab"] = new[] { typeof(ButtonWithTooltip), typeof(LocalizeText) },
         ["EventDialogController.CloseButton"] = new[] { typeof(ClickSound) }, ["DialogDecorator.TopDecor"] = new[] { typeof(Image) } };
 
     // Fields the code sets at run time (the current selection), which the scene leaves empty.

@@ -17,6 +17,7 @@ public static class Scenes
         EngineLoop.RegisterScene("EgyptMap", () => { Terrain("egypt", null); FillPlaced(); });
         EngineLoop.RegisterScene("ShareScene", () => { Obj("Share").Add<ScreenshotTaker>(); FillPlaced(); });
         EngineLoop.RegisterPrefab("LoaderCanvas", LoaderCanvas);
+        EngineLoop.RegisterPrefab("TextIcon", () => { var icon = Obj("TextIcon"); icon.AddComponent<Image>(); return icon; }); // an icon in a text
     }
 
     static GameObject Canvas(string name, bool active = true)
@@ -64,9 +65,6 @@ public static class Scenes
         foreach (var (name, open) in new (string, System.Action)[] { ("FB", social.FB), ("VK", social.VK), ("Twitter", social.Twitter),
             ("Website", social.Website), ("Weibo", social.Weibo), ("Troubleshooting", social.Troubleshooting) })
             Button(name, social.gameObject, open);
-        var dlc = Canvas("Dlc").Add<DlcController>();
-        Button("Soundtrack", dlc.gameObject, dlc.OnOstClick);
-        Button("Artbook", dlc.gameObject, dlc.OnArtbookClick);
         Obj("Logo").Add<StartLogoAnimation>();
 
         var menu = Canvas("MainMenu").Add<MainMenuController>();
@@ -82,10 +80,18 @@ public static class Scenes
         Button("Gallery", buttons, () => gallery.gameObject.SetActive(true));
         Button("Achievements", buttons, () => achievements.gameObject.SetActive(true));
         menu.ExtraButtonText = Button("Extras", buttons, menu.ShowBuyFullVersionDialog).GetComponentInChildren<Text>();
+        // The extras panel, which a full build (not the demo) shows in place of the menu buttons: the DLC, and back.
+        var extras = menu.ExtrasContent = Obj("ExtrasContent", content);
+        var dlc = extras.Add<DlcController>();
+        Button("Soundtrack", extras, dlc.OnOstClick);
+        Button("Artbook", extras, dlc.OnArtbookClick);
+        Button("Back", extras, () => { extras.SetActive(false); buttons.SetActive(true); });
         Button("Exit", buttons, menu.Exit);
         authors.MainMenuContent = buttons;
         authors.CreditsCanvas = Canvas("CreditsCanvas", false).GetComponent<Canvas>();
         authors.Container = Obj("Container", authors.CreditsCanvas.gameObject);
+        authors.Container.AddComponent<VerticalLayoutGroup>();
+        authors.Container.AddComponent<ContentSizeFitter>(); // the list takes its entries' height
         // The unlock window of the demo: buy from the store, or close.
         menu.UnlockFullVersion = Canvas("UnlockFullVersion", false);
         Button("Buy", menu.UnlockFullVersion, menu.OpenStore);
@@ -139,7 +145,11 @@ public static class Scenes
         terrain.terrain.terrainData = new TerrainData();
         terrain.terrain.gameObject.AddComponent<TerrainCollider>();
         // The camera that draws the cells follows the terrain camera it sits under.
-        terrain.camera = Obj("Camera", terrain.gameObject).AddComponent<Camera>();
+        // The anchor the map drag moves over the ground; the camera looks down on it from above.
+        terrain.camera = Obj("Camera", Obj("CameraAnchor", terrain.gameObject)).AddComponent<Camera>();
+        terrain.camera.transform.localPosition = new Vector3(0, 100, 0);
+        terrain.camera.transform.localRotation = Quaternion.Euler(90, 0, 0);
+        terrain.camera.orthographicSize = 100;
         var cells = Obj("CellsCamera", terrain.camera.gameObject);
         cells.AddComponent<Camera>();
         cells.AddComponent<CopyCamera>();
@@ -150,7 +160,9 @@ public static class Scenes
     {
         Canvas("LockingCanvas");
         Common(LayerMask.NameToLayer("3D"));
-        Obj("WeatherEffects").AddComponent<Camera>().gameObject.tag = "WeatherEffects";
+        var weather = Obj("Weather"); // the weather camera, beside the overlay that darkens the map in rain
+        Obj("WeatherEffects", weather).AddComponent<Camera>().gameObject.tag = "WeatherEffects";
+        Obj("RainDarkener", weather).AddComponent<Image>();
         Obj("EffectQueue").Add<EffectQueue>();
         var game = Obj("GameController").Add<GameController>();
         var map = Obj("Map").Add<MapViewController>();
@@ -174,21 +186,24 @@ public static class Scenes
         buttons.Techs = Button("Techs", buttons.gameObject, techs.ShowInQueue);
         buttons.Buildings = Button("Buildings", buttons.gameObject, buildings.ShowInQueue);
         buttons.Menu = Button("Menu", buttons.gameObject, gameMenu.ShowInQueue);
+        buttons.CheatPanels = new GameObject[4]; // shown one at a time by the cheat mode's long press
+        for (int i = 0; i < 4; i++) buttons.CheatPanels[i] = Obj("CheatPanel" + (i + 1), buttons.gameObject, false);
         foreach (var b in buttons.GetComponentsInChildren<Button>())
         {
             b.gameObject.Add<ButtonWithTooltip>(false);
             b.gameObject.Add<InteractableSwitcher>(false);
         }
 
-        Canvas("EventDialog").Add<EventDialogController>();
+        var dialog = Canvas("EventDialog").Add<EventDialogController>();
         Canvas("Interface").Add<UserInterfaceProvider>();
         Canvas("NextTurn").Add<NextTurnPanelView>();
         Canvas("Stats").Add<StatsViewController>();
         var population = Canvas("Population").Add<PopulationViewController>();
-        var loading = new MonoBehaviour[] { techs, cults, buildings };
+        var cultActions = Canvas("CultActions").Add<CellActionsViewController>();
+        var loading = new MonoBehaviour[] { techs, cults, buildings, cultActions };
         foreach (var c in loading) c.enabled = false;
         Obj("PostLoading").Add<PostLoading>().Controllers = loading;
-        Obj("WonderBuilder").Add<WonderBuilderController>();
+        var wonders = Obj("WonderBuilder").Add<WonderBuilderController>();
         var saveLoad = Canvas("SaveLoad", false).Add<SaveLoadController>();
         var settings = Canvas("Settings", false).Add<SettingsController>();
         var fullScreen = Obj("FullScreen").Add<FullScreenController>();
@@ -197,31 +212,79 @@ public static class Scenes
         Canvas("AchievementNotification").Add<AchievementNotification>();
         Canvas("TutorialDragWorker").Add<TutorialDragWorkerController>();
         Obj("Battle").Add<BattleController>();
-        Canvas("QuizCanvas", false).Add<QuizController>();
+        // The race variants of the worker skeletons the editor listed (libyan societies' workers).
+        var workerAnimations = Obj("WorkerAnimations").Add<WorkerAnimationController>();
+        foreach (var a in new[] { "warrior", "gathering", "breeding", "pulling", "cook", "hunting", "fishing" })
+            workerAnimations.KeysAndAnimations.Add(new WorkerAnimationEditor { Key = "work_man_" + a + "_libyan", SkeletonData = new Spine.Unity.SkeletonDataAsset() });
+        var quiz = Canvas("QuizCanvas", false).Add<QuizController>();
         Obj("Cards").Add<CardController>();
         Obj("Cheats").Add<CheatController>();
         Obj("MobileCheats").Add<MobileCheatModeController>();
         Obj("Camera Scripts").Add<CameraScripts>();
         Obj("TooltipLayer").Add<MapTooltipLayerSwitcher>();
         Obj("SavesMonitor").Add<SavesMonitor>();
-        Obj("Screenshots").Add<ScreeshotController>();
+        Obj("Screenshots").Add<ScreeshotController>().MainCanvas = buttons.GetComponent<Canvas>(); // the HUD that key I hides
         Obj("Cursor").Add<CursorController>();
         FillPlaced();
         UnityEventTools.AddPersistentListener(gameMenu.SaveButton.onClick, saveLoad.ShowSave);
         SaveLoad(saveLoad);
         UnityEventTools.AddPersistentListener(gameMenu.LoadButton.onClick, saveLoad.ShowLoad);
+        // The pause menu's other buttons close it, then lead through the score screen to a new game or the menu, or to the settings.
+        foreach (var (name, open) in new (string, System.Action)[] { ("NewGame", Object.FindObjectOfType<GameStateController>().NewGameMenu),
+            ("Exit", gameMenu.ShowScoresWhenExit), ("Settings", settings.Show), ("Continue", null) })
+            Button(name, gameMenu.gameObject, () => { gameMenu.MenuCanvas.gameObject.SetActive(false); open?.Invoke(); });
+        // The quiz's answer buttons and its questions, as the editor set them.
+        quiz.AnswerButtons = new Button[3];
+        for (int i = 0; i < 3; i++) quiz.AnswerButtons[i] = Button("Answer" + i, quiz.QuestionPanel);
+        foreach (Component c in new Component[] { quiz.QuestionLabel, quiz.QuestionIcon }) c.transform.SetParent(quiz.QuestionPanel.transform, false);
+        for (int i = 1; i <= 2; i++) quiz.Questions.Add(new QuestionClass { Question = "quiz_question_" + i, Options = new[] { "quiz_answer_" + i + "_1", "quiz_answer_" + i + "_2", "quiz_answer_" + i + "_3" } });
         Settings(settings);
         UnityEventTools.AddPersistentListener(population.AddWorkerButton.GetComponent<Button>().onClick, population.CreateWorker);
         UnityEventTools.AddPersistentListener(population.KillWorkerButton.GetComponent<Button>().onClick, population.KillWorker);
+        population.FixedWorkerCards.AddComponent<CardBoxView>(); // the deck the free workers' cards are dragged from
         Button("AddWarriorButton", population.gameObject, population.CreateWarrior);
         Button("KillWarriorButton", population.gameObject, population.KillWarrior);
         Button("FullScreenClose", fullScreen.GetComponentInChildren<Canvas>(true).gameObject, fullScreen.Hide);
+        Dialogs(techs, cults, buildings, wonders);
         map.CellPrefab.GetComponent<CellView>().RootCanvas.gameObject.SetActive(true); // shown and hidden by enabled
+        dialog.warLayout.FeaturesLayout.SetParent(Obj("Features", dialog.warLayout.gameObject).transform, false); // in the panel the battle hides
+        var cellView = map.CellPrefab.GetComponent<CellView>();
+        cellView.WorkerFadeController = cellView.workerView.FadeController; // the worker card and the task icon fade as one
+        cellView.ActiveEffectIconView.Fader = cellView.ActiveEffectIconView.gameObject.AddComponent<FadeController>();
+        cellView.ActiveEffectIconView.gameObject.SetActive(false); // until the cell has a task to show
         effects.earthquakeScript.enabled = false; // on only while an earthquake shakes the camera
         // The scene holds a cell view for every cell of both maps, made by the editor's PrepareCells.
         var model = GameModelProvider.GetGameModel();
         map.PrepareCells(model.City.Cells.Count + model.Egypt.Cells.Count);
     }
+
+    // The buttons of the tech, cult and building dialogs and of a cult's card, as the editor set them.
+    static void Dialogs(TechController techs, CultController cults, BuildController buildings, WonderBuilderController wonders)
+    {
+        var model = GameModelProvider.GetGameModel();
+        wonders.SizeIcons = Icons(wonders, WonderParamGroup.Size, model.WonderSizes.ConvertAll(x => x.Id));
+        wonders.FormIcons = Icons(wonders, WonderParamGroup.Form, model.WonderForms.ConvertAll(x => x.Id));
+        wonders.FinishIcons = Icons(wonders, WonderParamGroup.Finish, model.WonderFinishes.ConvertAll(x => x.Id));
+        wonders.GalleryIcons = Icons(wonders, WonderParamGroup.Gallery, model.WonderGalleries.ConvertAll(x => x.Id));
+        FillPlaced();
+        var canvas = Child(buildings, "BuildButton").transform.parent.gameObject;
+        techs.TechScrollRect.GetComponent<RectTransform>().sizeDelta = new Vector2(1920, 768); // the part of the tree in view
+        foreach (var (b, a) in new (Component, System.Action)[] { (techs.ResearchButton, techs.ExploreSelected), (techs.DetailsButton, techs.ShowInfoSelected),
+            (techs.CloseButton, techs.Hide), (cults.CloseButton, cults.Hide), (Child(cults, "honorButton"), cults.Honor), (Child(buildings, "BuildButton"), buildings.Build),
+            (Child(buildings, "LookToButton"), buildings.LookTo), (Button("CloseButton", canvas), () => canvas.SetActive(false)) })
+            UnityEventTools.AddPersistentListener(b.GetComponent<Button>().onClick, () => a());
+        if (cults.cultPrefab.GetComponent<Button>() == null) UnityEventTools.AddPersistentListener(cults.cultPrefab.gameObject.AddComponent<Button>().onClick, cults.cultPrefab.Click);
+    }
+
+    // The wonder builder's icons of a group of parameters, one per choice.
+    static WonderIconView[] Icons(WonderBuilderController w, WonderParamGroup group, System.Collections.Generic.List<string> keys) => keys.ConvertAll(key =>
+    {
+        var icon = Obj(group + "_" + key, w.WonderBuilderCanvas.gameObject).Add<WonderIconView>(false);
+        (icon.Group, icon.Key) = (group, key);
+        return icon;
+    }).ToArray();
+
+    static Button Child(Component c, string name) => System.Array.Find(c.GetComponentsInChildren<Button>(true), b => b.name == name);
 
     static void Loading()
     {

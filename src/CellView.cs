@@ -880,8 +880,7 @@ public class CellView : ContextView<CellContext>, ICardHolder
 
         bool activeEffectSet = false;
         var noWonderTasks = tasks.Where(x => x.Name != "task_wonder_group_name");
-        var noImprovementTasks = noWonderTasks.Where(x => x.Name != "task_improvements_name");
-        var processTasks = noImprovementTasks.Where(x => !x.IsImprovement && !x.IsWonder && !x.IsStrategicResource);
+        var processTasks = noWonderTasks.Where(x => !x.IsImprovement && !x.IsWonder && !x.IsStrategicResource);
         // Tasks with a non-zero primary priority sort first. OrderBy is stable, so the original
         // order is kept within each group.
         var sortedTasks = processTasks.OrderBy(x => x.PrimaryPriority == 0);

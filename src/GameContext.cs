@@ -569,6 +569,7 @@ public class GameContext : Context
 		{
 			Techs.Add(tech.ID, new TechContext(tech));
 		}
+		Buildings = Config.LoadBuildings().ToDictionary(b => b.ID, b => new BuildingContext(b));
 		DefaultWonders = new Dictionary<string, Wonder>();
 		foreach (Wonder defaultWonder in gameModel.DefaultWonders)
 		{

@@ -199,7 +199,7 @@ public class MapDragController : MonoBehaviour
             return null;
         Vector2 p = ToMap(ScreenToGround(screenPoint), info);
         return GameContext.Current.GetCurrentMapContext().Cells.Values
-            .FirstOrDefault(c => Inside(c.Borders, p - (Vector2)c.Position));
+            .FirstOrDefault(c => Inside(c.Borders, p - CellPosition(c)));
     }
 
     /// <summary>

@@ -122,7 +122,8 @@ public class ScreeshotController : UnityEngine.MonoBehaviour
         for (int index = 0; index < ((IEnumerable<CellView>)array).Count<CellView>(); ++index)
         {
             CellView cellView = array[index];
-            cellView.MarkDirty();
+            if (cellView.GetContext() != null) // the views of a map not yet shown hold no cell
+                cellView.MarkDirty();
         }
     }
 }

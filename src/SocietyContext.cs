@@ -614,7 +614,7 @@ public abstract class SocietyContext : Context
             return _warriorsHeads[cellId];
         }
 
-        if (!forWarrior && _workersHeads.ContainsKey(cellId))
+        if ((!forWarrior || race.WarriorHeads.Length == 0) && _workersHeads.ContainsKey(cellId))
         {
             return _workersHeads[cellId];
         }

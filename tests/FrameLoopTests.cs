@@ -10,6 +10,9 @@ public class FrameLoopTests
     [Fact]
     public void MainControllerSwitchesSceneOnceActivationIsAllowed()
     {
+        // No loader that a former test's game kept across scenes lets the scene in.
+        var loaders = Object.FindObjectsOfType<LoaderController>();
+        foreach (var loader in loaders) loader.gameObject.SetActive(false);
         EngineLoop.RegisterScene("main", () =>
             new GameObject("Main").AddComponent<MainController>().postProcessingProfile = new PostProcessingProfile());
         EngineLoop.RegisterScene("Loading Scene", () => new GameObject("Loader"));
@@ -32,5 +35,6 @@ public class FrameLoopTests
         Assert.True(MainController.HideLoader());
         Assert.NotNull(GameObject.Find("Main"));
         Assert.Null(GameObject.Find("Loader"));
+        foreach (var loader in loaders) loader.gameObject.SetActive(true);
     }
 }

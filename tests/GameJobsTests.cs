@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -10,22 +9,9 @@ using Xunit;
 public class GameJobsTests
 {
     const string NewGame = "click Notification/ButtonsGroup/Button1\nclick NewGame\nclick PlayButton\nclick PlayButton\n"
-        + "click Continue\nclick {0}\nwait 400\nclick Begin\nwait 1000\nclick auto_close_button\nwait 60\n";
+        + "click Continue\nclick {0}\nwait 400\nclick Begin\nwait 1500\nclick auto_close_button\nwait 60\n";
 
-    static string[] Play(string commands, string tutorial = "No")
-    {
-        var data = Directory.CreateTempSubdirectory().FullName;
-        var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Start.dll"))
-        {
-            RedirectStandardInput = true, RedirectStandardOutput = true, Environment = { ["GAME_DATA_PATH"] = data }
-        };
-        using var process = Process.Start(start);
-        process.StandardInput.Write(string.Format(NewGame, tutorial) + commands + "quit\n");
-        process.StandardInput.Close();
-        var output = process.StandardOutput.ReadToEnd();
-        Assert.True(process.WaitForExit(120000));
-        return output.Split("> screen");
-    }
+    static string[] Play(string commands, string tutorial = "No") => TestGame.Run(string.Format(NewGame, tutorial) + commands).Split("> screen");
 
     // Two clicks on Turn within 3 seconds end one turn: the turn and the year move on once.
     [Fact]

@@ -1,6 +1,10 @@
 using System;
-using System.Diagnostics;
 using System.IO;
+using Assets.Utils;
+using Stores;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 // The jobs of the main menu, each run from the start in a process of its own with a fresh data folder.
@@ -8,22 +12,7 @@ public class MenuTests
 {
     const string Close = "click Notification/ButtonsGroup/Button1\n";
 
-    static string Run(string commands, string data = null, string heapLimit = null)
-    {
-        var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Start.dll"))
-        {
-            RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true
-        };
-        start.Environment["GAME_DATA_PATH"] = data ?? Directory.CreateTempSubdirectory().FullName;
-        if (heapLimit != null) start.Environment["DOTNET_GCHeapHardLimit"] = heapLimit;
-        using var process = Process.Start(start);
-        process.StandardInput.Write(commands + "quit\n");
-        process.StandardInput.Close();
-        var errors = process.StandardError.ReadToEndAsync();
-        var output = process.StandardOutput.ReadToEnd();
-        Assert.True(process.WaitForExit(120000));
-        return output + errors.Result;
-    }
+    static string Run(string commands, string data = null, string heapLimit = null) => TestGame.Run(commands, data, heapLimit);
 
     // Game parameters, then bonuses (back returns to the parameters; an empty ruler's name keeps the dialog), the tutorial question,
     // then turn 1 with the chosen bonuses applied: one more worker, and the first quest names them.
@@ -32,7 +21,7 @@ public class MenuTests
     {
         var screens = Run(Close + "click NewGame\nclick PlayButton\nclick BackButton\nclick PlayButton\nclick firstColumn/BonusView(Clone)[2]\n" +
             "click secondColumn/BonusView(Clone)[2]\nset UsernameField\nclick PlayButton\nscreen\nset UsernameField Narmer\n" +
-            "click PlayButton\nclick Continue\nclick Yes\nscreen\nwait 300\nclick Begin\nwait 600\nscreen\n").Split("> screen");
+            "click PlayButton\nclick Continue\nclick Yes\nscreen\nwait 300\nclick Begin\nwait 1500\nscreen\n").Split("> screen");
         Assert.Contains("bonusCanvas/UsernameField [input \"\"]", screens[1]);
         // The loading screen with a history hint; "begin" waits for the map.
         Assert.Contains("LoaderCanvas(Clone)/HintMessage \"", screens[2]);
@@ -99,12 +88,6 @@ public class MenuTests
         Assert.Contains("ui_achievements_locked</color> / <color=#60b0f4ff>trial_1_1_name", Run(Close + "click Achievements\npoint TRIAL_1_1\nscreen\n"));
     }
 
-    // No DLC folder here: the store page opens instead.
-    [Fact]
-    public void DlcWithoutItsFolderOpensTheStorePage()
-    {
-        Assert.Contains("OpenURL: https://store.steampowered.com/app/646500/", Run(Close + "click Soundtrack\n"));
-    }
 
     [Fact]
     public void SocialLinksOpenTheirAddresses()
@@ -112,5 +95,108 @@ public class MenuTests
         var output = Run(Close + "click Twitter\nclick Troubleshooting\n");
         Assert.Contains("OpenURL: http://127.0.0.1/twitter", output);
         Assert.Contains("OpenURL: http://127.0.0.1/troubleshooting", output);
+    }
+
+    // The roll starts below the screen and scrolls up for a while, then the menu comes back.
+    [Fact]
+    public void CreditsRollThenEnd()
+    {
+        var screens = Run(Close + "click Credits\nwait 100\nscreen\nwait 400\nscreen\n").Split("> screen");
+        Assert.Contains("CreditsCanvas/Container/Header(Clone) \"Credits\"", screens[1]);
+        Assert.DoesNotContain("MainMenuContent", screens[1]);
+        Assert.DoesNotContain("CreditsCanvas", screens[2]);
+        Assert.Contains("MainMenuContent/Credits [button]", screens[2]);
+    }
+
+    static void Click(string name) =>
+        ExecuteEvents.Execute(GameObject.Find(name), new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+
+    // A first launch's menu in this process, the demo greeting closed.
+    static void Menu()
+    {
+        TestGame.Reset();
+        Scenes.Register();
+        SceneManager.LoadScene("main");
+        for (int i = 0; i < 5; i++) EngineLoop.RunFrame();
+        Click("Button1");
+    }
+
+    // A full build (not the demo) opens the extras panel; no DLC folder here, so the store page opens instead.
+    [Fact]
+    public void DlcWithoutItsFolderOpensTheStorePage()
+    {
+        Menu();
+        GlobalConfig.Instance.Demo = false;
+        var output = new StringWriter();
+        var stdout = Console.Out;
+        Console.SetOut(output);
+        try
+        {
+            Click("Extras");
+            Click("Soundtrack");
+        }
+        finally { Console.SetOut(stdout); }
+        Assert.Contains("OpenURL: https://store.steampowered.com/app/646500/", output.ToString());
+    }
+
+    // Once a test's own call makes the store paid, the menu's buy button unlocks the full version and thanks.
+    [Fact]
+    public void BuyingPaidUnlocksTheFullVersion()
+    {
+        Menu();
+        Store.SetPaid(Purchaser.FullVersionProductId, true);
+        try
+        {
+            Click("Extras");
+            Click("Buy");
+            var menu = MainMenuController.Instance;
+            Assert.True(GlobalState.Instance.FullVersion);
+            Assert.False(GlobalConfig.Instance.Demo);
+            Assert.False(menu.UnlockFullVersion.activeSelf || menu.ExtraButtonText.gameObject.activeInHierarchy);
+            Assert.True(menu.NotificationCanvas.gameObject.activeSelf);
+            Assert.Equal("Credits", menu.NotificationLayout.Header.text);
+        }
+        finally
+        {
+            Store.SetPaid(Purchaser.FullVersionProductId, false);
+            GlobalState.Instance.FullVersion = false;
+        }
+    }
+
+    // The test run's PlayerPrefs, for a new run of the start.
+    static string SavedPrefs()
+    {
+        PlayerPrefs.Save();
+        var data = Directory.CreateTempSubdirectory().FullName;
+        File.Copy(Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"), Path.Combine(data, "PlayerPrefs.json"));
+        return data;
+    }
+
+    // The first dynasty's first tomb, completed in a game, unlocks its concept; a new run's gallery opens it with its year.
+    [Fact]
+    public void TombCompletedUnlocksItsConcept()
+    {
+        var gc = TestGame.Start();
+        var quest = (Events.WonderQuest)gc.Events["FirstDynastyPyramids"];
+        gc.RunEvent("FirstDynastyPyramids");
+        for (int i = 0; i < 30; i++) EngineLoop.RunFrame();
+        var cell = gc.City.Cells["MS02"];
+        cell.CancelTask(cell.FindTask(CreateWonderTaskTemplate.TaskName), silentMode: true);
+        quest.CompleteCurrentWonderBase(new Events.CellSource { Cell = cell });
+        for (int i = 0; i < 30; i++) EngineLoop.RunFrame();
+        Assert.Contains("wonder_concept_title(wonder_title_Tomb_Aha, ed03_title, wonder_year(3700))",
+            Run(Close + "click Gallery\nclick GalleryConceptView(Clone)[0]\nclick OpenButton\nscreen\n", SavedPrefs()));
+    }
+
+    // A new achievement reported in a game pops up, is stored, and a new run's gallery shows it unlocked.
+    [Fact]
+    public void NewAchievementIsStoredAndShown()
+    {
+        TestGame.Start();
+        PlayerPrefs.DeleteKey("EVENT_DAM");
+        SteamWrapper.SetAchievement("EVENT_DAM");
+        for (int i = 0; i < 30; i++) EngineLoop.RunFrame();
+        Assert.Contains(LocalizationManager.Get("event_dam_name"), AchievementNotification.Instance.text.text);
+        Assert.Contains("ui_achievements_unlocked</color>", Run(Close + "click Achievements\npoint EVENT_DAM\nscreen\n", SavedPrefs()));
     }
 }

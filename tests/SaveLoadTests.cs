@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -12,24 +11,14 @@ using Xunit;
 // runs it, and the rules and the cloud in-process in the start's "Game Scene".
 public class SaveLoadTests
 {
-    const string NewGame = "click Notification/ButtonsGroup/Button1\nclick NewGame\nclick PlayButton\nclick PlayButton\nclick Continue\nclick No\nwait 400\nclick Begin\nwait 1000\nclick auto_close_button\nwait 60\n";
+    const string NewGame = "click Notification/ButtonsGroup/Button1\nclick NewGame\nclick PlayButton\nclick PlayButton\nclick Continue\nclick No\nwait 400\nclick Begin\nwait 1500\nclick auto_close_button\nwait 60\n";
     const string Save = "click Menu\nclick SaveButton\nclick SaveLoadPrefab(Clone)\nclick SaveLoadButton\n";
     // The second slot of the load list: the autosave of turn 2 is newer and comes first.
     const string LoadSecond = "click SaveLoadPrefab(Clone)[1]\nclick SaveLoadButton\nwait 600\nclick Begin\nwait 300\nscreen\n";
 
-    static string[] Run(string data, string commands)
-    {
-        var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Start.dll")) { RedirectStandardInput = true, RedirectStandardOutput = true };
-        start.Environment["GAME_DATA_PATH"] = data;
-        using var process = Process.Start(start);
-        process.StandardInput.Write(commands + "quit\n");
-        process.StandardInput.Close();
-        var output = process.StandardOutput.ReadToEnd();
-        Assert.True(process.WaitForExit(120000));
-        return output.Split("> screen");
-    }
+    static string[] Run(string data, string commands) => TestGame.Run(commands, data).Split("> screen");
 
-    static string NewFolder() => Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
+    static string NewFolder() => Directory.CreateTempSubdirectory().FullName;
 
     [Fact]
     public void SaveIntoASlotOverwriteItWhenConfirmedAndDeleteIt()
@@ -113,6 +102,7 @@ public class SaveLoadTests
         GameStateController.GameWasLoaded = false;
         Load(saveLoad, slot.save);
         Assert.True(EventDialogController.DialogController.UnlockFullVersion.activeSelf);
+        Assert.False(GameStateController.GameWasLoaded);
         slot.save.Turn = 1;
         slot.save.GameVersion = "0.9";
         Load(saveLoad, slot.save);
@@ -139,20 +129,21 @@ public class SaveLoadTests
         var saveLoad = Root<SaveLoadController>("SaveLoad");
         saveLoad.ShowLoad();
         saveLoad.SelectedSave = slot;
-        void RunEvent(string id) { GameContext.Current.RunEvent(id); for (int i = 0; i < 200; i++) { EngineLoop.RunFrame(); System.Threading.Thread.Sleep(5); } }
+        // The transfer runs beside the frames: an event is given up to 10 seconds, or until it is seen done.
+        void RunEvent(string id, Func<bool> done = null) { GameContext.Current.RunEvent(id); for (int i = 0; i < 2000 && !(done?.Invoke() ?? false); i++) { EngineLoop.RunFrame(); System.Threading.Thread.Sleep(5); } }
         var game = PlayerPrefs.GetString("cloud_game");
         Environment.SetEnvironmentVariable("GAME_FILE_SERVER", server.Address);
         try
         {
-            RunEvent("UploadSaves");
+            RunEvent("UploadSaves", () => File.Exists(Path.Combine(folder, "cloud")));
             File.Move(Path.Combine(folder, "cloud"), Path.Combine(folder, "this_one"));
             PlayerPrefs.DeleteKey("cloud_game");
-            RunEvent("DownloadSave");
+            RunEvent("DownloadSave", () => PlayerPrefs.HasKey("cloud_game"));
             Assert.Equal(game, PlayerPrefs.GetString("cloud_game"));
         }
         finally { Environment.SetEnvironmentVariable("GAME_FILE_SERVER", null); server.Stop(); }
         PlayerPrefs.DeleteKey("cloud_game");
-        RunEvent("DownloadSave");
+        RunEvent("DownloadSave", () => false);
         Assert.Equal("", PlayerPrefs.GetString("cloud_game"));
     }
 }

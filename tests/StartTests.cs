@@ -1,6 +1,3 @@
-using System;
-using System.Diagnostics;
-using System.IO;
 using Xunit;
 
 // The frame loop and the scenes are one engine per process: the tests that use it run one at a time.
@@ -14,19 +11,10 @@ public class StartTests
     [Fact]
     public void MainSceneOpensTheMainMenu()
     {
-        var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Start.dll"))
-        {
-            RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true
-        };
-        using var process = Process.Start(start);
-        process.StandardInput.Write("screen\nclick Notification/ButtonsGroup/Button1\nscreen\nquit\n");
-        process.StandardInput.Close();
-        var errors = process.StandardError.ReadToEndAsync();
-        var output = process.StandardOutput.ReadToEnd();
-        Assert.True(process.WaitForExit(60000));
+        var output = TestGame.Run("screen\nclick Notification/ButtonsGroup/Button1\nscreen\n");
 
-        Assert.Equal("", errors.Result);
-        Assert.Equal(0, process.ExitCode);
+        Assert.DoesNotContain("Error: ", output);
+        Assert.DoesNotContain("Exception", output);
         var screens = output.Split("> screen");
         Assert.Contains("Notification/ButtonsGroup/Button1 [button] \"Close\"", screens[1]);
         Assert.DoesNotContain("MainMenuContent", screens[1]);

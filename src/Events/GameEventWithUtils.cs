@@ -365,6 +365,7 @@ namespace Events
     {
       isRestart = false;
       GC.Events["globals"].Set("ExitType", "ScoresFinalFail");
+      GC.Events["globals"].Set("is_game_ended", true);
       ShowScores();
     }
 
@@ -384,6 +385,7 @@ namespace Events
       isRestart = false;
       var globals = GameContext.Current.GetEvent<Globals>();
       globals.ExitType = "ShowScoresWin";
+      globals.is_game_ended = globals.is_game_won = true;
       ShowScores();
 
       int final_points = GetFinalScores();

@@ -78,6 +78,7 @@ namespace Events
 			GC.RunEvent("PopulationLimitFromRegions");
 			GC.RunEvent("KillWorkerFromCursedLands");
 			GC.RunEvent("FlatPlaceTracker");
+			GC.RunEvent("StartChallenge");
 			if (Global.GameParamSelected("mode_mummy")) {
 				GC.RunEvent("FirstMummyContact");
 				GC.RunEvent("MemphisClearedFromMummies");

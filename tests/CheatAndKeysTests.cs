@@ -1,0 +1,87 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// Cheat mode, the capture keys, the keyboard shortcuts and the "rate us" prompt, run from the start.
+public class CheatAndKeysTests
+{
+    const string NewGame = "click Notification/ButtonsGroup/Button1\nclick NewGame\nclick PlayButton\nclick PlayButton\n"
+        + "click Continue\nclick No\nwait 400\nclick Begin\nwait 1500\nclick auto_close_button\nwait 60\n";
+    const string CheatMode = "hold MobileCheats 100\n", RateUs = "click CheatPanel1/ButtonPrefab(Clone)[18]\nwait 30\n";
+
+    static string[] Play(string commands, string data = null) => TestGame.Run(NewGame + commands, data).Split("> screen");
+
+    // A press shorter than 3 seconds opens nothing; a long one opens the first cheat panel, whose buttons run the cheats.
+    [Fact]
+    public void LongPressOpensTheCheats()
+    {
+        var s = Play("hold MobileCheats 60\nscreen\n" + CheatMode + "click CheatPanel1/ButtonPrefab(Clone)[10]\nwait 30\nscreen\n");
+        Assert.DoesNotContain("Buttons/CheatPanel1", s[1]);
+        Assert.Contains("CheatPanel1/ButtonPrefab(Clone)[10] [button] \"cheat_CreateWorkers\"", s[2]);
+        Assert.Contains("Stats/PopulationLabel \"53/60\"", s[2]);
+    }
+
+    // P writes a picture of the screen; I steps through the modes that hide the interface, the fifth press shows it again.
+    [Fact]
+    public void CaptureKeys()
+    {
+        var data = Directory.CreateTempSubdirectory().FullName;
+        var s = Play("key P\nkey I\nkey I\nkey I\nscreen\nkey I\nkey I\nscreen\n", data);
+        Assert.Single(Directory.GetFiles(Path.Combine(data, "screenshots"), "*.png"));
+        Assert.DoesNotContain("Buttons/Turn", s[1]);
+        Assert.DoesNotContain("MapIconPrefab", s[1]);
+        Assert.Contains("Buttons/Turn", s[2]);
+        Assert.Contains("MapIconPrefab", s[2]);
+    }
+
+    // Escape answers a dialog with a closing button; Tab brings the camera back over the start cell.
+    [Fact]
+    public void EscapeAndTab()
+    {
+        var gc = TestGame.Start();
+        var begin = LoaderController.Instance.GetComponentInChildren<Button>(true);
+        for (int f = 0; f < 300 && !begin.interactable; f++) EngineLoop.RunFrame();
+        begin.onClick.Invoke();
+        for (int f = 0; f < 2000 && !EventDialogController.isDialogShown; f++) EngineLoop.RunFrame();
+        string Header() => Object.FindObjectsOfType<Text>().First(t => t.name == "Header" && t.gameObject.activeInHierarchy).text;
+        var first = Header();
+        Press(KeyCode.Escape);
+        Assert.NotEqual(first, Header());
+        for (int f = 0; f < 2000 && EffectQueue.IsRunning; f++)
+        {
+            EngineLoop.RunFrame();
+            GameObject.Find("auto_close_button")?.GetComponent<Button>().onClick.Invoke();
+        }
+        var mdc = MapDragController.Instance;
+        var start = gc.FindCell(Global.StartCell);
+        var p = MapViewController.GetCurrent().CellCustomPositions.TryGetValue(start.ID, out var custom) ? (Vector2)custom : (Vector2)start.Position;
+        p = new Vector2(Mathf.Clamp(p.x, mdc.LeftDown.x, mdc.TopRight.x), Mathf.Clamp(p.y, mdc.LeftDown.y, mdc.TopRight.y));
+        mdc.MoveCamera(new Vector2(1000, 1000));
+        Assert.True(p != mdc.CameraCurrentPosition);
+        Press(KeyCode.Tab);
+        Assert.Equal(p.x, mdc.CameraCurrentPosition.x, 2);
+        Assert.Equal(p.y, mdc.CameraCurrentPosition.y, 2);
+    }
+
+    static void Press(KeyCode key)
+    {
+        Input.SetKey(key, true);
+        EngineLoop.RunFrame();
+        Input.SetKey(key, false);
+        for (int f = 0; f < 5; f++) EngineLoop.RunFrame();
+    }
+
+    // The prompt closed comes again; rated, it opens the store page and stays away for this version.
+    [Fact]
+    public void RateUsPrompt()
+    {
+        var s = Play(CheatMode + RateUs + "screen\nclick ButtonsGroup/ButtonPrefab(Clone)[0]\n" + RateUs
+            + "screen\nclick ButtonsGroup/ButtonPrefab(Clone)[1]\n" + RateUs + "screen\n");
+        Assert.Contains("Header \"general_rate_title1\"", s[1]);
+        Assert.Contains("Header \"general_rate_title1\"", s[2]);
+        Assert.Contains("OpenURL: http://127.0.0.1/store", s[2]);
+        Assert.DoesNotContain("general_rate", s[3]);
+    }
+}

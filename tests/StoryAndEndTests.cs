@@ -1,0 +1,154 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// Story events, the end of a game and the ways out of it, run from the start.
+public class StoryAndEndTests
+{
+    const string NewGame = "click Notification/ButtonsGroup/Button1\nclick NewGame\nclick PlayButton\n{0}click PlayButton\n"
+        + "click Continue\nclick No\nwait 400\nclick Begin\nwait 1500\nclick auto_close_button\nwait 60\n";
+    const string Scores = "click Menu\nclick GameMenu/Exit\nwait 30\n";
+
+    static string[] Play(string commands, string bonuses = "", string data = null) =>
+        TestGame.Run(string.Format(NewGame, bonuses) + commands, data).Split("> screen");
+
+    static void Frames(int n) { for (int i = 0; i < n; i++) EngineLoop.RunFrame(); }
+
+    static Button[] Buttons() => UnityEngine.Object.FindObjectsOfType<Button>().Where(b => b.gameObject.activeInHierarchy).ToArray();
+
+    static string[] Labels() => Buttons().Select(b => b.GetComponentInChildren<Text>()?.text ?? b.name).ToArray();
+
+    static void Click(string label)
+    {
+        Buttons().First(b => b.name == label || b.GetComponentInChildren<Text>()?.text == label).onClick.Invoke();
+        Frames(30);
+    }
+
+    // A new game in-process, its first dialog closed.
+    static GameContext Game()
+    {
+        var game = TestGame.Start();
+        Frames(300);
+        Click("Begin");
+        Frames(1500);
+        Buttons().FirstOrDefault(b => b.name == "auto_close_button")?.onClick.Invoke();
+        Frames(60);
+        return game;
+    }
+
+    // A story event's dialog calls its methods by name: a trade of the caravan changes the resources. Every
+    // event class is found by its id and starts, with a cell where the game gives it one and its cult action's parameters.
+    [Fact]
+    public void EventDialogChoiceChangesTheGameAndEveryEventStarts()
+    {
+        var game = Game();
+        game.RunEvent("RandomCaravan");
+        Frames(60);
+        Assert.Contains(UnityEngine.Object.FindObjectsOfType<Text>(), t => t.text == "random_event_caravan_title");
+        var before = game.ResourcesContext.Resources.Select(r => r.Count).ToArray();
+        Buttons().First(b => b.name == "ButtonPrefab(Clone)" && b.GetComponentInParent<EventDialogController>() != null).onClick.Invoke();
+        Assert.NotEqual(before, game.ResourcesContext.Resources.Select(r => r.Count).ToArray());
+
+        var cells = game.City.Cells.Values.Concat(game.Egypt.Cells.Values).ToList();
+        var types = typeof(GameEvent).Assembly.GetTypes();
+        // Follow-ups that start only with what their caller hands them: the banned society's cell, the payee, the chosen save,
+        // the cell of an explored strategic resource.
+        foreach (var id in GameEventProvider.GetAllEvents().Except(new[] { "SocietyBanEnded", "TributePayment", "UploadSaves", "StrategicResourcesExpedition" }))
+        {
+            var type = types.First(t => t.FullName == id || t.FullName == "Events." + id);
+            if (type.IsAbstract || types.Any(t => t.BaseType == type)) continue; // a base runs as its subclasses
+            var e = game.Events[id];
+            if (e.State != EventState.Off) continue; // started by the game already
+            var cell = e is Events.ExpeditionEvent x ? cells.FirstOrDefault(x.CanBeStarted) : game.FindCell(Global.StartCell);
+            if (cell == null) continue;
+            e.CurrentCell = cell;
+            foreach (var p in game.CultActions.Values.Where(a => a.EventId == id).SelectMany(a => a.Params)) e.Set(p.Key, p.Value);
+            if (e.CanWeStart()) e.DoBegin();
+        }
+    }
+
+    // The score screen lists the eight trials and the total, and offers the quiz, sharing and the exit.
+    [Fact]
+    public void ExitShowsTheScoreScreen()
+    {
+        var screen = Play(Scores + "screen\n")[1];
+        Assert.Contains("RowPrefab(Clone)[7]/Name \"score_first_intermediate_period\"", screen);
+        Assert.Contains("scoresLayout(Clone)/Total \"general_scores_descr8", screen);
+        foreach (var (i, label) in new[] { (0, "ui_quiz"), (1, "general_gameover_end_share"), (2, "ui_exit") })
+            Assert.Contains($"ButtonPrefab(Clone)[{i}] [button] \"{label}\"", screen);
+    }
+
+    // The quiz asks its questions one by one, scores the answers and goes back to the score screen.
+    [Fact]
+    public void QuizScoresTheAnswers()
+    {
+        var screens = Play(Scores + "click ButtonPrefab(Clone)[0]\nwait 10\nscreen\nclick Answer0\nclick Answer1\nscreen\nclick QuitButton\nwait 10\nscreen\n");
+        Assert.Contains("QuestionPanel/QuestionLabel \"quiz_question_", screens[1]);
+        Assert.Contains("Results/ScoreLabel \"ui_quiz_score_label(1, ui_quiz_score_label_scarab)\"", screens[2]);
+        Assert.DoesNotContain("QuestionLabel", screens[2]);
+        Assert.Contains("ButtonPrefab(Clone)[0] [button] \"ui_quiz\"", screens[3]);
+    }
+
+    // Sharing the result writes a JPG card into the data folder and hands it to the share sheet.
+    [Fact]
+    public void ShareWritesTheResultImage()
+    {
+        var data = Directory.CreateTempSubdirectory().FullName;
+        var output = TestGame.Run(string.Format(NewGame, "") + Scores + "click ButtonPrefab(Clone)[1]\nwait 30\n", data);
+        var jpg = Directory.GetFiles(data, "*.jpg").Single();
+        Assert.Contains("NativeShare: ", output);
+        Assert.Contains(jpg, output);
+        Assert.Equal(new byte[] { 0xFF, 0xD8 }, File.ReadAllBytes(jpg)[..2]);
+    }
+
+    // After a win an unpaid game may only observe, which locks the turn; with the story DLC it may play on in endless mode.
+    [Fact]
+    public void PlayOnAfterWinOnlyWithStoryDlc()
+    {
+        var game = Game();
+        var functions = (Events.GameEventWithUtils)game.Events["Functions"];
+        functions.ShowScoresWin();
+        Frames(30);
+        Assert.DoesNotContain("general_after_play_choice_1", Labels());
+        Click("general_gameover_end_choice_1");
+        Assert.False(Buttons().First(b => b.name == "Turn").interactable);
+
+        GlobalConfig.Instance.StoryDlcEnabled = GlobalConfig.Instance.CanPlayAfterWin = true;
+        functions.ShowScoresRestart();
+        Frames(30);
+        Assert.Contains("ui_new_game", Labels());
+        Click("general_after_play_choice_1");
+        Click("ui_yes");
+        Assert.True(Global.EndlessModeEnabled);
+    }
+
+    // Starting with the four hardest bonuses starts the challenge, which shows its notification.
+    [Fact]
+    public void HardestBonusesStartTheChallenge()
+    {
+        var bonuses = string.Concat(new[] { "first", "second", "third", "fourth" }.Select(c => $"click {c}Column/BonusView(Clone)[2]\n"));
+        Assert.Contains("[clickable] \"start_challenge_title\"", Play("screen\n", bonuses)[1]);
+    }
+
+    // The pause menu opens with its buttons (load locked without a save) and closes on Continue.
+    [Fact]
+    public void PauseMenuOpensAndCloses()
+    {
+        var screens = Play("click Menu\nscreen\nclick GameMenu/Continue\nscreen\n");
+        Assert.Contains("GameMenu/LoadButton [button, locked]", screens[1]);
+        foreach (var b in new[] { "SaveButton", "NewGame", "Exit", "Settings" }) Assert.Contains($"GameMenu/{b} [button]", screens[1]);
+        Assert.DoesNotContain("GameMenu/", screens[2]);
+    }
+
+    // A new game from the score screen starts over with the start population; the exit leads back to the main menu.
+    [Fact]
+    public void RestartAndBackToTheMainMenu()
+    {
+        var screens = Play("click AddWorkerButton\nclick Menu\nclick GameMenu/NewGame\nwait 30\nclick ButtonPrefab(Clone)[2]\nwait 400\nclick Begin\nwait 1500\n"
+            + "click auto_close_button\nwait 60\nscreen\n" + Scores + "click ButtonPrefab(Clone)[2]\nwait 600\nscreen\n");
+        Assert.Contains("Stats/PopulationLabel \"3/10\"", screens[1]);
+        Assert.Contains("MainMenu/copyrightText", screens[2]);
+    }
+}

@@ -1,0 +1,148 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+// Jobs of technologies, gods, wonders and buildings, played in the start's "Game Scene" as a person clicks.
+public class TechCultWonderTests
+{
+    static void Frames(int n) { for (int i = 0; i < n; i++) EngineLoop.RunFrame(); }
+
+    static void Click(GameObject go)
+    {
+        for (var t = go.transform; t != null && !ExecuteEvents.Execute(t.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler); t = t.parent) { }
+        Frames(30);
+    }
+
+    static void Click(string name) => Click(Object.FindObjectsOfType<Transform>().Last(t => t.name == name && t.gameObject.activeInHierarchy).gameObject);
+
+    static bool Shown(string name) => Object.FindObjectsOfType<Transform>().Any(t => t.name == name && t.gameObject.activeInHierarchy);
+
+    // A new game with its first dialogs closed.
+    static GameContext Game()
+    {
+        var game = TestGame.Start();
+        Frames(300);
+        Click("Begin");
+        Frames(1500);
+        CloseDialogs();
+        return game;
+    }
+
+    static void CloseDialogs() { while (Shown("auto_close_button")) Click("auto_close_button"); }
+
+    static CellView View(CellContext cell) => Object.FindObjectsOfType<CellView>().First(v => v.GetContext() == cell);
+
+    // Opens the card of the cell's wonder task and clicks the ability's icon twice.
+    static void Use(CellContext cell, string ability)
+    {
+        var task = cell.FindTask(CreateWonderTaskTemplate.TaskName);
+        var card = View(cell).GetComponentsInChildren<EffectIconViewGui>().First(c => c.IconId == task.TaskIconId);
+        Click(card.gameObject);
+        if (!card.abilitiesRoot.GetComponentsInChildren<AbilityIconView>().Any()) Click(card.gameObject);
+        var icon = card.abilitiesRoot.GetComponentsInChildren<AbilityIconView>()[task.ActivatedAbilities.Where(a => a.CanShow()).ToList().FindIndex(a => a.Name == ability)];
+        Click(icon.gameObject);
+        Click(icon.gameObject);
+    }
+
+    // A tech is refused while its price is not there, then researched: the price paid, its event run.
+    [Fact]
+    public void TechIsResearchedWhenPaidFor()
+    {
+        var game = Game();
+        var culture = game.ResourcesContext["culture"];
+        var tech = game.Techs["tech_permanent_settlements"];
+        culture.Count = 5;
+        Click("Techs");
+        var view = Object.FindObjectsOfType<TechView>().First(v => v.GetContext() == tech).gameObject;
+        Click(view);
+        Click("ResearchButton");
+        Assert.False(tech.Explored);
+        culture.Count = 25;
+        Click(view);
+        Click("ResearchButton");
+        Assert.True(tech.Explored);
+        Assert.Equal(15, culture.Count);
+        Assert.NotEqual(EventState.Off, game.Events[tech.EventId].State);
+    }
+
+    // A god is worshipped: the price paid, the blessing on.
+    [Fact]
+    public void GodIsWorshipped()
+    {
+        var game = Game();
+        var authority = game.ResourcesContext["authority"];
+        var horus = game.Cults["horus"];
+        authority.Count = 30;
+        Click("Cults");
+        Click(Object.FindObjectsOfType<CultView>().First(v => v.GetContext() == horus).gameObject);
+        Click("honorButton");
+        Assert.Equal(20, authority.Count);
+        CloseDialogs();
+        Assert.True(horus.IsBlessingActive);
+    }
+
+    // The start's god (Horus) offers its action on the panel: paid in authority and run; then refused, for want of authority.
+    [Fact]
+    public void CultActionIsPaidAndRun()
+    {
+        var game = Game();
+        var authority = game.ResourcesContext["authority"];
+        authority.Count = 7;
+        var button = Object.FindObjectOfType<CellActionsViewController>().GetComponentInChildren<Button>();
+        Click(button.gameObject);
+        Assert.Equal(2, authority.Count);
+        Assert.True(Shown("Header") && Object.FindObjectsOfType<Text>().Any(t => t.text == "cult_action_buff_pharaoh_event_title"));
+        Assert.False(button.interactable);
+    }
+
+    // The first dynasty's first tomb, on its cell: made high in the builder, begun, sped up, pushed at a worker's life for
+    // four times its price, built over the turns; its concept is then unlocked in the gallery.
+    [Fact]
+    public void TombIsCustomisedBuiltAndUnlocksItsConcept()
+    {
+        var game = Game();
+        var cell = game.City.Cells["MS02"];
+        var production = game.ResourcesContext["production"];
+        cell.Explore();
+        game.Techs["tech_stonework"].Explored = true;
+        game.RunEvent("FirstDynastyPyramids");
+        Frames(100);
+        CloseDialogs();
+        Assert.True(View(cell).AddWorker());
+        Frames(10);
+        Use(cell, "ability_wonder_customize");
+        Click("Size_high");
+        Click(Object.FindObjectsOfType<Text>().Last(t => t.text == "ui_wonder_button_begin" && t.gameObject.activeInHierarchy).gameObject);
+        production.Count = game.ResourcesContext["luxury"].Count = 5000;
+        Use(cell, "ability_build_wonder_pyramids");
+        var task = cell.FindTask(WonderInProgressTaskTemplate.TaskName);
+        Assert.Equal(7, task.Complexity); // 5 turns, 2 more for a high tomb
+        Use(cell, "ability_wonder_modify");
+        Assert.Equal(2f, task.DurationModifier);
+        Use(cell, "ability_wonder_go_all_out");
+        Assert.Equal(6, task.Complexity);
+        Assert.Equal(4800, production.Count);
+        Assert.True(View(cell).AddWorker());
+        // A worker that an event takes from the tomb is put back, as a player would.
+        for (int i = 0; i < 8 && !cell.HasTask("Tomb_Aha"); i++, Frames(200), CloseDialogs())
+        {
+            if (cell.WorkersCount == 0) View(cell).AddWorker();
+            Object.FindObjectOfType<GameController>().Turn();
+        }
+        Assert.True(cell.HasTask("Tomb_Aha"));
+        Assert.True(GlobalState.Instance.GetConcept("Tomb_Aha"));
+    }
+
+    // The buildings screen opens (no building is in the data) and closes.
+    [Fact]
+    public void BuildingsScreenOpensAndCloses()
+    {
+        Game();
+        Click("Buildings");
+        Assert.True(Shown("BuildButton"));
+        Click(GameObject.Find("buildingCanvas").transform.Find("CloseButton").gameObject);
+        Assert.False(Shown("buildingCanvas"));
+    }
+}
