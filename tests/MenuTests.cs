@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.IO;
 using Assets.Utils;
 using Stores;
@@ -21,15 +22,16 @@ public class MenuTests
     {
         var screens = Run(Close + "click NewGame\nclick PlayButton\nclick BackButton\nclick PlayButton\nclick firstColumn/BonusView(Clone)[2]\n" +
             "click secondColumn/BonusView(Clone)[2]\nset UsernameField\nclick PlayButton\nscreen\nset UsernameField Narmer\n" +
-            "click PlayButton\nclick Continue\nclick Yes\nscreen\nwait 300\nclick Begin\nwait 1500\nscreen\n").Split("> screen");
+            "click PlayButton\nclick Continue\nclick Yes\nscreen\nwait 300\nclick Begin\n" + string.Concat(Enumerable.Repeat("wait 300\nscreen\n", 5))).Split("> screen");
         Assert.Contains("bonusCanvas/UsernameField [input \"\"]", screens[1]);
         // The loading screen with a history hint; "begin" waits for the map.
         Assert.Contains("LoaderCanvas(Clone)/HintMessage \"", screens[2]);
         Assert.Contains("LoaderCanvas(Clone)/HorizontalCalsatroLayout/Begin [button, locked]", screens[2]);
-        Assert.DoesNotContain("LoaderCanvas", screens[3]);
-        Assert.Contains("NextTurn/TurnText \"Turn 1\"", screens[3]);
-        Assert.Contains("Stats/PopulationLabel \"3/10\"", screens[3]);
-        Assert.Contains("quest_new_society_settlement_surviving, quest_new_society_start_hell", screens[3]);
+        // The first quest's dialog shows within the next seconds of the game, whose events draw random numbers.
+        Assert.DoesNotContain("LoaderCanvas", screens[^1]);
+        Assert.Contains("NextTurn/TurnText \"Turn 1\"", screens[^1]);
+        Assert.Contains("Stats/PopulationLabel \"3/10\"", screens[^1]);
+        Assert.Contains("quest_new_society_settlement_surviving, quest_new_society_start_hell", string.Concat(screens[3..]));
     }
 
     [Fact]
