@@ -1,33 +1,12 @@
 using System.Linq;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
+using static TestGame;
 
 // Cell tasks as a person carries them out: a click on a task's card on the cell opens its ability icons, a
 // first click on an icon shows its tooltip, a second one uses the ability.
 public class CellTaskTests
 {
-    static void Frames(int n) { for (int i = 0; i < n; i++) EngineLoop.RunFrame(); }
-
-    static void Click(Component c)
-    {
-        var e = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left };
-        for (var t = c.transform; t != null && !ExecuteEvents.Execute(t.gameObject, e, ExecuteEvents.pointerClickHandler); t = t.parent) { }
-        Frames(5);
-    }
-
-    static CellView View(CellContext cell) => Object.FindObjectsOfType<CellView>().First(v => v.GetContext() == cell);
-
-    // A new game, past the loading screen and its first dialog.
-    static void NewGame()
-    {
-        TestGame.Start();
-        Frames(400);
-        Click(Object.FindObjectsOfType<UnityEngine.UI.Button>().First(b => b.name == "Begin"));
-        Frames(1500);
-        CloseDialogs();
-    }
-
     // A worker put on the cell (the start cell if none is given), explored first if it is not.
     static CellContext Worked(CellContext cell = null)
     {
@@ -39,23 +18,16 @@ public class CellTaskTests
         return cell;
     }
 
-    static void CloseDialogs()
-    {
-        for (int i = 0; i < 4; i++, Frames(60))
-            foreach (var b in Object.FindObjectsOfType<UnityEngine.UI.Button>().Where(b => b.name == "auto_close_button" && b.gameObject.activeInHierarchy))
-                Click(b);
-    }
-
     // Opens the task's card and clicks the ability's icon twice; tells whether the icon was unlocked.
     static bool Use(CellContext cell, string task, string ability)
     {
         var t = cell.FindTask(task);
         var card = View(cell).GetComponentsInChildren<EffectIconViewGui>().First(c => c.Icon.sprite?.name == t.TaskIconId);
-        Click(card);
-        if (!card.abilitiesRoot.GetComponentsInChildren<AbilityIconView>().Any()) Click(card); // it was open: opened again
+        Click(card.gameObject);
+        if (!card.abilitiesRoot.GetComponentsInChildren<AbilityIconView>().Any()) Click(card.gameObject); // it was open: opened again
         var icon = card.abilitiesRoot.GetComponentsInChildren<AbilityIconView>()[t.ActivatedAbilities.Where(a => a.CanShow()).ToList().FindIndex(a => a.Name == ability)];
-        Click(icon);
-        Click(icon);
+        Click(icon.gameObject);
+        Click(icon.gameObject);
         return icon.EffectButton.interactable;
     }
 
@@ -72,7 +44,7 @@ public class CellTaskTests
     [Fact]
     public void HousesAreBuiltFromTheImprovementsCardAndDemolished()
     {
-        NewGame();
+        Play();
         Assert.Empty(View(GameContext.Current.City.Cells[Global.StartCell]).GetComponentsInChildren<AbilityIconView>(true));
         var cell = Worked();
         int limit = GameContext.Current.PopulationLimit;
@@ -97,7 +69,7 @@ public class CellTaskTests
     [Fact]
     public void LionIsFedTamedOnlyWhenFriendlyAndHunted()
     {
-        NewGame();
+        Play();
         var cell = Worked();
         TaskTemplate.CreateTaskFrom<LionTaskTemplate>(cell);
         Frames(5);
@@ -120,7 +92,7 @@ public class CellTaskTests
     [Fact]
     public void SandstormBlowsForATurnAndLeavesSandToClearAndRainFalls()
     {
-        NewGame();
+        Play();
         var cell = Worked();
         var storm = EffectController.Instance.GetComponentInChildren<ParticleSystem>();
         GameContext.Current.RunEvent("RandomSandstorm", cell);
@@ -143,7 +115,7 @@ public class CellTaskTests
     [Fact]
     public void EarthquakeRuinsAnImprovementThatTheWorkerRepairs()
     {
-        NewGame();
+        Play();
         var cell = Worked();
         Use(cell, ImprovementsTaskTemplate.TaskName, "ability_cemetery_name");
         Turns(2);
@@ -160,15 +132,22 @@ public class CellTaskTests
         Assert.True(cell.HasTask("cemetery"));
     }
 
-    // On the Egypt map the punt travel takes 10 turns and brings 50 luxury; the Byblos travel opens only after
-    // it. Then an expedition to the strategic resource there starts from the resource's card.
+    // On the Egypt map an expedition to a strategic resource (the map places them at random) starts from its card,
+    // which opens on a friendly society's cell. The punt travel takes 10 turns and brings 50 luxury; the Byblos
+    // travel opens only after it.
     [Fact]
-    public void TravelPaysAndOpensTheNextOneAndAnExpeditionStarts()
+    public void ExpeditionStartsAndTravelPaysAndOpensTheNextOne()
     {
-        NewGame();
+        Play();
         Object.FindObjectOfType<GameController>().SwitchMap();
         Frames(400);
         CloseDialogs();
+        var resource = Worked(Object.FindObjectsOfType<CellView>().Select(v => v.GetContext()).First(c => c != null
+            && c.HasTask(ExploreStrategicResourceTaskTemplate.TaskName) && c.SocietyContext.PlayerRelationship().RelationshipId == "friendly"));
+        Assert.True(Use(resource, ExploreStrategicResourceTaskTemplate.TaskName, "ability_expedition_name"));
+        Assert.True(resource.HasTask("StrategicResourcesExpedition"));
+        Assert.True(View(resource).RemoveWorker());
+
         var punt = Worked(GameContext.Current.Egypt.Cells["EW07"]);
         var byblos = Worked(GameContext.Current.Egypt.Cells["EW04"]);
         Assert.False(Use(byblos, "task_travels_name", "ability_travel_name"));
@@ -181,8 +160,5 @@ public class CellTaskTests
         Assert.True(GameContext.Current.Travels["punt"].Completed);
         Assert.True(Resource("luxury").Count > luxury + 20);
         Assert.True(byblos.FindTask("task_travels_name").ActivatedAbilities.Single().CanActivate());
-
-        Assert.True(Use(punt, ExploreStrategicResourceTaskTemplate.TaskName, "ability_expedition_name"));
-        Assert.True(punt.HasTask("StrategicResourcesExpedition"));
     }
 }

@@ -3,15 +3,12 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TestGame;
 
 // Cheat mode, the capture keys, the keyboard shortcuts and the "rate us" prompt, run from the start.
 public class CheatAndKeysTests
 {
-    const string NewGame = "click Notification/ButtonsGroup/Button1\nclick NewGame\nclick PlayButton\nclick PlayButton\n"
-        + "click Continue\nclick No\nwait 400\nclick Begin\nwait 1500\nclick auto_close_button\nwait 60\n";
     const string CheatMode = "hold MobileCheats 100\n", RateUs = "click CheatPanel1/ButtonPrefab(Clone)[18]\nwait 30\n";
-
-    static string[] Play(string commands, string data = null) => TestGame.Run(NewGame + commands, data).Split("> screen");
 
     // A press shorter than 3 seconds opens nothing; a long one opens the first cheat panel, whose buttons run the cheats.
     [Fact]

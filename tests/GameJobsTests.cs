@@ -4,14 +4,11 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TestGame;
 
 // Jobs of a game run from the start as a person plays them: a new game (no tutorial), then the commands.
 public class GameJobsTests
 {
-    const string NewGame = "click Notification/ButtonsGroup/Button1\nclick NewGame\nclick PlayButton\nclick PlayButton\n"
-        + "click Continue\nclick {0}\nwait 400\nclick Begin\nwait 1500\nclick auto_close_button\nwait 60\n";
-
-    static string[] Play(string commands, string tutorial = "No") => TestGame.Run(string.Format(NewGame, tutorial) + commands).Split("> screen");
 
     // Two clicks on Turn within 3 seconds end one turn: the turn and the year move on once.
     [Fact]
@@ -42,7 +39,7 @@ public class GameJobsTests
     [Fact]
     public void TutorialStepsOnlyWhenOn()
     {
-        var on = Play("click Turn\nscreen\n", "Yes")[1];
+        var on = Play("click Turn\nscreen\n", tutorial: "Yes")[1];
         Assert.Contains("Buttons/Turn [button, locked] \"ui_bottom_end_turn_place_group\"", on);
         Assert.Contains("tutorial_place_workers_here", on);
         var off = Play("screen\n")[1];

@@ -3,14 +3,11 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TestGame;
 
 // Jobs of the map run from the start as a person plays them: a new game (no tutorial), then the commands.
 public class MapJobsTests
 {
-    const string NewGame = "click Notification/ButtonsGroup/Button1\nclick NewGame\nclick PlayButton\nclick PlayButton\n"
-        + "click Continue\nclick No\nwait 400\nclick Begin\nwait 1500\nclick auto_close_button\nwait 60\n";
-
-    static string[] Play(string commands) => TestGame.Run(NewGame + commands).Split("> screen");
 
     // A worker card dragged from the deck onto the start cell (one of five, drawn at random) works there and the
     // cell yields; dragged off, the worker is free again.

@@ -6,12 +6,12 @@ using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static TestGame;
 
 // Saving and loading (jobs 2-5 and 44): the start in a process of its own over one data folder, as a player
 // runs it, and the rules and the cloud in-process in the start's "Game Scene".
 public class SaveLoadTests
 {
-    const string NewGame = "click Notification/ButtonsGroup/Button1\nclick NewGame\nclick PlayButton\nclick PlayButton\nclick Continue\nclick No\nwait 400\nclick Begin\nwait 1500\nclick auto_close_button\nwait 60\n";
     const string Save = "click Menu\nclick SaveButton\nclick SaveLoadPrefab(Clone)\nclick SaveLoadButton\n";
     // The second slot of the load list: the autosave of turn 2 is newer and comes first.
     const string LoadSecond = "click SaveLoadPrefab(Clone)[1]\nclick SaveLoadButton\nwait 600\nclick Begin\nwait 300\nscreen\n";
@@ -23,7 +23,7 @@ public class SaveLoadTests
     [Fact]
     public void SaveIntoASlotOverwriteItWhenConfirmedAndDeleteIt()
     {
-        var s = Run(NewFolder(), NewGame + Save + "click Menu\nclick SaveButton\nclick SaveLoadPrefab(Clone)[1]\nclick SaveLoadButton\nscreen\nclick YesButton\n"
+        var s = Run(NewFolder(), NewGame() + Save + "click Menu\nclick SaveButton\nclick SaveLoadPrefab(Clone)[1]\nclick SaveLoadButton\nscreen\nclick YesButton\n"
             + "click Menu\nclick SaveButton\nscreen\nclick SaveLoadPrefab(Clone)[1]\nclick DeleteButton\nclick YesButton\nscreen\n");
         Assert.Contains("ConfirmationDialog/ConfirmationMessage \"ui_want_to_rewrite\"", s[1]);
         Assert.Contains("SaveLoadPrefab(Clone)[1] [clickable] \"Ruler |", s[2]);
@@ -36,7 +36,7 @@ public class SaveLoadTests
     public void LoadFromTheGameMenuAndFromTheMainMenuBringsTheSavedGameBack()
     {
         var data = NewFolder();
-        var s = Run(data, NewGame + Save + "click Turn\nwait 300\nscreen\nclick Menu\nclick LoadButton\n" + LoadSecond);
+        var s = Run(data, NewGame() + Save + "click Turn\nwait 300\nscreen\nclick Menu\nclick LoadButton\n" + LoadSecond);
         Assert.Contains("NextTurn/TurnText \"Turn 2\"", s[1]);
         Assert.Contains("NextTurn/TurnText \"Turn 1\"", s[2]);
         Assert.Contains("Stats/PopulationLabel \"3/10\"", s[2]);
@@ -47,7 +47,7 @@ public class SaveLoadTests
     [Fact]
     public void QuicksaveWithF5AndQuickloadWithF9()
     {
-        var s = Run(NewFolder(), NewGame + "key F5\nclick Turn\nwait 300\nscreen\nkey F9\nwait 600\nclick Begin\nwait 300\nscreen\n");
+        var s = Run(NewFolder(), NewGame() + "key F5\nclick Turn\nwait 300\nscreen\nkey F9\nwait 600\nclick Begin\nwait 300\nscreen\n");
         Assert.Contains("NextTurn/TurnText \"Turn 2\"", s[1]);
         Assert.Contains("NextTurn/TurnText \"Turn 1\"", s[2]);
     }
@@ -57,7 +57,7 @@ public class SaveLoadTests
     public void EndingATurnAutosaves()
     {
         var data = NewFolder();
-        Run(data, NewGame + "click Turn\nwait 300\n");
+        Run(data, NewGame() + "click Turn\nwait 300\n");
         var prefs = JsonConvert.DeserializeObject<PlayerPrefsFile>(File.ReadAllText(Path.Combine(data, "PlayerPrefs.json")));
         Assert.Equal(2, JsonConvert.DeserializeObject<Save>(prefs.Strings["autosave_save"]).Turn);
     }

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 // Jobs of societies and combat, played in-process through the start's console device: a new game past its
 // opening dialogs, the first society of the city map in sight and a worker on its origin cell.
@@ -19,15 +20,9 @@ public class SocietyCombatTests
         return printed;
     }
 
-    static void Frames(int n) { for (int i = 0; i < n; i++) EngineLoop.RunFrame(); }
-
     static (GameContext, SocietyContext, CellContext) Game()
     {
-        var game = TestGame.Start();
-        Frames(300);
-        Do("click Begin");
-        Frames(1500);
-        Do("click auto_close_button");
+        var game = Play();
         var society = game.Societies.Values.First(s => s.IsOnCityMap && !s.PlayerSociety);
         var cell = society.GetSocietyOriginCell();
         cell.Explore();

@@ -3,18 +3,12 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TestGame;
 
 // Story events, the end of a game and the ways out of it, run from the start.
 public class StoryAndEndTests
 {
-    const string NewGame = "click Notification/ButtonsGroup/Button1\nclick NewGame\nclick PlayButton\n{0}click PlayButton\n"
-        + "click Continue\nclick No\nwait 400\nclick Begin\nwait 1500\nclick auto_close_button\nwait 60\n";
     const string Scores = "click Menu\nclick GameMenu/Exit\nwait 30\n";
-
-    static string[] Play(string commands, string bonuses = "", string data = null) =>
-        TestGame.Run(string.Format(NewGame, bonuses) + commands, data).Split("> screen");
-
-    static void Frames(int n) { for (int i = 0; i < n; i++) EngineLoop.RunFrame(); }
 
     static Button[] Buttons() => UnityEngine.Object.FindObjectsOfType<Button>().Where(b => b.gameObject.activeInHierarchy).ToArray();
 
@@ -26,24 +20,12 @@ public class StoryAndEndTests
         Frames(30);
     }
 
-    // A new game in-process, its first dialog closed.
-    static GameContext Game()
-    {
-        var game = TestGame.Start();
-        Frames(300);
-        Click("Begin");
-        Frames(1500);
-        Buttons().FirstOrDefault(b => b.name == "auto_close_button")?.onClick.Invoke();
-        Frames(60);
-        return game;
-    }
-
     // A story event's dialog calls its methods by name: a trade of the caravan changes the resources. Every
     // event class is found by its id and starts, with a cell where the game gives it one and its cult action's parameters.
     [Fact]
     public void EventDialogChoiceChangesTheGameAndEveryEventStarts()
     {
-        var game = Game();
+        var game = Play();
         game.RunEvent("RandomCaravan");
         Frames(60);
         Assert.Contains(UnityEngine.Object.FindObjectsOfType<Text>(), t => t.text == "random_event_caravan_title");
@@ -96,7 +78,7 @@ public class StoryAndEndTests
     public void ShareWritesTheResultImage()
     {
         var data = Directory.CreateTempSubdirectory().FullName;
-        var output = TestGame.Run(string.Format(NewGame, "") + Scores + "click ButtonPrefab(Clone)[1]\nwait 30\n", data);
+        var output = Run(NewGame() + Scores + "click ButtonPrefab(Clone)[1]\nwait 30\n", data);
         var jpg = Directory.GetFiles(data, "*.jpg").Single();
         Assert.Contains("NativeShare: ", output);
         Assert.Contains(jpg, output);
@@ -107,7 +89,7 @@ public class StoryAndEndTests
     [Fact]
     public void PlayOnAfterWinOnlyWithStoryDlc()
     {
-        var game = Game();
+        var game = Play();
         var functions = (Events.GameEventWithUtils)game.Events["Functions"];
         functions.ShowScoresWin();
         Frames(30);
@@ -129,7 +111,7 @@ public class StoryAndEndTests
     public void HardestBonusesStartTheChallenge()
     {
         var bonuses = string.Concat(new[] { "first", "second", "third", "fourth" }.Select(c => $"click {c}Column/BonusView(Clone)[2]\n"));
-        Assert.Contains("[clickable] \"start_challenge_title\"", Play("screen\n", bonuses)[1]);
+        Assert.Contains("[clickable] \"start_challenge_title\"", Play("screen\n", bonuses: bonuses)[1]);
     }
 
     // The pause menu opens with its buttons (load locked without a save) and closes on Continue.

@@ -1,39 +1,12 @@
 using System.Linq;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
+using static TestGame;
 
 // Jobs of technologies, gods, wonders and buildings, played in the start's "Game Scene" as a person clicks.
 public class TechCultWonderTests
 {
-    static void Frames(int n) { for (int i = 0; i < n; i++) EngineLoop.RunFrame(); }
-
-    static void Click(GameObject go)
-    {
-        for (var t = go.transform; t != null && !ExecuteEvents.Execute(t.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler); t = t.parent) { }
-        Frames(30);
-    }
-
-    static void Click(string name) => Click(Object.FindObjectsOfType<Transform>().Last(t => t.name == name && t.gameObject.activeInHierarchy).gameObject);
-
-    static bool Shown(string name) => Object.FindObjectsOfType<Transform>().Any(t => t.name == name && t.gameObject.activeInHierarchy);
-
-    // A new game with its first dialogs closed.
-    static GameContext Game()
-    {
-        var game = TestGame.Start();
-        Frames(300);
-        Click("Begin");
-        Frames(1500);
-        CloseDialogs();
-        return game;
-    }
-
-    static void CloseDialogs() { while (Shown("auto_close_button")) Click("auto_close_button"); }
-
-    static CellView View(CellContext cell) => Object.FindObjectsOfType<CellView>().First(v => v.GetContext() == cell);
-
     // Opens the card of the cell's wonder task and clicks the ability's icon twice.
     static void Use(CellContext cell, string ability)
     {
@@ -50,7 +23,7 @@ public class TechCultWonderTests
     [Fact]
     public void TechIsResearchedWhenPaidFor()
     {
-        var game = Game();
+        var game = Play();
         var culture = game.ResourcesContext["culture"];
         var tech = game.Techs["tech_permanent_settlements"];
         culture.Count = 5;
@@ -71,7 +44,7 @@ public class TechCultWonderTests
     [Fact]
     public void GodIsWorshipped()
     {
-        var game = Game();
+        var game = Play();
         var authority = game.ResourcesContext["authority"];
         var horus = game.Cults["horus"];
         authority.Count = 30;
@@ -87,7 +60,7 @@ public class TechCultWonderTests
     [Fact]
     public void CultActionIsPaidAndRun()
     {
-        var game = Game();
+        var game = Play();
         var authority = game.ResourcesContext["authority"];
         authority.Count = 7;
         var button = Object.FindObjectOfType<CellActionsViewController>().GetComponentInChildren<Button>();
@@ -102,7 +75,7 @@ public class TechCultWonderTests
     [Fact]
     public void TombIsCustomisedBuiltAndUnlocksItsConcept()
     {
-        var game = Game();
+        var game = Play();
         var cell = game.City.Cells["MS02"];
         var production = game.ResourcesContext["production"];
         cell.Explore();
@@ -139,7 +112,7 @@ public class TechCultWonderTests
     [Fact]
     public void BuildingsScreenOpensAndCloses()
     {
-        Game();
+        Play();
         Click("Buildings");
         Assert.True(Shown("BuildButton"));
         Click(GameObject.Find("buildingCanvas").transform.Find("CloseButton").gameObject);

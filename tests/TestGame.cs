@@ -2,7 +2,9 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Reflection;
+using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 
 // The engine stand-in and the game keep their state in statics: each test that needs a game starts
@@ -32,6 +34,52 @@ static class TestGame
         UnityEngine.Random.InitState(1);
         return GameContext.Current;
     }
+
+    // A first launch's way into a new game on the console: the default parameters, the bonus clicks given, the
+    // tutorial question answered, then past the loading screen and the first dialog.
+    public static string NewGame(string bonuses = "", string tutorial = "No") =>
+        "click Notification/ButtonsGroup/Button1\nclick NewGame\nclick PlayButton\n" + bonuses + "click PlayButton\n"
+        + "click Continue\nclick " + tutorial + "\nwait 400\nclick Begin\nwait 1500\nclick auto_close_button\nwait 60\n";
+
+    // A new game run from the start, then the commands; what each "screen" printed follows its own "> screen".
+    public static string[] Play(string commands, string data = null, string bonuses = "", string tutorial = "No") =>
+        Run(NewGame(bonuses, tutorial) + commands, data).Split("> screen");
+
+    public static void Frames(int n) { for (int i = 0; i < n; i++) EngineLoop.RunFrame(); }
+
+    // A click as the event system gives it: to the object, or the nearest parent that takes clicks.
+    public static void Click(GameObject go)
+    {
+        var e = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left };
+        for (var t = go.transform; t != null && !ExecuteEvents.Execute(t.gameObject, e, ExecuteEvents.pointerClickHandler); t = t.parent) { }
+        Frames(30);
+    }
+
+    public static void Click(string name) =>
+        Click(UnityEngine.Object.FindObjectsOfType<Transform>().Last(t => t.name == name && t.gameObject.activeInHierarchy).gameObject);
+
+    public static bool Shown(string name) =>
+        UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == name && t.gameObject.activeInHierarchy);
+
+    // Dialogs that come up over the next seconds closed too.
+    public static void CloseDialogs()
+    {
+        for (int i = 0; i < 4; i++, Frames(60))
+            while (Shown("auto_close_button")) Click("auto_close_button");
+    }
+
+    // A new game in this process, past the loading screen and its first dialogs.
+    public static GameContext Play()
+    {
+        var game = Start();
+        Frames(400);
+        Click("Begin");
+        Frames(1500);
+        CloseDialogs();
+        return game;
+    }
+
+    public static CellView View(CellContext cell) => UnityEngine.Object.FindObjectsOfType<CellView>().First(v => v.GetContext() == cell);
 
     // Runs the start in a process of its own, as a person runs it, with a data folder (a fresh one if none
     // is given): the commands on its input, then quit. Returns what it printed, errors last.
