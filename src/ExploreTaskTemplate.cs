@@ -30,9 +30,9 @@ public class ExploreTaskTemplate : TaskTemplateSource
             .AssignRule(p =>
             {
                 p.WorkerRequired = true;
-                // Can be assigned only to unexplored cells whose active task does not carry the
-                // "!explore_manager" final event id.
-                p.Condition = (task, cell) => !cell.IsExplored && (cell.ActiveTask == null || cell.ActiveTask.FinalEventId != "!explore_manager");
+                // Can be assigned only to unexplored cells whose active task is not already an explore
+                // (final event "ExploreManager").
+                p.Condition = (task, cell) => !cell.IsExplored && (cell.ActiveTask == null || cell.ActiveTask.FinalEventId != "ExploreManager");
             })
             .Complexity(_complexity)
             .WithParameters(p =>

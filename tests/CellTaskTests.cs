@@ -18,19 +18,6 @@ public class CellTaskTests
         return cell;
     }
 
-    // Opens the task's card and clicks the ability's icon twice; tells whether the icon was unlocked.
-    static bool Use(CellContext cell, string task, string ability)
-    {
-        var t = cell.FindTask(task);
-        var card = View(cell).GetComponentsInChildren<EffectIconViewGui>().First(c => c.Icon.sprite?.name == t.TaskIconId);
-        Click(card.gameObject);
-        if (!card.abilitiesRoot.GetComponentsInChildren<AbilityIconView>().Any()) Click(card.gameObject); // it was open: opened again
-        var icon = card.abilitiesRoot.GetComponentsInChildren<AbilityIconView>()[t.ActivatedAbilities.Where(a => a.CanShow()).ToList().FindIndex(a => a.Name == ability)];
-        Click(icon.gameObject);
-        Click(icon.gameObject);
-        return icon.EffectButton.interactable;
-    }
-
     static void Turns(int n)
     {
         for (int i = 0; i < n; i++, Frames(200), CloseDialogs())
@@ -133,10 +120,9 @@ public class CellTaskTests
     }
 
     // On the Egypt map an expedition to a strategic resource (the map places them at random) starts from its card,
-    // which opens on a friendly society's cell. The punt travel takes 10 turns and brings 50 luxury; the Byblos
-    // travel opens only after it.
+    // which opens on a friendly society's cell.
     [Fact]
-    public void ExpeditionStartsAndTravelPaysAndOpensTheNextOne()
+    public void ExpeditionStartsFromTheResourceCard()
     {
         Play();
         Object.FindObjectOfType<GameController>().SwitchMap();
@@ -146,8 +132,16 @@ public class CellTaskTests
             && c.HasTask(ExploreStrategicResourceTaskTemplate.TaskName) && c.SocietyContext.PlayerRelationship().RelationshipId == "friendly"));
         Assert.True(Use(resource, ExploreStrategicResourceTaskTemplate.TaskName, "ability_expedition_name"));
         Assert.True(resource.HasTask("StrategicResourcesExpedition"));
-        Assert.True(View(resource).RemoveWorker());
+    }
 
+    // On the Egypt map the punt travel takes 10 turns and brings 50 luxury; the Byblos travel opens only after it.
+    [Fact]
+    public void TravelPaysAndOpensTheNextOne()
+    {
+        Play();
+        Object.FindObjectOfType<GameController>().SwitchMap();
+        Frames(400);
+        CloseDialogs();
         var punt = Worked(GameContext.Current.Egypt.Cells["EW07"]);
         var byblos = Worked(GameContext.Current.Egypt.Cells["EW04"]);
         Assert.False(Use(byblos, "task_travels_name", "ability_travel_name"));

@@ -37,10 +37,7 @@ public class CheatAndKeysTests
     [Fact]
     public void EscapeAndTab()
     {
-        var gc = TestGame.Start();
-        var begin = LoaderController.Instance.GetComponentInChildren<Button>(true);
-        for (int f = 0; f < 300 && !begin.interactable; f++) EngineLoop.RunFrame();
-        begin.onClick.Invoke();
+        var gc = Begin();
         for (int f = 0; f < 2000 && !EventDialogController.isDialogShown; f++) EngineLoop.RunFrame();
         string Header() => Object.FindObjectsOfType<Text>().First(t => t.name == "Header" && t.gameObject.activeInHierarchy).text;
         var first = Header();
@@ -55,7 +52,7 @@ public class CheatAndKeysTests
         var start = gc.FindCell(Global.StartCell);
         var p = MapViewController.GetCurrent().CellCustomPositions.TryGetValue(start.ID, out var custom) ? (Vector2)custom : (Vector2)start.Position;
         p = new Vector2(Mathf.Clamp(p.x, mdc.LeftDown.x, mdc.TopRight.x), Mathf.Clamp(p.y, mdc.LeftDown.y, mdc.TopRight.y));
-        mdc.MoveCamera(new Vector2(1000, 1000));
+        mdc.MoveCamera(new Vector2(-1000 * Mathf.Sign(p.x), -1000 * Mathf.Sign(p.y))); // to the far corner from the start cell
         Assert.True(p != mdc.CameraCurrentPosition);
         Press(KeyCode.Tab);
         Assert.Equal(p.x, mdc.CameraCurrentPosition.x, 2);

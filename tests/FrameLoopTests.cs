@@ -36,5 +36,9 @@ public class FrameLoopTests
         Assert.NotNull(GameObject.Find("Main"));
         Assert.Null(GameObject.Find("Loader"));
         foreach (var loader in loaders) loader.gameObject.SetActive(true);
+        // The start's own "main" back, with a controller of its own, for the tests after this one.
+        Scenes.Register();
+        MainController.ReloadMainMenu();
+        EngineLoop.RunFrame();
     }
 }

@@ -12,5 +12,6 @@ public class SafePlayerPrefsTests
 
         PlayerPrefs.SetString("demo_turn", "500");
         Assert.True(guard.HasBeenEdited());
+        PlayerPrefs.SetString("demo_turn", "52"); // the demo's turn for the tests after this one
     }
 }

@@ -33,21 +33,18 @@ public class SocietyCombatTests
         return (game, society, cell);
     }
 
-    // The society's icon opens its abilities; the first click on one shows its tooltip, the second uses it.
-    static void UseAbility(CellContext cell, int index)
-    {
-        var icon = cell.ID + "/RootCanvas/effectIconAreaViewGui/LeftColumn/LeftEffectIconViewGuiPrefab(Clone)[0]";
-        Do("click " + icon);
-        Do("click " + icon + "/abilitiesRoot/AbilityIconViewPrefab(Clone)[" + index + "]");
-        Do("click " + icon + "/abilitiesRoot/AbilityIconViewPrefab(Clone)[" + index + "]");
-    }
-
     static void EndTurn()
     {
         Do("click auto_close_button");
         Do("click Turn");
         Do("click Turn");
         Frames(300);
+    }
+
+    // Turns end till the given one (a dialog that comes up may hold a turn back).
+    static void TurnTo(int turn)
+    {
+        for (int i = 0; i < 20 && GameContext.Current.Turn < turn; i++, CloseDialogs()) EndTurn();
     }
 
     static string WaitFor(string text, int frames = 3000)
@@ -62,7 +59,7 @@ public class SocietyCombatTests
     public void ImprovingRelationsRaisesTheRelationEachTurn()
     {
         var (_, society, cell) = Game();
-        UseAbility(cell, 1);
+        Use(cell, CreateSocietyTaskTemplate.TaskName, "ability_improve_relation_society_name");
         Assert.Equal("task_improve_society_relation_name", cell.ActiveEffectTask.Name);
         var level = society.PlayerRelationship().Level;
         EndTurn();
@@ -74,7 +71,7 @@ public class SocietyCombatTests
     public void PlayersRaidEndsInABattleAndItsChoices()
     {
         var (_, society, cell) = Game();
-        UseAbility(cell, 3);
+        Use(cell, CreateSocietyTaskTemplate.TaskName, "ability_raid_society_name");
         Assert.Equal("task_raid_society_name", cell.ActiveEffectTask.Name);
         for (int turn = 0; turn < 5 && !Do("screen").Contains("ui_combat_action_start_fight_text"); turn++) EndTurn();
         var level = society.PlayerRelationship().Level;
@@ -140,5 +137,57 @@ public class SocietyCombatTests
         var modifier = society.PopulationModifier;
         Do("click warLayout(Clone)/ButtonsGroup/ButtonPrefab(Clone)[0]"); // devastate: the society's growth falls by a fifth
         Assert.Equal(modifier - 0.2f, society.PopulationModifier, 3);
+    }
+
+    // Once Memphis's nom is united the Egypt map's tribes count for a turn's society events. A ban by an explored
+    // tribe that is not friendly cuts relations by 10 and refuses diplomacy till its 20 to 40 turns run out.
+    [Fact]
+    public void SocietyBanRefusesDiplomacyTillItRunsOut()
+    {
+        var game = Play();
+        game.RunEvent("UniteHierakonpolis");
+        var cell = game.Egypt.Cells.Values.First(c => c.HasSociety && !SocietyController.IsUniqueCult(c.SocietyContext.CultId) && !c.SocietyContext.NonColonized
+            && c.SocietyContext.ControlType == SocietyControlType.Independent && c.SocietyContext.PlayerRelationship().RelationshipId != "friendly");
+        cell.Explore();
+        CloseDialogs();
+        var society = cell.SocietyContext;
+        var level = society.PlayerRelationship().Level;
+        var improve = cell.FindTask(CreateSocietyTaskTemplate.TaskName).ActivatedAbilities.First(a => a.Name == "ability_improve_relation_society_name");
+        Assert.True(game.Events["SocietyBan"].CanWeStart());
+        game.RunEvent("SocietyBan"); // as the turn's society events run it once it can start
+        Assert.Contains("event_society_ban_title", WaitFor("event_society_ban_title", 300));
+        Assert.Equal(Math.Max(level - 10, 0), society.PlayerRelationship().Level, 3);
+        Assert.False(improve.CanActivate());
+        var ban = cell.FindTask(SocietyBanTaskTemplate.TaskName);
+        ban.Progress = ban.Complexity - 1; // its last turn
+        TurnTo(game.Turn + 1);
+        Assert.Null(cell.FindTask(SocietyBanTaskTemplate.TaskName));
+        Assert.True(improve.CanActivate());
+        Assert.Contains("event_society_ban_ended", Do("screen"));
+    }
+
+    // With Memphis's nom united a worker colonises a tribe of the Egypt map that was never colonised (a map may have
+    // none: a new game then): after 3 turns and the cell's threat level the tribe is the player's, at the best relation.
+    [Fact]
+    public void ColonisingMakesAnUncolonisedTribeThePlayers()
+    {
+        var game = Play();
+        while (!game.Societies.Values.Any(s => s.NonColonized)) game = Play();
+        game.RunEvent("UniteHierakonpolis");
+        UnityEngine.Object.FindObjectOfType<GameController>().SwitchMap();
+        Frames(400);
+        CloseDialogs();
+        var cell = game.Egypt.Cells.Values.First(c => c.HasSociety && c.SocietyContext.NonColonized);
+        var society = cell.SocietyContext;
+        cell.Explore();
+        CloseDialogs();
+        Assert.True(View(cell).AddWorker());
+        Frames(10);
+        Use(cell, CreateSocietyTaskTemplate.TaskName, "ability_society_colonize");
+        var end = game.Turn + ColonizeSocietyTaskTemplate.GetDuration(cell);
+        TurnTo(end - 1);
+        Assert.True(society.NonColonized);
+        TurnTo(end);
+        Assert.Equal((false, SocietyControlType.Controlled, 100f), (society.NonColonized, society.ControlType, society.PlayerRelationship().Level));
     }
 }

@@ -36,8 +36,8 @@ public class StoryAndEndTests
         var cells = game.City.Cells.Values.Concat(game.Egypt.Cells.Values).ToList();
         var types = typeof(GameEvent).Assembly.GetTypes();
         // Follow-ups that start only with what their caller hands them: the banned society's cell, the payee, the chosen save,
-        // the cell of an explored strategic resource.
-        foreach (var id in GameEventProvider.GetAllEvents().Except(new[] { "SocietyBanEnded", "TributePayment", "UploadSaves", "StrategicResourcesExpedition" }))
+        // the cell of an explored strategic resource, the maat consumption that Consumption keeps.
+        foreach (var id in GameEventProvider.GetAllEvents().Except(new[] { "SocietyBanEnded", "TributePayment", "UploadSaves", "StrategicResourcesExpedition", "AncestralDuty" }))
         {
             var type = types.First(t => t.FullName == id || t.FullName == "Events." + id);
             if (type.IsAbstract || types.Any(t => t.BaseType == type)) continue; // a base runs as its subclasses

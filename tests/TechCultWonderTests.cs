@@ -7,18 +7,6 @@ using static TestGame;
 // Jobs of technologies, gods, wonders and buildings, played in the start's "Game Scene" as a person clicks.
 public class TechCultWonderTests
 {
-    // Opens the card of the cell's wonder task and clicks the ability's icon twice.
-    static void Use(CellContext cell, string ability)
-    {
-        var task = cell.FindTask(CreateWonderTaskTemplate.TaskName);
-        var card = View(cell).GetComponentsInChildren<EffectIconViewGui>().First(c => c.IconId == task.TaskIconId);
-        Click(card.gameObject);
-        if (!card.abilitiesRoot.GetComponentsInChildren<AbilityIconView>().Any()) Click(card.gameObject);
-        var icon = card.abilitiesRoot.GetComponentsInChildren<AbilityIconView>()[task.ActivatedAbilities.Where(a => a.CanShow()).ToList().FindIndex(a => a.Name == ability)];
-        Click(icon.gameObject);
-        Click(icon.gameObject);
-    }
-
     // A tech is refused while its price is not there, then researched: the price paid, its event run.
     [Fact]
     public void TechIsResearchedWhenPaidFor()
@@ -85,16 +73,16 @@ public class TechCultWonderTests
         CloseDialogs();
         Assert.True(View(cell).AddWorker());
         Frames(10);
-        Use(cell, "ability_wonder_customize");
+        Use(cell, CreateWonderTaskTemplate.TaskName, "ability_wonder_customize");
         Click("Size_high");
         Click(Object.FindObjectsOfType<Text>().Last(t => t.text == "ui_wonder_button_begin" && t.gameObject.activeInHierarchy).gameObject);
         production.Count = game.ResourcesContext["luxury"].Count = 5000;
-        Use(cell, "ability_build_wonder_pyramids");
+        Use(cell, CreateWonderTaskTemplate.TaskName, "ability_build_wonder_pyramids");
         var task = cell.FindTask(WonderInProgressTaskTemplate.TaskName);
         Assert.Equal(7, task.Complexity); // 5 turns, 2 more for a high tomb
-        Use(cell, "ability_wonder_modify");
+        Use(cell, CreateWonderTaskTemplate.TaskName, "ability_wonder_modify");
         Assert.Equal(2f, task.DurationModifier);
-        Use(cell, "ability_wonder_go_all_out");
+        Use(cell, CreateWonderTaskTemplate.TaskName, "ability_wonder_go_all_out");
         Assert.Equal(6, task.Complexity);
         Assert.Equal(4800, production.Count);
         Assert.True(View(cell).AddWorker());

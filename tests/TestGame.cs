@@ -18,6 +18,11 @@ static class TestGame
         typeof(GameModelProvider).GetField("gameModel", statics).SetValue(null, null);
         ((System.Collections.IList)typeof(EffectQueue).GetField("effectList", statics).GetValue(null)).Clear();
         EventDialogController.isDialogShown = false;
+        // A loader that a former test's game kept across scenes goes (one left waiting for its map never
+        // lets a game begin), as it does with a new run.
+        foreach (var loader in UnityEngine.Object.FindObjectsOfType<LoaderController>()) UnityEngine.Object.DestroyImmediate(loader.gameObject);
+        typeof(LoaderController).GetField("_instance", statics).SetValue(null, null);
+        typeof(LoaderController).GetField("_applicationExit", statics).SetValue(null, false);
     }
 
     public static GameContext Start()
@@ -68,18 +73,39 @@ static class TestGame
             while (Shown("auto_close_button")) Click("auto_close_button");
     }
 
-    // A new game in this process, past the loading screen and its first dialogs.
-    public static GameContext Play()
+    // A new game in this process, past the loading screen.
+    public static GameContext Begin()
     {
         var game = Start();
-        Frames(400);
-        Click("Begin");
+        var begin = LoaderController.Instance.GetComponentInChildren<UnityEngine.UI.Button>(true);
+        for (int f = 0; f < 600 && !begin.interactable; f++) EngineLoop.RunFrame();
+        Click(begin.gameObject);
+        return game;
+    }
+
+    // The same, past its first dialogs too.
+    public static GameContext Play()
+    {
+        var game = Begin();
         Frames(1500);
         CloseDialogs();
         return game;
     }
 
     public static CellView View(CellContext cell) => UnityEngine.Object.FindObjectsOfType<CellView>().First(v => v.GetContext() == cell);
+
+    // Opens the task's card and clicks the ability's icon twice; tells whether the icon was unlocked.
+    public static bool Use(CellContext cell, string task, string ability)
+    {
+        var t = cell.FindTask(task);
+        var card = View(cell).GetComponentsInChildren<EffectIconViewGui>().First(c => c.Icon.sprite?.name == t.TaskIconId);
+        Click(card.gameObject);
+        if (!card.abilitiesRoot.GetComponentsInChildren<AbilityIconView>().Any()) Click(card.gameObject); // it was open: opened again
+        var icon = card.abilitiesRoot.GetComponentsInChildren<AbilityIconView>()[t.ActivatedAbilities.Where(a => a.CanShow()).ToList().FindIndex(a => a.Name == ability)];
+        Click(icon.gameObject);
+        Click(icon.gameObject);
+        return icon.EffectButton.interactable;
+    }
 
     // Runs the start in a process of its own, as a person runs it, with a data folder (a fresh one if none
     // is given): the commands on its input, then quit. Returns what it printed, errors last.
