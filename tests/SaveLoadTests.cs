@@ -36,10 +36,16 @@ public class SaveLoadTests
     public void LoadFromTheGameMenuAndFromTheMainMenuBringsTheSavedGameBack()
     {
         var data = NewFolder();
-        var s = Run(data, NewGame() + Save + "click Turn\nwait 300\nscreen\nclick Menu\nclick LoadButton\n" + LoadSecond);
-        Assert.Contains("NextTurn/TurnText \"Turn 2\"", s[1]);
-        Assert.Contains("NextTurn/TurnText \"Turn 1\"", s[2]);
-        Assert.Contains("Stats/PopulationLabel \"3/10\"", s[2]);
+        var s = Run(data, NewGame() + "screen\n" + Save + "click Turn\nwait 300\nscreen\nclick Menu\nclick LoadButton\n" + LoadSecond
+            + "drag FixedWorkerCards ActiveEffectIconView\nscreen\n");
+        Assert.Contains("NextTurn/TurnText \"Turn 2\"", s[2]);
+        Assert.Contains("NextTurn/TurnText \"Turn 1\"", s[3]);
+        Assert.Contains("Stats/PopulationLabel \"3/10\"", s[3]);
+        // The cells, their tasks and the events in progress come back as they were saved, and the tasks work.
+        string[] Shown(string screen) => screen.Split('\n').Where(l => l.StartsWith("Map/CellsContainer") || l.StartsWith("Interface/EffectsView/ContentObject/EventIcon") && l.EndsWith("/button [button]")).ToArray();
+        Assert.Equal(Shown(s[1]), Shown(s[3]));
+        Assert.NotEqual(Shown(s[1]), Shown(s[2]));
+        Assert.Contains("Population/FreeWorkersCount/TextLabel \"2\"", s[4]);
         s = Run(data, "click Notification/ButtonsGroup/Button1\nclick Load\n" + LoadSecond);
         Assert.Contains("NextTurn/TurnText \"Turn 1\"", s[1]);
     }
@@ -116,34 +122,25 @@ public class SaveLoadTests
         Assert.Throws<JsonSerializationException>(() => GameModelProvider.IstantiateWith(foreign));
     }
 
-    // The cloud saves go to the file server stand-in on this machine, named by GAME_FILE_SERVER; the download
-    // asks for the file "this_one". With no server the download fails and nothing is stored.
+    // The cloud saves, from the cheat panel, go to the file server stand-in on this machine, named by GAME_FILE_SERVER:
+    // the selected save goes up under its name; the download asks for the file "this_one" and stores nothing while
+    // there is none.
     [Fact]
     public void SavesGoUpToTheFileServerAndComeBack()
     {
-        TestGame.Start();
+        const string Cheat = "click CheatPanel1/ButtonPrefab(Clone)[", Download = "hold MobileCheats 100\n" + Cheat + "20]\nwait 100\n",
+            Upload = Cheat + "19]\nwait 100\n", LoadList = "click Menu\nclick LoadButton\nscreen\n";
         var folder = NewFolder();
         var server = new FileServer(folder);
-        var slot = new SaveContext(new Save()) { Filename = "cloud" };
-        GameStateController.SaveGame(slot);
-        var saveLoad = Root<SaveLoadController>("SaveLoad");
-        saveLoad.ShowLoad();
-        saveLoad.SelectedSave = slot;
-        // The transfer runs beside the frames: an event is given up to 10 seconds, or until it is seen done.
-        void RunEvent(string id, Func<bool> done = null) { GameContext.Current.RunEvent(id); for (int i = 0; i < 2000 && !(done?.Invoke() ?? false); i++) { EngineLoop.RunFrame(); System.Threading.Thread.Sleep(5); } }
-        var game = PlayerPrefs.GetString("cloud_game");
         Environment.SetEnvironmentVariable("GAME_FILE_SERVER", server.Address);
         try
         {
-            RunEvent("UploadSaves", () => File.Exists(Path.Combine(folder, "cloud")));
-            File.Move(Path.Combine(folder, "cloud"), Path.Combine(folder, "this_one"));
-            PlayerPrefs.DeleteKey("cloud_game");
-            RunEvent("DownloadSave", () => PlayerPrefs.HasKey("cloud_game"));
-            Assert.Equal(game, PlayerPrefs.GetString("cloud_game"));
+            var s = Run(NewFolder(), NewGame() + Save + Download + Upload + LoadList);
+            Assert.DoesNotContain("SaveLoadPrefab(Clone)[1]", s[1]);
+            File.Move(Directory.GetFiles(folder).Single(), Path.Combine(folder, "this_one"));
+            s = Run(NewFolder(), NewGame() + Download + LoadList);
+            Assert.Contains("SaveLoadPrefab(Clone) [clickable] \"Ruler |", s[1]);
         }
         finally { Environment.SetEnvironmentVariable("GAME_FILE_SERVER", null); server.Stop(); }
-        PlayerPrefs.DeleteKey("cloud_game");
-        RunEvent("DownloadSave", () => false);
-        Assert.Equal("", PlayerPrefs.GetString("cloud_game"));
     }
 }
