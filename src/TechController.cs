@@ -305,7 +305,7 @@ public class TechController : ContextView, IDialog
 		Vector3 to = new Vector3(position, from.y);
 		// Sets direction so UpdateVisible recycles the correct edge while the tween moves the
 		// content.
-		_scrollingToRight = to.x > from.x;
+		_scrollingToRight = to.x < from.x;
 		float t = 0f;
 
 		while (t <= 1f)

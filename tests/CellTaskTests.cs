@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -119,22 +120,34 @@ public class CellTaskTests
         Assert.True(cell.HasTask("cemetery"));
     }
 
-    // On the Egypt map an expedition to a strategic resource (the map places them at random) starts from its card,
-    // which opens on a friendly society's cell.
+    // On the Egypt map an expedition to a strategic resource of a friendly Delta society (the map places them at
+    // random) starts from its card; fed for its 10 turns, it brings the resource's yield and sets out again.
     [Fact]
-    public void ExpeditionStartsFromTheResourceCard()
+    public void ExpeditionFromTheResourceCardBringsItsYield()
     {
         Play();
         Object.FindObjectOfType<GameController>().SwitchMap();
         Frames(400);
         CloseDialogs();
-        var resource = Worked(Object.FindObjectsOfType<CellView>().Select(v => v.GetContext()).First(c => c != null
-            && c.HasTask(ExploreStrategicResourceTaskTemplate.TaskName) && c.SocietyContext.PlayerRelationship().RelationshipId == "friendly"));
+        var resource = Worked(Object.FindObjectsOfType<CellView>().Select(v => v.GetContext()).First(c => c != null && c.ID.StartsWith("ED")
+            && c.ID.CompareTo("ED11") < 0 && c.HasTask(ExploreStrategicResourceTaskTemplate.TaskName) && !c.HasTask(UnrestTaskTemplate.TaskName) && c.SocietyContext.PlayerRelationship().RelationshipId == "friendly"));
         Assert.True(Use(resource, ExploreStrategicResourceTaskTemplate.TaskName, "ability_expedition_name"));
         Assert.True(resource.HasTask("StrategicResourcesExpedition"));
+        var yield = GameContext.Current.GetResultForExpedition(resource);
+        for (int i = 2; i < GameContext.Current.GetExpeditionDuration(); i++, Turns(1)) Resource("food").Count = 100;
+        // What a plain turn and then the last turn add.
+        var counts = new List<Dictionary<string, float>>();
+        for (int i = 0; i < 3; i++)
+        {
+            if (i > 0) Turns(1);
+            counts.Add(yield.ToDictionary(r => r.Key, r => Resource(r.Key).Count));
+        }
+        Assert.Contains(resource.ID, Global.GlobalsEvent.CompletedExpeditions);
+        Assert.All(yield, r => Assert.True(counts[2][r.Key] - counts[1][r.Key] > counts[1][r.Key] - counts[0][r.Key] + r.Value / 2));
+        Assert.Equal(0, resource.FindTask("StrategicResourcesExpedition").Progress);
     }
 
-    // On the Egypt map the punt travel takes 10 turns and brings 50 luxury; the Byblos travel opens only after it.
+    // On the Egypt map the punt travel (its worker fed) takes 10 turns and brings 50 luxury; the Byblos travel opens only after it.
     [Fact]
     public void TravelPaysAndOpensTheNextOne()
     {
@@ -148,11 +161,145 @@ public class CellTaskTests
         Assert.False(byblos.HasTask("task_travel_progress_name"));
 
         Assert.True(Use(punt, "task_travels_name", "ability_travel_name"));
+        for (int i = 0; i < 9; i++, Turns(1)) Resource("food").Count = 100;
+        Assert.True(punt.HasTask("task_travel_progress_name"));
         var luxury = Resource("luxury").Count;
-        Turns(10);
+        Turns(1);
         Assert.False(punt.HasTask("task_travel_progress_name"));
         Assert.True(GameContext.Current.Travels["punt"].Completed);
         Assert.True(Resource("luxury").Count > luxury + 20);
         Assert.True(byblos.FindTask("task_travels_name").ActivatedAbilities.Single().CanActivate());
+    }
+
+    static bool AnyCellHas(string task) => GameContext.Current.City.Cells.Values.Any(c => c.HasTask(task));
+
+    // A lion worshipped: the worship grows relations by 3 a turn; with the best relations taming costs 10 food,
+    // ends the worship and binds the lion for good (no feeding, no taming again), for more authority a turn.
+    [Fact]
+    public void LionIsWorshippedAndTamed()
+    {
+        Play();
+        var cell = Worked();
+        TaskTemplate.CreateTaskFrom<LionTaskTemplate>(cell);
+        Frames(5);
+        var lion = cell.FindTask(LionTaskTemplate.TaskName);
+        var relation = lion.GetCharacteristic(CharacteristicType.Relationship);
+        Assert.True(Use(cell, LionTaskTemplate.TaskName, "ability_worship_animal_name"));
+        Turns(1);
+        Assert.True(cell.HasTask("task_animal_worshipped_name"));
+        Assert.Equal(System.Math.Min(100, relation + 3), lion.GetCharacteristic(CharacteristicType.Relationship));
+
+        lion.SetCharacteristic(CharacteristicType.Relationship, 100);
+        cell.NotifySubscribers();
+        Frames(5);
+        var food = Resource("food").Count;
+        var authority = Resource("authority").Production;
+        Assert.True(Use(cell, LionTaskTemplate.TaskName, "ability_domesticate_animal_name"));
+        Assert.Equal(food - 10, Resource("food").Count);
+        Assert.False(cell.HasTask("task_animal_worshipped_name"));
+        Assert.True(lion.Endless && lion.Has().DomesticatedStateIn("domesticated_true"));
+        Assert.Equal(new[] { "ability_attack_animal_name" }, lion.ActivatedAbilities.Where(a => a.CanShow()).Select(a => a.Name));
+        Assert.True(Resource("authority").Production > authority);
+    }
+
+    // A fire on a built cell is fought by its worker, each turn with a chance to put it out; within the
+    // firefighters' 30 turns at most every fire is out and the fight with it.
+    [Fact]
+    public void FireIsFoughtUntilItIsOut()
+    {
+        Play();
+        var cell = Worked();
+        Use(cell, ImprovementsTaskTemplate.TaskName, "ability_cemetery_name");
+        Turns(2);
+        GameContext.Current.RunEvent("RandomFire");
+        Frames(100);
+        CloseDialogs();
+        var fire = GameContext.Current.City.Cells.Values.Single(c => c.HasTask(FireTaskTemplate.TaskName));
+        if (fire != cell) Worked(fire);
+        Assert.True(Use(fire, FireTaskTemplate.TaskName, "ability_fire_fight_name"));
+        Assert.True(fire.HasTask("task_extinguish_fire_name"));
+        for (int i = 0; i < 31 && AnyCellHas(FireTaskTemplate.TaskName); i++) Turns(1);
+        Assert.False(AnyCellHas(FireTaskTemplate.TaskName));
+        Assert.False(AnyCellHas("task_extinguish_fire_name"));
+    }
+
+    // An epidemic on a worked cell: a cure is set to work; quarantine costs the cell's worker and 2 people at once;
+    // the epidemic then ends with no disease or cure left.
+    [Fact]
+    public void EpidemicIsCuredOrQuarantinedUntilItEnds()
+    {
+        Play();
+        var cell = Worked();
+        Use(cell, ImprovementsTaskTemplate.TaskName, "ability_cemetery_name");
+        Turns(2);
+        GameContext.Current.RunEvent("RandomEpidemic");
+        Frames(100);
+        CloseDialogs();
+        var sick = GameContext.Current.City.Cells.Values.Single(c => c.HasTask("task_disease_name"));
+        Assert.True(Use(sick, "task_disease_name", "ability_cure_epidemic"));
+        Assert.True(sick.HasTask("task_cure_disease_name"));
+        int population = GameContext.Current.Population;
+        Assert.True(Use(sick, "task_disease_name", "ability_warrior_stand"));
+        Assert.Equal(population - 2, GameContext.Current.Population);
+        Assert.Equal(0, sick.WorkersCount);
+        for (int i = 0; i < 20 && GameContext.Current.Events["RandomEpidemic"].IsRun; i++) Turns(1);
+        Assert.False(AnyCellHas("task_disease_name"));
+        Assert.False(AnyCellHas("task_cure_disease_name"));
+    }
+
+    // A cursed place is cleared by a worker in 4 turns; so is a swamp (where the map has one: it places them at
+    // random), only once public works are known, leaving dry land.
+    [Fact]
+    public void SwampAndCursedPlaceAreClearedByWorkers()
+    {
+        Play();
+        var swamp = GameContext.Current.City.Cells.Values.FirstOrDefault(c => c.HasTask(SwampTaskTemplate.TaskName));
+        if (swamp != null)
+        {
+            Worked(swamp);
+            Assert.False(Use(swamp, SwampTaskTemplate.TaskName, "ability_swamp_clear_name"));
+            GameContext.Current.Techs["tech_public_works"].Explored = true;
+            Frames(100);
+            CloseDialogs();
+            Assert.True(Use(swamp, SwampTaskTemplate.TaskName, "ability_swamp_clear_name"));
+        }
+        var cursed = Worked();
+        TaskTemplate.CreateTaskFrom<CursedPlaceTaskTemplate>(cursed);
+        Frames(5);
+        Assert.True(Use(cursed, "task_cursedplace_name", "ability_clear_cursedplace_name"));
+        Turns(3);
+        Assert.True(cursed.HasTask("task_cursedplace_name") && swamp?.HasTask(SwampTaskTemplate.TaskName) != false);
+        Turns(1);
+        Assert.False(cursed.HasTask("task_cursedplace_name"));
+        Assert.False(swamp?.HasTask(SwampTaskTemplate.TaskName) == true || swamp?.CellLandType.ID.Contains("swamp") == true);
+    }
+
+    // A drought cuts food production by 20 or 30% for 4 turns. Locusts, once a grain field is built, eat half the
+    // food and (with little food) the field's worker.
+    [Fact]
+    public void DroughtCutsFoodForFourTurnsAndLocustsEatHalfTheFood()
+    {
+        Play();
+        var food = Resource("food");
+        var events = SourceType.GetByID("events");
+        var buff = food.GetGlobalProdBuffForSource(events);
+        GameContext.Current.RunEvent("RandomDrought");
+        Frames(100);
+        CloseDialogs();
+        Assert.InRange(food.GetGlobalProdBuffForSource(events), buff * 0.69f, buff * 0.81f);
+        Turns(4);
+        Assert.Equal(buff, food.GetGlobalProdBuffForSource(events), 3);
+
+        Assert.False(GameContext.Current.Events["RandomLocust"].CanWeStart());
+        var field = Worked(GameContext.Current.City.Cells.Values.First(c => c.FindTask(ImprovementsTaskTemplate.TaskName)?.ActivatedAbilities.Any(a => a.Name == "ability_field_grain_name" && a.CanShow()) == true));
+        Assert.True(Use(field, ImprovementsTaskTemplate.TaskName, "ability_field_grain_name"));
+        for (int i = 0; i < 8 && !field.HasTask("field_grain"); i++, Turns(1)) Resource("production").Count = food.Count = 50;
+        Assert.True(field.HasTask("field_grain") && field.WorkersCount == 1);
+        food.Count = 10;
+        GameContext.Current.RunEvent("RandomLocust");
+        Frames(100);
+        CloseDialogs();
+        Assert.Equal(5, food.Count);
+        Assert.Equal(0, field.WorkersCount);
     }
 }

@@ -121,7 +121,7 @@ public class SocietyCombatTests
         society.Army = enemy;
         CombatResult? result = null;
         SocietyController.Instance.PlayerAttackSociety(cell, "raid", r => result = r);
-        WaitFor("ui_combat_action_start_fight_text", 300);
+        WaitFor("ui_combat_action_start_fight_text");
         if (expected == CombatResult.PlayerRetreatBeforeBattle)
         {
             Do("click warLayout(Clone)/ButtonsGroup/ButtonPrefab(Clone)[2]");
@@ -130,7 +130,7 @@ public class SocietyCombatTests
             return;
         }
         Do("click warLayout(Clone)/ButtonsGroup/ButtonPrefab(Clone)[0]");
-        WaitFor("ButtonsGroup/ButtonPrefab(Clone)[1]");
+        WaitFor("EventDialog/CloseButton [button, locked]"); // the fight's end: its choices, or a close button
         Assert.Equal(expected, result);
         Assert.True(expected == CombatResult.PlayerWin ? society.Army < enemy : game.Army < army);
         if (expected != CombatResult.PlayerWin) return;
@@ -189,5 +189,101 @@ public class SocietyCombatTests
         Assert.True(society.NonColonized);
         TurnTo(end);
         Assert.Equal((false, SocietyControlType.Controlled, 100f), (society.NonColonized, society.ControlType, society.PlayerRelationship().Level));
+    }
+
+    static float Income(string source) => new[] { "food", "production", "luxury" }.Sum(r => GameContext.Current.ResourcesContext[r].GetProductivityForSource(source));
+
+    // Trade with a tribe that is not hostile: a share of its cell's yield comes in as trade and the relation grows each
+    // turn. At the best relation patronage rolls each turn (its odds growing) till the tribe is dependent: the worker
+    // comes home, a dialog tells of it and the tribe's cells pay a tribute share of their yield.
+    [Fact]
+    public void TradeThenPatronageMakesTheTribeDependent()
+    {
+        var (game, society, cell) = Game();
+        society.PlayerRelationship().Level = 50;
+        Frames(5);
+        Use(cell, CreateSocietyTaskTemplate.TaskName, "ability_trade_society_name");
+        Assert.Equal(TradeSocietyTaskTemplate.TaskName, cell.ActiveEffectTask.Name);
+        Assert.True(Income("trading") > 0);
+        EndTurn();
+        Assert.True(society.PlayerRelationship().Level > 50);
+        society.PlayerRelationship().Level = 100;
+        Frames(5);
+        Use(cell, CreateSocietyTaskTemplate.TaskName, "ability_patronize_society_name");
+        Assert.Equal(PatronizeSocietyTaskTemplate.TaskName, cell.ActiveEffectTask.Name);
+        for (int i = 0; i < 25 && society.ControlType == SocietyControlType.Independent; i++) EndTurn();
+        Assert.Equal(SocietyControlType.Dependent, society.ControlType);
+        Assert.Contains("ability_patronize_society_dialog_header", WaitFor("ability_patronize_society_dialog_header", 300));
+        Assert.Equal((0, 0f, SocietyController.DependentSocietyDues), (cell.WorkersCount, Income("trading"), SocietyController.GetSocietyTaxesModifier(cell)));
+    }
+
+    // At the best relation, with chiefdoms known, a worker asks the tribe to join (the roll's odds made sure): next turn
+    // the tribe is gone, its land is the player's and a new worker tends it.
+    [Fact]
+    public void JoiningMakesTheTribesLandThePlayers()
+    {
+        var (game, society, cell) = Game();
+        game.Techs["tech_chiefdoms"].Explored = true;
+        society.PlayerRelationship().Level = 100;
+        var population = game.Population;
+        Frames(5);
+        Use(cell, CreateSocietyTaskTemplate.TaskName, "ability_join_society_name");
+        cell.FindTask(JoinSocietyTaskTemplate.TaskName).Task.TemplateSourceState.Variables["_joinPossibilityIncrementTotal"] = 100f;
+        EndTurn();
+        Assert.Contains("dialogue_join_society_header", WaitFor("dialogue_join_society_header", 300));
+        Assert.False(game.Societies.ContainsKey(society.SocietyId));
+        Assert.Equal((false, population + 1, 1), (cell.HasSociety, game.Population, cell.WorkersCount));
+    }
+
+    // Annexing (with chiefdoms known) or subjugating a tribe's origin takes the task's turns, then a battle; a won one
+    // costs 50 relation and takes the tribe: annexed, it is gone and its land is the player's; subjugated, it is
+    // dependent and pays a tribute share.
+    [Theory]
+    [InlineData("ability_annexation_society_name")]
+    [InlineData("ability_subjugation_society_name")]
+    public void AWonAnnexationOrSubjugationTakesTheTribe(string ability)
+    {
+        var (game, society, cell) = Game();
+        game.Techs["tech_chiefdoms"].Explored = true;
+        game.ResourcesContext["army"].Count = 500;
+        society.Army = 10;
+        var level = society.PlayerRelationship().Level;
+        Frames(5);
+        Use(cell, CreateSocietyTaskTemplate.TaskName, ability);
+        Assert.Equal(ability.Replace("ability_", "task_"), cell.ActiveEffectTask.Name);
+        for (int turn = 0; turn < 6 && !Do("screen").Contains("ui_combat_action_start_fight_text"); turn++) EndTurn();
+        Do("click warLayout(Clone)/ButtonsGroup/ButtonPrefab(Clone)[0]");
+        WaitFor("ui_combat_action_release_text");
+        Assert.Equal(Math.Max(level - 50, 0), society.PlayerRelationship().Level, 3);
+        if (ability == "ability_annexation_society_name")
+            Assert.Equal((false, false), (game.Societies.ContainsKey(society.SocietyId), cell.HasSociety));
+        else
+            Assert.Equal((SocietyControlType.Dependent, SocietyController.DependentSocietyDues), (society.ControlType, SocietyController.GetSocietyTaxesModifier(cell)));
+    }
+
+    // A society's annexation of a player's cell waits its turns, then a battle; lost, the worker is gone and the cell is
+    // the society's.
+    [Fact]
+    public void SocietysAnnexationTakesTheCellWhenTheDefenceIsLost()
+    {
+        var (game, society, _) = Game();
+        game.Population++;
+        var target = game.GetConnectedCells(Global.StartCell, 1).Select(x => game.City.Cells[x.Key]).First(c => !c.HasSociety && c.ID != Global.StartCell && c.Capacity > 0);
+        target.Explore();
+        CloseDialogs();
+        Assert.True(target.AddWorker());
+        game.ResourcesContext["army"].Count = 1;
+        society.Army = 500;
+        society.PlayerRelationship().Level = 5;
+        game.SocietyFirstContactedTurn = -20;
+        var annexation = (Events.SocietyAnnexationPlayer)game.Events["SocietyAnnexationPlayer"];
+        annexation.AttackingSociety = society;
+        annexation.TargetCell = target;
+        game.RunEvent("SocietyAnnexationPlayer");
+        Assert.Contains("task_cell_under_society_attack_dialog_header", WaitFor("task_cell_under_society_attack_dialog_header", 60));
+        for (int turn = 0; turn < 7 && !Do("screen").Contains("ui_combat_action_start_fight_text"); turn++) EndTurn();
+        Do("click warLayout(Clone)/ButtonsGroup/ButtonPrefab(Clone)[0]");
+        WaitFor("ui_combat_lose");
+        Assert.Equal((society.SocietyId, 0), (target.SocietyId, target.WorkersCount));
     }
 }

@@ -28,6 +28,49 @@ public class TechCultWonderTests
         Assert.NotEqual(EventState.Off, game.Events[tech.EventId].State);
     }
 
+    // The tech screen opens on the first tech the player can pay for: the tree's cards move with it to its column.
+    [Fact]
+    public void TechScreenOpensOnTheFirstTechThatCanBeResearched()
+    {
+        var game = Play();
+        foreach (var tech in game.Techs.Values.Where(t => t.X < 10 && t.Level == 0)) tech.Explored = true;
+        CloseDialogs();
+        game.ResourcesContext["culture"].Count = 100000;
+        Click("Techs");
+        Frames(120);
+        Assert.Contains(Object.FindObjectsOfType<TechView>(), v => v.GetContext().X == 10);
+    }
+
+    // A levelled tech (of the last columns) is researched again and again, a level up each time: its own price rises 1.3
+    // times a research, the other levelled ones' 1.1 times, rounded up to hundreds.
+    [Fact]
+    public void LevelledTechRaisesThePrices()
+    {
+        var game = Play();
+        var culture = game.ResourcesContext["culture"];
+        var (agriculture, war) = (game.Techs["tech_advanced_agriculture"], game.Techs["tech_art_of_war"]);
+        game.Techs["tech_feudalization"].Explored = true;
+        CloseDialogs();
+        culture.Count = 1000;
+        Click("Techs");
+        Assert.Contains(" 300 <", Research(agriculture));
+        Assert.Contains(" 300 <", Research(agriculture));
+        Assert.Equal(3, agriculture.Level);
+        Assert.Contains(" 300 <", Research(war)); // 240 * 1.1 * 1.1
+        Assert.Equal(100, culture.Count);
+        Assert.Contains(">500<", Research(agriculture)); // 230 * 1.3 * 1.3 * 1.1, in red
+    }
+
+    // A card of the tree bound to the tech, as scrolling to its column binds it, is clicked and the tech researched; returns the card's tooltip.
+    static string Research(TechContext tech)
+    {
+        var card = Object.FindObjectOfType<TechView>();
+        card.BindWith(tech);
+        Click(card.gameObject);
+        Click("ResearchButton");
+        return card.Tooltip.text;
+    }
+
     // A god is worshipped: the price paid, the blessing on.
     [Fact]
     public void GodIsWorshipped()
@@ -58,8 +101,8 @@ public class TechCultWonderTests
         Assert.False(button.interactable);
     }
 
-    // The first dynasty's first tomb, on its cell: made high in the builder, begun, sped up, pushed at a worker's life for
-    // four times its price, built over the turns; its concept is then unlocked in the gallery.
+    // The first dynasty's first tomb, on its cell: made high in the builder, begun, sped up, pushed four times, each at a
+    // worker's life for four times its price (the fourth an achievement), built over the turns; its concept is then unlocked in the gallery.
     [Fact]
     public void TombIsCustomisedBuiltAndUnlocksItsConcept()
     {
@@ -67,6 +110,7 @@ public class TechCultWonderTests
         var cell = game.City.Cells["MS02"];
         var production = game.ResourcesContext["production"];
         cell.Explore();
+        game.Population += 3; // the lives of three more pushes
         game.Techs["tech_stonework"].Explored = true;
         game.RunEvent("FirstDynastyPyramids");
         Frames(100);
@@ -82,10 +126,11 @@ public class TechCultWonderTests
         Assert.Equal(7, task.Complexity); // 5 turns, 2 more for a high tomb
         Use(cell, CreateWonderTaskTemplate.TaskName, "ability_wonder_modify");
         Assert.Equal(2f, task.DurationModifier);
-        Use(cell, CreateWonderTaskTemplate.TaskName, "ability_wonder_go_all_out");
-        Assert.Equal(6, task.Complexity);
-        Assert.Equal(4800, production.Count);
-        Assert.True(View(cell).AddWorker());
+        PlayerPrefs.DeleteKey("BUILD_SPEEDUP");
+        for (int i = 0; i < 4; i++, Assert.True(View(cell).AddWorker()), Frames(60)) Use(cell, CreateWonderTaskTemplate.TaskName, "ability_wonder_go_all_out");
+        Assert.Equal(3, task.Complexity);
+        Assert.Equal(4200, production.Count);
+        Assert.Equal(1, PlayerPrefs.GetInt("BUILD_SPEEDUP"));
         // A worker that an event takes from the tomb is put back, as a player would.
         for (int i = 0; i < 8 && !cell.HasTask("Tomb_Aha"); i++, Frames(200), CloseDialogs())
         {
