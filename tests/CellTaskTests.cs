@@ -302,4 +302,68 @@ public class CellTaskTests
         Assert.Equal(5, food.Count);
         Assert.Equal(0, field.WorkersCount);
     }
+
+    // The icon of a strategic improvement on the cell's building card clicked twice, as a player does.
+    static void Upgrade(CellContext cell, StrategicImprovementContext improvement)
+    {
+        var card = View(cell).GetComponentsInChildren<EffectIconViewGui>().First(c => c.Icon.sprite?.name == "icon_building");
+        Click(card.gameObject);
+        if (!card.abilitiesRoot.GetComponentsInChildren<AbilityIconView>().Any()) Click(card.gameObject);
+        var icon = card.abilitiesRoot.GetComponentsInChildren<AbilityIconView>()[cell.StrategicImprovements.ToList().IndexOf(improvement)];
+        Click(icon.gameObject);
+        Click(icon.gameObject);
+    }
+
+    // On the Egypt map settlements on a controlled society's strategic-resource cell (given the improvements'
+    // group, which the map gives only some cells) take a worker 3 turns and production by the cell's land;
+    // built, they raise every improvement of the cell a level and the population limit by 1.
+    [Fact]
+    public void SettlementsAreBuiltOnAControlledSocietysCell()
+    {
+        Play();
+        Object.FindObjectOfType<GameController>().SwitchMap();
+        Frames(400);
+        CloseDialogs();
+        var cell = GameContext.Current.Egypt.Cells.Values.First(c => c.HasSociety && c.HasTask(ExploreStrategicResourceTaskTemplate.TaskName)
+            && !c.HasTask(UnrestTaskTemplate.TaskName) && c.StrategicImprovements.Any(i => i.Id == "settlements"));
+        if (!cell.HasTask(EgyptImprovementGroup.TaskName)) TaskTemplate.CreateTaskFrom<EgyptImprovementGroup>(cell);
+        cell.SocietyContext.ControlType = SocietyControlType.Controlled;
+        Worked(cell);
+        var settlements = cell.StrategicImprovements.First(i => i.Id == "settlements");
+        int limit = GameContext.Current.PopulationLimit;
+        var levels = cell.StrategicImprovements.Select(i => i.Level + 1).ToList();
+        Upgrade(cell, settlements);
+        var task = cell.FindTask("UpgradeStrategicImprovement");
+        Assert.Equal(3, task.Complexity);
+        Assert.True(task.Prices["production"] <= -10);
+        for (int i = 0; i < 3; i++, Turns(1)) Resource("production").Count = 1000;
+        Assert.False(cell.HasTask("UpgradeStrategicImprovement"));
+        Assert.True(settlements.Builded);
+        Assert.Equal(levels, cell.StrategicImprovements.Select(i => i.Level));
+        Assert.Equal(limit + 1, GameContext.Current.PopulationLimit);
+    }
+
+    // In micromanagement construction the built houses' card offers the upgrades houses open: workshop waits for
+    // its tech; advanced planning costs 10 production a turn for 4 turns and adds culture, the houses kept.
+    [Fact]
+    public void HousesAreUpgradedInMicromanagementConstruction()
+    {
+        Play();
+        GameContext.Current.GameParams["micromanagement_construction"].Selected = true;
+        foreach (var i in Config.LoadImprovements("_micromanagement_construction")) GameContext.Current.Improvements[i.Id] = i;
+        var cell = Worked();
+        Assert.True(Use(cell, ImprovementsTaskTemplate.TaskName, "ability_houses_name"));
+        for (int i = 0; i < 2; i++, Turns(1)) Resource("production").Count = 100;
+        Assert.False(Use(cell, "houses", "ability_workshop_name"));
+        Assert.False(cell.HasTask(ImprovementProgressTaskTemplate.TaskName));
+        var culture = Resource("culture").Production;
+        Assert.True(Use(cell, "houses", "ability_advanced_planning_name"));
+        var progress = cell.FindTask(ImprovementProgressTaskTemplate.TaskName);
+        Assert.Equal(-10, progress.Prices["production"]);
+        for (int i = 0; i < 3; i++, Turns(1)) Resource("production").Count = 100;
+        Assert.Equal(3, progress.Progress);
+        Turns(1);
+        Assert.True(cell.HasTask("advanced_planning") && cell.HasTask("houses"));
+        Assert.True(Resource("culture").Production > culture);
+    }
 }

@@ -27,7 +27,7 @@ public class StoryAndEndTests
     {
         var game = Play();
         game.RunEvent("RandomCaravan");
-        Frames(60);
+        for (int i = 0; i < 20 && !UnityEngine.Object.FindObjectsOfType<Text>().Any(t => t.text == "random_event_caravan_title"); i++) Frames(30);
         Assert.Contains(UnityEngine.Object.FindObjectsOfType<Text>(), t => t.text == "random_event_caravan_title");
         var before = game.ResourcesContext.Resources.Select(r => r.Count).ToArray();
         Buttons().First(b => b.name == "ButtonPrefab(Clone)" && b.GetComponentInParent<EventDialogController>() != null).onClick.Invoke();
