@@ -131,6 +131,7 @@ public class CellTaskTests
         CloseDialogs();
         var resource = Worked(Object.FindObjectsOfType<CellView>().Select(v => v.GetContext()).First(c => c != null && c.ID.StartsWith("ED")
             && c.ID.CompareTo("ED11") < 0 && c.HasTask(ExploreStrategicResourceTaskTemplate.TaskName) && !c.HasTask(UnrestTaskTemplate.TaskName) && c.SocietyContext.PlayerRelationship().RelationshipId == "friendly"));
+        CloseDialogs(); // a first contact, if the cell was explored just now
         Assert.True(Use(resource, ExploreStrategicResourceTaskTemplate.TaskName, "ability_expedition_name"));
         Assert.True(resource.HasTask("StrategicResourcesExpedition"));
         var yield = GameContext.Current.GetResultForExpedition(resource);
