@@ -41,6 +41,18 @@ public class SocietyCombatTests
         Frames(300);
     }
 
+    // A society, long met and at a poor relation, attacks the player's cell through the event the turn's society events
+    // start; the cell's warning comes up.
+    static void SocietyAttacks(GameContext game, SocietyContext society, CellContext target, string eventId)
+    {
+        society.PlayerRelationship().Level = 5;
+        game.SocietyFirstContactedTurn = -20;
+        game.Events[eventId].Set("AttackingSocietyId", society.SocietyId);
+        game.Events[eventId].Set("TargetCellId", target.ID);
+        game.RunEvent(eventId);
+        Assert.Contains("task_cell_under_society_attack_dialog_header", WaitFor("task_cell_under_society_attack_dialog_header", 60));
+    }
+
     // Turns end till the given one (a dialog that comes up may hold a turn back).
     static void TurnTo(int turn)
     {
@@ -93,13 +105,7 @@ public class SocietyCombatTests
         var (game, society, _) = Game();
         var target = game.City.Cells[Global.StartCell];
         target.AddWorker();
-        society.PlayerRelationship().Level = 5;
-        game.SocietyFirstContactedTurn = -20;
-        var raid = (Events.SocietyRaidPlayer)game.Events["SocietyRaidPlayer"];
-        raid.AttackingSociety = society;
-        raid.TargetCell = target;
-        game.RunEvent("SocietyRaidPlayer");
-        Assert.Contains("task_cell_under_society_attack_dialog_header", WaitFor("task_cell_under_society_attack_dialog_header", 60));
+        SocietyAttacks(game, society, target, "SocietyRaidPlayer");
         Assert.NotNull(target.FindTask(CellUnderSocietyAttack.TaskName));
         for (int turn = 0; turn < 7 && !Do("screen").Contains("ui_combat_action_start_fight_text"); turn++) EndTurn();
         Assert.Contains("EventDialog/CloseButton [button, locked]", Do("screen"));
@@ -274,13 +280,7 @@ public class SocietyCombatTests
         Assert.True(target.AddWorker());
         game.ResourcesContext["army"].Count = 1;
         society.Army = 500;
-        society.PlayerRelationship().Level = 5;
-        game.SocietyFirstContactedTurn = -20;
-        var annexation = (Events.SocietyAnnexationPlayer)game.Events["SocietyAnnexationPlayer"];
-        annexation.AttackingSociety = society;
-        annexation.TargetCell = target;
-        game.RunEvent("SocietyAnnexationPlayer");
-        Assert.Contains("task_cell_under_society_attack_dialog_header", WaitFor("task_cell_under_society_attack_dialog_header", 60));
+        SocietyAttacks(game, society, target, "SocietyAnnexationPlayer");
         for (int turn = 0; turn < 7 && !Do("screen").Contains("ui_combat_action_start_fight_text"); turn++) EndTurn();
         Do("click warLayout(Clone)/ButtonsGroup/ButtonPrefab(Clone)[0]");
         WaitFor("ui_combat_lose");
