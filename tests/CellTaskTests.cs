@@ -120,8 +120,8 @@ public class CellTaskTests
         Assert.True(cell.HasTask("cemetery"));
     }
 
-    // On the Egypt map an expedition to a strategic resource of a friendly Delta society (the map places them at
-    // random) starts from its card; fed for its 10 turns, it brings the resource's yield and sets out again.
+    // On the Egypt map an expedition to a strategic resource of a Delta society (the map places them at random), made
+    // friendly, starts from its card; fed for its 10 turns, it brings the resource's yield and sets out again.
     [Fact]
     public void ExpeditionFromTheResourceCardBringsItsYield()
     {
@@ -130,7 +130,9 @@ public class CellTaskTests
         Frames(400);
         CloseDialogs();
         var resource = Worked(Object.FindObjectsOfType<CellView>().Select(v => v.GetContext()).First(c => c != null && c.ID.StartsWith("ED")
-            && c.ID.CompareTo("ED11") < 0 && c.HasTask(ExploreStrategicResourceTaskTemplate.TaskName) && !c.HasTask(UnrestTaskTemplate.TaskName) && c.SocietyContext.PlayerRelationship().RelationshipId == "friendly"));
+            && c.ID.CompareTo("ED11") < 0 && c.HasTask(ExploreStrategicResourceTaskTemplate.TaskName) && !c.HasTask(UnrestTaskTemplate.TaskName)));
+        resource.SocietyContext.PlayerRelationship().Level = 100;
+        Frames(10);
         CloseDialogs(); // a first contact, if the cell was explored just now
         Assert.True(Use(resource, ExploreStrategicResourceTaskTemplate.TaskName, "ability_expedition_name"));
         Assert.True(resource.HasTask("StrategicResourcesExpedition"));
