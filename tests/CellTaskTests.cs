@@ -19,8 +19,11 @@ public class CellTaskTests
         return cell;
     }
 
+    // Turns with the turn's random and society events held back, as the game holds them in a crisis: a test meets
+    // only the events it starts.
     static void Turns(int n)
     {
+        GameContext.Current.Events["Globals"].Set("RandomEventsBlocked", true);
         for (int i = 0; i < n; i++, Frames(200), CloseDialogs())
             Object.FindObjectOfType<GameController>().Turn();
     }

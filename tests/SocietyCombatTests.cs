@@ -288,7 +288,7 @@ public class SocietyCombatTests
     }
 
     // Enemy unions run from the cheat panel (the turn's society events draw none). With the Egypt map open and its
-    // rival tribes in sight, a union forms of them, its task on each member's cells; it grows by the tribes seen later
+    // rival tribes brought in sight, a union forms of them, its task on each member's cells; it grows by the tribes seen later
     // while it is weaker than the player.
     [Fact]
     public void EnemyUnionFormsAndGrows()
@@ -296,9 +296,10 @@ public class SocietyCombatTests
         var game = Play();
         game.RunEvent("UniteHierakonpolis");
         var tribes = game.Societies.Values.Where(s => !s.IsOnCityMap && !s.NonColonized && s.ControlType == SocietyControlType.Independent
-            && !SocietyController.IsUniqueCult(s.CultId) && s.PlayerRelationship().RelationshipId != "friendly" && s.SocietyId != "horus").ToList();
+            && !SocietyController.IsUniqueCult(s.CultId) && s.PlayerRelationship().RelationshipId != "friendly" && s.SocietyId != "horus"
+            && !s.GetSocietyOriginCell().IsExplored).ToList();
         void Explore(System.Collections.Generic.IEnumerable<SocietyContext> some) { foreach (var tribe in some) tribe.GetSocietyOriginCell().Explore(); CloseDialogs(); }
-        Explore(tribes.Take(3));
+        Explore(tribes.Take(2));
         var army = game.ResourcesContext["army"];
         army.Count = 100000;
         var controller = SocietyController.Instance;
@@ -308,7 +309,7 @@ public class SocietyCombatTests
         Assert.True(union.Count > 1);
         Assert.All(union, s => Assert.True(s.GetSocietyOriginCell().HasTask(EnemyUnionTaskTemplate.TaskName)));
         CloseDialogs();
-        Explore(tribes.Skip(3));
+        Explore(tribes.Skip(2));
         Do("click CheatPanel1/ButtonPrefab(Clone)[22]");
         Assert.True(controller.GetEnemyUnion().Count > union.Count);
     }
