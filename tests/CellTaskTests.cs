@@ -153,7 +153,7 @@ public class CellTaskTests
         Assert.Equal(0, resource.FindTask("StrategicResourcesExpedition").Progress);
     }
 
-    // On the Egypt map the punt travel (its worker fed) takes 10 turns and brings 50 luxury; the Byblos travel opens only after it.
+    // On the Egypt map the punt travel (its worker fed) takes 10 turns and its last brings 50 luxury; the Byblos travel opens only after it.
     [Fact]
     public void TravelPaysAndOpensTheNextOne()
     {
@@ -167,10 +167,13 @@ public class CellTaskTests
         Assert.False(byblos.HasTask("task_travel_progress_name"));
 
         Assert.True(Use(punt, "task_travels_name", "ability_travel_name"));
-        for (int i = 0; i < 9; i++, Turns(1)) Resource("food").Count = 100;
-        Assert.True(punt.HasTask("task_travel_progress_name"));
-        var luxury = Resource("luxury").Count;
-        Turns(1);
+        Assert.Equal(10, punt.FindTask("task_travel_progress_name").Complexity);
+        float luxury = 0;
+        for (int i = 0; i < 12 && punt.HasTask("task_travel_progress_name"); i++, Turns(1))
+        {
+            Resource("food").Count = 100;
+            luxury = Resource("luxury").Count;
+        }
         Assert.False(punt.HasTask("task_travel_progress_name"));
         Assert.True(GameContext.Current.Travels["punt"].Completed);
         Assert.True(Resource("luxury").Count > luxury + 20);

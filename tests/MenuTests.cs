@@ -22,7 +22,7 @@ public class MenuTests
     {
         var screens = Run(Close + "click NewGame\nclick PlayButton\nclick BackButton\nclick PlayButton\nclick firstColumn/BonusView(Clone)[2]\n" +
             "click secondColumn/BonusView(Clone)[2]\nset UsernameField\nclick PlayButton\nscreen\nset UsernameField Narmer\n" +
-            "click PlayButton\nclick Continue\nclick Yes\nscreen\nwait 300\nclick Begin\n" + string.Concat(Enumerable.Repeat("wait 300\nscreen\n", 5))).Split("> screen");
+            "click PlayButton\nclick Continue\nclick Yes\nscreen\nwait 1200\nclick Begin\n" + string.Concat(Enumerable.Repeat("wait 300\nscreen\n", 5))).Split("> screen");
         Assert.Contains("bonusCanvas/UsernameField [input \"\"]", screens[1]);
         // The loading screen with a history hint; "begin" waits for the map.
         Assert.Contains("LoaderCanvas(Clone)/HintMessage \"", screens[2]);

@@ -14,7 +14,7 @@ public class SaveLoadTests
 {
     const string Save = "click Menu\nclick SaveButton\nclick SaveLoadPrefab(Clone)\nclick SaveLoadButton\n";
     // The second slot of the load list: the autosave of turn 2 is newer and comes first.
-    const string LoadSecond = "click SaveLoadPrefab(Clone)[1]\nclick SaveLoadButton\nwait 600\nclick Begin\nwait 300\nscreen\n";
+    const string LoadSecond = "click SaveLoadPrefab(Clone)[1]\nclick SaveLoadButton\nwait 1200\nclick Begin\nwait 300\nscreen\n";
 
     static string[] Run(string data, string commands) => TestGame.Run(commands, data).Split("> screen");
 
@@ -53,7 +53,7 @@ public class SaveLoadTests
     [Fact]
     public void QuicksaveWithF5AndQuickloadWithF9()
     {
-        var s = Run(NewFolder(), NewGame() + "key F5\nclick Turn\nwait 300\nscreen\nkey F9\nwait 600\nclick Begin\nwait 300\nscreen\n");
+        var s = Run(NewFolder(), NewGame() + "key F5\nclick Turn\nwait 300\nscreen\nkey F9\nwait 1200\nclick Begin\nwait 300\nscreen\n");
         Assert.Contains("NextTurn/TurnText \"Turn 2\"", s[1]);
         Assert.Contains("NextTurn/TurnText \"Turn 1\"", s[2]);
     }
@@ -128,8 +128,9 @@ public class SaveLoadTests
     [Fact]
     public void SavesGoUpToTheFileServerAndComeBack()
     {
-        const string Cheat = "click CheatPanel1/ButtonPrefab(Clone)[", Download = "hold MobileCheats 100\n" + Cheat + "20]\nwait 100\n",
-            Upload = Cheat + "19]\nwait 100\n", LoadList = "click Menu\nclick LoadButton\nscreen\n";
+        // The requests run in real time beside the frames: a wait of 2000 frames leaves them some seconds.
+        const string Cheat = "click CheatPanel1/ButtonPrefab(Clone)[", Download = "hold MobileCheats 100\n" + Cheat + "20]\nwait 2000\n",
+            Upload = Cheat + "19]\nwait 2000\n", LoadList = "click Menu\nclick LoadButton\nscreen\n";
         var folder = NewFolder();
         var server = new FileServer(folder);
         Environment.SetEnvironmentVariable("GAME_FILE_SERVER", server.Address);

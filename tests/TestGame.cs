@@ -41,10 +41,11 @@ static class TestGame
     }
 
     // A first launch's way into a new game on the console: the default parameters, the bonus clicks given, the
-    // tutorial question answered, then past the loading screen and the first dialog.
+    // tutorial question answered, then past the loading screen (its map loads in real time beside the frames: the
+    // wait leaves it some seconds) and the first dialog.
     public static string NewGame(string bonuses = "", string tutorial = "No") =>
         "click Notification/ButtonsGroup/Button1\nclick NewGame\nclick PlayButton\n" + bonuses + "click PlayButton\n"
-        + "click Continue\nclick " + tutorial + "\nwait 400\nclick Begin\nwait 1500\nclick auto_close_button\nwait 60\n";
+        + "click Continue\nclick " + tutorial + "\nwait 1200\nclick Begin\nwait 1500\nclick auto_close_button\nwait 60\n";
 
     // A new game run from the start, then the commands; what each "screen" printed follows its own "> screen".
     public static string[] Play(string commands, string data = null, string bonuses = "", string tutorial = "No") =>
@@ -78,7 +79,7 @@ static class TestGame
     {
         var game = Start();
         var begin = LoaderController.Instance.GetComponentInChildren<UnityEngine.UI.Button>(true);
-        for (int f = 0; f < 600 && !begin.interactable; f++) EngineLoop.RunFrame();
+        for (int f = 0; f < 5000 && !begin.interactable; f++) EngineLoop.RunFrame();
         Click(begin.gameObject);
         return game;
     }
