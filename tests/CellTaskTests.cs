@@ -300,7 +300,9 @@ public class CellTaskTests
         Assert.Equal(buff, food.GetGlobalProdBuffForSource(events), 3);
 
         Assert.False(GameContext.Current.Events["RandomLocust"].CanWeStart());
-        var field = Worked(GameContext.Current.City.Cells.Values.First(c => c.FindTask(ImprovementsTaskTemplate.TaskName)?.ActivatedAbilities.Any(a => a.Name == "ability_field_grain_name" && a.CanShow()) == true));
+        // A cell with no animal or cursed place on it, which would take the worker or ruin the field.
+        var field = Worked(GameContext.Current.City.Cells.Values.First(c => c.AssignedTasks.All(t => t.Name == ImprovementsTaskTemplate.TaskName || t.Name == "task_explore")
+            && c.FindTask(ImprovementsTaskTemplate.TaskName)?.ActivatedAbilities.Any(a => a.Name == "ability_field_grain_name" && a.CanShow()) == true));
         Assert.True(Use(field, ImprovementsTaskTemplate.TaskName, "ability_field_grain_name"));
         for (int i = 0; i < 8 && !field.HasTask("field_grain"); i++, Turns(1)) Resource("production").Count = food.Count = 50;
         Assert.True(field.HasTask("field_grain") && field.WorkersCount == 1);
