@@ -301,7 +301,8 @@ public class CellTaskTests
 
         Assert.False(GameContext.Current.Events["RandomLocust"].CanWeStart());
         // A cell with no animal or cursed place on it, which would take the worker or ruin the field.
-        var field = Worked(GameContext.Current.City.Cells.Values.First(c => c.AssignedTasks.All(t => t.Name == ImprovementsTaskTemplate.TaskName || t.Name == "task_explore")
+        var hazards = new[] { LionTaskTemplate.TaskName, HyenasTaskTemplate.TaskName, HippoTaskTemplate.TaskName, CrocodileTaskTemplate.TaskName, "task_cursedplace_name" };
+        var field = Worked(GameContext.Current.City.Cells.Values.First(c => !c.AssignedTasks.Any(t => hazards.Contains(t.Name))
             && c.FindTask(ImprovementsTaskTemplate.TaskName)?.ActivatedAbilities.Any(a => a.Name == "ability_field_grain_name" && a.CanShow()) == true));
         Assert.True(Use(field, ImprovementsTaskTemplate.TaskName, "ability_field_grain_name"));
         for (int i = 0; i < 8 && !field.HasTask("field_grain"); i++, Turns(1)) Resource("production").Count = food.Count = 50;
