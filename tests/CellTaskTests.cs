@@ -301,7 +301,7 @@ public class CellTaskTests
 
         Assert.False(GameContext.Current.Events["RandomLocust"].CanWeStart());
         // A cell with no animal or cursed place on it, which would take the worker or ruin the field.
-        var hazards = new[] { LionTaskTemplate.TaskName, HyenasTaskTemplate.TaskName, HippoTaskTemplate.TaskName, CrocodileTaskTemplate.TaskName, "task_cursedplace_name" };
+        var hazards = new[] { "lion", "hyenas", "hippo", "crocodile", "birds", "antelope", "urus", "fish", "cursedplace" }.Select(h => "task_" + h + "_name");
         var field = Worked(GameContext.Current.City.Cells.Values.First(c => !c.AssignedTasks.Any(t => hazards.Contains(t.Name))
             && c.FindTask(ImprovementsTaskTemplate.TaskName)?.ActivatedAbilities.Any(a => a.Name == "ability_field_grain_name" && a.CanShow()) == true));
         Assert.True(Use(field, ImprovementsTaskTemplate.TaskName, "ability_field_grain_name"));
