@@ -30,6 +30,14 @@ public class CellTaskTests
 
     static ResourceContext Resource(string id) => GameContext.Current.ResourcesContext[id];
 
+    // Cursed lands, which the map may put on an Egypt cell, take the worker of a long task there: gone first.
+    static CellContext Uncursed(CellContext cell)
+    {
+        var cursed = cell.FindTask("task_egypt_cursed_lands_name");
+        if (cursed != null) cell.RemoveTask(cursed);
+        return cell;
+    }
+
     // Without a worker on the cell its cards show no ability icons. With one, houses cost 5 production a turn
     // for 2 turns; then 3 more people may live in the city. Demolished, the houses and their room go.
     [Fact]
@@ -132,8 +140,8 @@ public class CellTaskTests
         Object.FindObjectOfType<GameController>().SwitchMap();
         Frames(400);
         CloseDialogs();
-        var resource = Worked(Object.FindObjectsOfType<CellView>().Select(v => v.GetContext()).First(c => c != null && c.ID.StartsWith("ED")
-            && c.ID.CompareTo("ED11") < 0 && c.HasTask(ExploreStrategicResourceTaskTemplate.TaskName) && !c.HasTask(UnrestTaskTemplate.TaskName)));
+        var resource = Worked(Uncursed(Object.FindObjectsOfType<CellView>().Select(v => v.GetContext()).First(c => c != null && c.ID.StartsWith("ED")
+            && c.ID.CompareTo("ED11") < 0 && c.HasTask(ExploreStrategicResourceTaskTemplate.TaskName) && !c.HasTask(UnrestTaskTemplate.TaskName))));
         resource.SocietyContext.PlayerRelationship().Level = 100;
         Frames(10);
         CloseDialogs(); // a first contact, if the cell was explored just now
@@ -161,7 +169,7 @@ public class CellTaskTests
         Object.FindObjectOfType<GameController>().SwitchMap();
         Frames(400);
         CloseDialogs();
-        var punt = Worked(GameContext.Current.Egypt.Cells["EW07"]);
+        var punt = Worked(Uncursed(GameContext.Current.Egypt.Cells["EW07"]));
         var byblos = Worked(GameContext.Current.Egypt.Cells["EW04"]);
         Assert.False(Use(byblos, "task_travels_name", "ability_travel_name"));
         Assert.False(byblos.HasTask("task_travel_progress_name"));
