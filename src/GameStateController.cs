@@ -381,6 +381,7 @@ public class GameStateController : MonoBehaviour
 		Global.CreateLoaderHint();
 
         GameWasLoaded = false;
+        EffectQueue.QueueFinished -= GameController.Autosave;
         ActivateLoader();
         MainController.KeepProgress = true;
         // Async map loading is enabled only for the InstantiateNewGame call and switched off again
@@ -397,6 +398,7 @@ public class GameStateController : MonoBehaviour
 		Global.CreateLoaderHint();
 
         GameWasLoaded = false;
+        EffectQueue.QueueFinished -= GameController.Autosave;
         ActivateLoader();
         MainController.KeepProgress = true;
         MainController.SwitchScene("Menu Scene");

@@ -106,6 +106,37 @@ public class StoryAndEndTests
         Assert.True(Global.EndlessModeEnabled);
     }
 
+    // The restart from the game-over dialog of a starved city drops the last turn's pending autosave: the new game
+    // begins clean, its turn and workers work, and the autosave slot keeps the former game's save.
+    [Fact]
+    public void RestartAfterEveryoneStarvedBeginsACleanGame()
+    {
+        var game = Play();
+        string autosave = null;
+        for (int i = 0; i < 6 && game.Population > 0; i++)
+        {
+            autosave = PlayerPrefs.GetString("autosave_game");
+            game.ResourcesContext["food"].Count = -1000;
+            UnityEngine.Object.FindObjectOfType<GameController>().Turn();
+            Frames(300);
+            CloseDialogs();
+        }
+        Click("Continue");
+        Assert.Equal(0, Errors(() =>
+        {
+            Click("general_gameover_end_choice_3");
+            Loaded();
+            Frames(1500);
+            CloseDialogs();
+            Assert.Equal(autosave, PlayerPrefs.GetString("autosave_game"));
+            Click("AddWorkerButton");
+            UnityEngine.Object.FindObjectOfType<GameController>().Turn();
+            Frames(300);
+        }));
+        Assert.Equal(4, GameContext.Current.Population);
+        Assert.Equal(2, GameContext.Current.Turn);
+    }
+
     // Starting with the four hardest bonuses starts the challenge, which shows its notification.
     [Fact]
     public void HardestBonusesStartTheChallenge()

@@ -78,10 +78,26 @@ static class TestGame
     public static GameContext Begin()
     {
         var game = Start();
+        Loaded();
+        return game;
+    }
+
+    // The loading screen's map awaited, then Begin clicked.
+    public static void Loaded()
+    {
         var begin = LoaderController.Instance.GetComponentInChildren<UnityEngine.UI.Button>(true);
         for (int f = 0; f < 5000 && !begin.interactable; f++) EngineLoop.RunFrame();
         Click(begin.gameObject);
-        return game;
+    }
+
+    // The errors the game logs while the action runs.
+    public static int Errors(Action action)
+    {
+        int errors = 0;
+        Action<LogType, string> count = (type, _) => errors += type == LogType.Error ? 1 : 0;
+        UnityEngine.Debug.Logged += count;
+        try { action(); } finally { UnityEngine.Debug.Logged -= count; }
+        return errors;
     }
 
     // The same, past its first dialogs too.
