@@ -18,6 +18,9 @@ static class TestGame
         typeof(GameModelProvider).GetField("gameModel", statics).SetValue(null, null);
         ((System.Collections.IList)typeof(EffectQueue).GetField("effectList", statics).GetValue(null)).Clear();
         EventDialogController.isDialogShown = false;
+        // A former test's load and its turn's pending autosave are forgotten, as with a new run.
+        GameStateController.GameWasLoaded = false;
+        EffectQueue.QueueFinished = null;
         // A loader that a former test's game kept across scenes goes (one left waiting for its map never
         // lets a game begin), as it does with a new run.
         foreach (var loader in UnityEngine.Object.FindObjectsOfType<LoaderController>()) UnityEngine.Object.DestroyImmediate(loader.gameObject);
