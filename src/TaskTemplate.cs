@@ -154,6 +154,7 @@ public class TaskTemplate
 
         newTask.Prices = oldTask.Prices;
         newTask.Sources = oldTask.Sources;
+        newTask.ModelID = oldTask.ModelID;
         newTask.PriceModifiers = oldTask.PriceModifiers;
 
         newTask.TemplateSourceState = se;

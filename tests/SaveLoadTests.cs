@@ -122,6 +122,21 @@ public class SaveLoadTests
         Assert.Throws<JsonSerializationException>(() => GameModelProvider.IstantiateWith(foreign));
     }
 
+    // A loaded task keeps its id, which its sources name: after a load from the Load panel the Egypt map shows a
+    // controlled society's cell of a strategic level above 1, whose icons read the society task's source.
+    [Fact]
+    public void LoadedControlledSocietyCellShowsOnTheEgyptMap()
+    {
+        var cell = Play().Egypt.Cells.Values.First(c => c.HasSociety && c.StrategicImprovements.Any());
+        if (!cell.IsExplored) cell.Explore();
+        cell.SocietyContext.ControlType = SocietyControlType.Controlled;
+        cell.StrategicImprovements.First().Level = 2;
+        GameStateController.Quicksave();
+        Load(Root<SaveLoadController>("SaveLoad"), GameStateController.GetSaveMap().First(s => s.Filename == GameStateController.QUICKSAVE_FILENAME));
+        Loaded();
+        Assert.Equal(0, Errors(() => { UnityEngine.Object.FindObjectOfType<GameController>().SwitchMap(); Frames(100); }));
+    }
+
     // The cloud saves, from the cheat panel, go to the file server stand-in on this machine, named by GAME_FILE_SERVER:
     // the selected save goes up under its name; the download asks for the file "this_one" and stores nothing while
     // there is none.
