@@ -20,6 +20,15 @@ public class CheatAndKeysTests
         Assert.Contains("Stats/PopulationLabel \"53/60\"", s[2]);
     }
 
+    // The pyramids cheat completes every wonder, the overlapped tombs too; the main temple's final event runs.
+    [Fact]
+    public void ShowPyramidsCompletesEveryWonder()
+    {
+        var output = Run(NewGame() + CheatMode + "click CheatPanel1/ButtonPrefab(Clone)[7]\nwait 300\nscreen\n");
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("wonder_completed_text_main_temple", output);
+    }
+
     // P writes a picture of the screen; I steps through the modes that hide the interface, the fifth press shows it again.
     [Fact]
     public void CaptureKeys()
