@@ -8,11 +8,12 @@ using static TestGame;
 // first click on an icon shows its tooltip, a second one uses the ability.
 public class CellTaskTests
 {
-    // A worker put on the cell (the start cell if none is given), explored first if it is not.
+    // A worker put on the cell (the start cell if none is given), explored first if it is not; one more is made if none is free.
     static CellContext Worked(CellContext cell = null)
     {
         cell ??= GameContext.Current.City.Cells[Global.StartCell];
         if (!cell.IsExplored) cell.Explore();
+        if (GameContext.Current.BusyWorkers == GameContext.Current.Population) GameContext.Current.Population++;
         Frames(5);
         Assert.True(View(cell).AddWorker());
         Frames(5);
@@ -246,6 +247,7 @@ public class CellTaskTests
     public void EpidemicIsCuredOrQuarantinedUntilItEnds()
     {
         Play();
+        GameContext.Current.Population += 2; // the two lives the quarantine takes
         var cell = Worked();
         Use(cell, ImprovementsTaskTemplate.TaskName, "ability_cemetery_name");
         Turns(2);

@@ -17,7 +17,7 @@ public class CheatAndKeysTests
         var s = Play("hold MobileCheats 60\nscreen\n" + CheatMode + "click CheatPanel1/ButtonPrefab(Clone)[10]\nwait 30\nscreen\n");
         Assert.DoesNotContain("Buttons/CheatPanel1", s[1]);
         Assert.Contains("CheatPanel1/ButtonPrefab(Clone)[10] [button] \"cheat_CreateWorkers\"", s[2]);
-        Assert.Contains("Stats/PopulationLabel \"53/60\"", s[2]);
+        Assert.Contains("Stats/PopulationLabel \"51/60\"", s[2]);
     }
 
     // The pyramids cheat completes every wonder, the overlapped tombs too; the main temple's final event runs.

@@ -22,9 +22,9 @@ public class GameJobsTests
     [Fact]
     public void WorkersAreCreatedAndKilled()
     {
-        var screens = Play("click AddWorkerButton\nscreen\nclick KillWorkerButton\nclick KillWorkerButton\nscreen\n");
-        Assert.Contains("Stats/PopulationLabel \"4/10\"", screens[1]);
-        Assert.Contains("Stats/PopulationLabel \"2/10\"", screens[2]);
+        var screens = Play("click AddWorkerButton\nscreen\nclick KillWorkerButton\nscreen\n");
+        Assert.Contains("Stats/PopulationLabel \"2/10\"", screens[1]);
+        Assert.Contains("Stats/PopulationLabel \"1/10\"", screens[2]);
     }
 
     // A notification's icon opens its event's dialog.
@@ -45,6 +45,35 @@ public class GameJobsTests
         var off = Play("screen\n")[1];
         Assert.Contains("Buttons/Turn [button] \"End turn\"", off);
         Assert.DoesNotContain("tutorial_", off.Replace("tutorial_food_title", ""));
+    }
+
+    // A tutorial game's steps come in order as the player does what each asks: a worker on the start cell, the turn;
+    // the worker moved to the cell to explore; a worker made (the population becomes 2) and set to work; on turn 4, no
+    // tribe has built yet, an improvement begun on the explored cell.
+    [Fact]
+    public void TutorialStepsComeInOrder()
+    {
+        var game = Begin(tutorial: true);
+        Frames(1500);
+        CloseDialogs();
+        var (start, explore) = (game.City.Cells[Global.StartCell], game.City.Cells[Global.GetExploringCellForTutorial()]);
+        bool Runs(string step) => game.Events[step].State == EventState.Run;
+        void Turn() { UnityEngine.Object.FindObjectOfType<GameController>().Turn(); Frames(300); CloseDialogs(); }
+        Assert.True(Runs("Tutorial1PlaceWorker") && View(start).AddWorker());
+        Frames(30);
+        Assert.True(Runs("Tutorial1EndTurn"));
+        Turn();
+        Assert.True(Runs("Tutorial2StartExploring") && View(start).RemoveWorker() && View(explore).AddWorker());
+        Turn();
+        Assert.True(Runs("Tutorial3PlaceWorker"));
+        Click("AddWorkerButton");
+        Assert.Equal(2, game.Population);
+        Assert.True(View(start).AddWorker());
+        Turn();
+        Assert.True(Runs("Tutorial4CreateWorker") && View(explore).AddWorker());
+        Frames(30);
+        Assert.True(Use(explore, ImprovementsTaskTemplate.TaskName, "ability_houses_name"));
+        Assert.True(Runs("Tutorial4ImprovementHint"));
     }
 
     // Past the demo turn an unpaid game ends in the demo dialog; its second choice locks the turn button.

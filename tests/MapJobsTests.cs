@@ -10,15 +10,15 @@ public class MapJobsTests
 {
 
     // A worker card dragged from the deck onto the start cell (one of five, drawn at random) works there and the
-    // cell yields; dragged off, the worker is free again.
+    // cell yields; dragged off, the worker is free again (a second worker is made first: the deck of none is hidden).
     [Fact]
     public void WorkerIsDraggedOntoACellAndOff()
     {
         string Drags(string format) => string.Concat(new[] { "MH02", "MH04", "MH12", "MH14", "MH16" }.Select(c => string.Format(format, c)));
-        var screens = Play(Drags("drag FixedWorkerCards {0}\n") + "screen\n" + Drags("drag {0}/RootCanvas/workerView FixedWorkerCards\n") + "screen\n");
-        Assert.Contains("Population/FreeWorkersCount/TextLabel \"2\"", screens[1]);
+        var screens = Play("click AddWorkerButton\n" + Drags("drag FixedWorkerCards {0}\n") + "screen\n" + Drags("drag {0}/RootCanvas/workerView FixedWorkerCards\n") + "screen\n");
+        Assert.Contains("Population/FreeWorkersCount/TextLabel \"1\"", screens[1]);
         Assert.Contains("MapIconPrefab(Clone) [clickable] \"<color=#00ff00ff>+", screens[1]);
-        Assert.Contains("Population/FreeWorkersCount/TextLabel \"3\"", screens[2]);
+        Assert.Contains("Population/FreeWorkersCount/TextLabel \"2\"", screens[2]);
         Assert.DoesNotContain("<color=#00ff00ff>+", screens[2]);
     }
 
@@ -31,7 +31,7 @@ public class MapJobsTests
         var screens = Play("screen\ndrag FixedWorkerCards ActiveEffectIconView\n" + string.Concat(Enumerable.Repeat("click Turn\nwait 300\n", 3)) + "screen\n");
         Assert.Equal(1, Explored(screens[1]));
         Assert.Equal(2, Explored(screens[2]));
-        Assert.Contains("Population/FreeWorkersCount/TextLabel \"3\"", screens[2]);
+        Assert.Contains("Population/FreeWorkersCount/TextLabel \"1\"", screens[2]);
     }
 
     // With the city explored (a cheat) the Map button unlocks; it shows the Egypt map's cells, and again the city's.

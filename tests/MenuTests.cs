@@ -30,7 +30,7 @@ public class MenuTests
         // The first quest's dialog shows within the next seconds of the game, whose events draw random numbers.
         Assert.DoesNotContain("LoaderCanvas", screens[^1]);
         Assert.Contains("NextTurn/TurnText \"Turn 1\"", screens[^1]);
-        Assert.Contains("Stats/PopulationLabel \"3/10\"", screens[^1]);
+        Assert.Contains("Stats/PopulationLabel \"1/10\"", screens[^1]);
         Assert.Contains("quest_new_society_settlement_surviving, quest_new_society_start_hell", string.Concat(screens[3..]));
     }
 

@@ -40,12 +40,12 @@ public class SaveLoadTests
             + "drag FixedWorkerCards ActiveEffectIconView\nscreen\n");
         Assert.Contains("NextTurn/TurnText \"Turn 2\"", s[2]);
         Assert.Contains("NextTurn/TurnText \"Turn 1\"", s[3]);
-        Assert.Contains("Stats/PopulationLabel \"3/10\"", s[3]);
+        Assert.Contains("Stats/PopulationLabel \"1/10\"", s[3]);
         // The cells, their tasks and the events in progress come back as they were saved, and the tasks work.
         string[] Shown(string screen) => screen.Split('\n').Where(l => l.StartsWith("Map/CellsContainer") || l.StartsWith("Interface/EffectsView/ContentObject/EventIcon") && l.EndsWith("/button [button]")).ToArray();
         Assert.Equal(Shown(s[1]), Shown(s[3]));
         Assert.NotEqual(Shown(s[1]), Shown(s[2]));
-        Assert.Contains("Population/FreeWorkersCount/TextLabel \"2\"", s[4]);
+        Assert.Contains("Population/FreeWorkersCount/TextLabel \"0\"", s[4]);
         s = Run(data, "click Notification/ButtonsGroup/Button1\nclick Load\n" + LoadSecond);
         Assert.Contains("NextTurn/TurnText \"Turn 1\"", s[1]);
     }

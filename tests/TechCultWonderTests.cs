@@ -110,7 +110,7 @@ public class TechCultWonderTests
         var cell = game.City.Cells["MS02"];
         var production = game.ResourcesContext["production"];
         cell.Explore();
-        game.Population += 3; // the lives of three more pushes
+        game.Population += 5; // the lives of the four pushes, and one to spare
         game.Techs["tech_stonework"].Explored = true;
         game.RunEvent("FirstDynastyPyramids");
         Frames(100);

@@ -25,7 +25,7 @@ static class TestGame
         typeof(LoaderController).GetField("_applicationExit", statics).SetValue(null, false);
     }
 
-    public static GameContext Start()
+    public static GameContext Start(bool tutorial = false)
     {
         Reset();
         Scenes.Register();
@@ -33,6 +33,7 @@ static class TestGame
         SceneManager.LoadScene("main");
         EngineLoop.RunFrame();
         GameModelProvider.InstantiateNewGame();
+        GameModelProvider.GetGameModel().IsTutorialOn = tutorial; // the menu's tutorial question
         SceneManager.LoadScene("Game Scene");
         for (int i = 0; i < 10; i++) EngineLoop.RunFrame();
         // The game seeds its random numbers from the clock; a test's game goes on from a fixed seed.
@@ -75,9 +76,9 @@ static class TestGame
     }
 
     // A new game in this process, past the loading screen.
-    public static GameContext Begin()
+    public static GameContext Begin(bool tutorial = false)
     {
-        var game = Start();
+        var game = Start(tutorial);
         var begin = LoaderController.Instance.GetComponentInChildren<UnityEngine.UI.Button>(true);
         for (int f = 0; f < 5000 && !begin.interactable; f++) EngineLoop.RunFrame();
         Click(begin.gameObject);
