@@ -17,7 +17,16 @@ public class CheatAndKeysTests
         var s = Play("hold MobileCheats 60\nscreen\n" + CheatMode + "click CheatPanel1/ButtonPrefab(Clone)[10]\nwait 30\nscreen\n");
         Assert.DoesNotContain("Buttons/CheatPanel1", s[1]);
         Assert.Contains("CheatPanel1/ButtonPrefab(Clone)[10] [button] \"cheat_CreateWorkers\"", s[2]);
-        Assert.Contains("Stats/PopulationLabel \"53/60\"", s[2]);
+        Assert.Contains("Stats/PopulationLabel \"51/60\"", s[2]);
+    }
+
+    // The pyramids cheat completes every wonder, the overlapped tombs too; the main temple's final event runs.
+    [Fact]
+    public void ShowPyramidsCompletesEveryWonder()
+    {
+        var output = Run(NewGame() + CheatMode + "click CheatPanel1/ButtonPrefab(Clone)[7]\nwait 300\nscreen\n");
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("wonder_completed_text_main_temple", output);
     }
 
     // P writes a picture of the screen; I steps through the modes that hide the interface, the fifth press shows it again.

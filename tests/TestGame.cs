@@ -28,7 +28,7 @@ static class TestGame
         typeof(LoaderController).GetField("_applicationExit", statics).SetValue(null, false);
     }
 
-    public static GameContext Start()
+    public static GameContext Start(bool tutorial = false)
     {
         Reset();
         Scenes.Register();
@@ -36,6 +36,7 @@ static class TestGame
         SceneManager.LoadScene("main");
         EngineLoop.RunFrame();
         GameModelProvider.InstantiateNewGame();
+        GameModelProvider.GetGameModel().IsTutorialOn = tutorial; // the menu's tutorial question
         SceneManager.LoadScene("Game Scene");
         for (int i = 0; i < 10; i++) EngineLoop.RunFrame();
         // The game seeds its random numbers from the clock; a test's game goes on from a fixed seed.
@@ -78,9 +79,9 @@ static class TestGame
     }
 
     // A new game in this process, past the loading screen.
-    public static GameContext Begin()
+    public static GameContext Begin(bool tutorial = false)
     {
-        var game = Start();
+        var game = Start(tutorial);
         Loaded();
         return game;
     }
