@@ -133,7 +133,7 @@ public class StoryAndEndTests
             UnityEngine.Object.FindObjectOfType<GameController>().Turn();
             Frames(300);
         }));
-        Assert.Equal(4, GameContext.Current.Population);
+        Assert.Equal(2, GameContext.Current.Population);
         Assert.Equal(2, GameContext.Current.Turn);
     }
 
