@@ -195,6 +195,11 @@ public static class Scenes
         }
 
         var dialog = Canvas("EventDialog").Add<EventDialogController>();
+        // The unlock window at the demo's end, as the menu's: buy from the store, or close; the thanks window after a purchase.
+        dialog.UnlockFullVersion = Canvas("UnlockFullVersion", false);
+        Button("Buy", dialog.UnlockFullVersion, dialog.OpenStore);
+        Button("Close", dialog.UnlockFullVersion, dialog.HideBuyFullVersionDialog);
+        dialog.ThanksForPurchase = Canvas("ThanksForPurchase", false);
         Canvas("Interface").Add<UserInterfaceProvider>();
         Canvas("NextTurn").Add<NextTurnPanelView>();
         Canvas("Stats").Add<StatsViewController>();

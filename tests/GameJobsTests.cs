@@ -47,7 +47,8 @@ public class GameJobsTests
         Assert.DoesNotContain("tutorial_", off.Replace("tutorial_food_title", ""));
     }
 
-    // Past the demo turn an unpaid game ends in the demo dialog; its second choice locks the turn button.
+    // Past the demo turn an unpaid game ends in the demo dialog. Its first choice opens the unlock window: the unpaid
+    // store leaves it open, and its close hides it. The second choice locks the turn button.
     [Fact]
     public void DemoEndsAfterTheDemoTurn()
     {
@@ -57,6 +58,11 @@ public class GameJobsTests
         UnityEngine.Object.FindObjectOfType<GameController>().Turn();
         EngineLoop.RunFrame();
         Assert.NotEqual(EventState.Off, game.Events["GeneralDemo"].State);
+        ((Events.GeneralDemo)game.Events["GeneralDemo"]).Choice1();
+        Click("Buy");
+        Assert.True(Shown("UnlockFullVersion"));
+        Click("Close");
+        Assert.False(Shown("UnlockFullVersion"));
         ((Events.GeneralDemo)game.Events["GeneralDemo"]).Choice2();
         EngineLoop.RunFrame();
         Assert.False(UnityEngine.Object.FindObjectsOfType<Button>().First(b => b.name == "Turn").interactable);
