@@ -99,7 +99,7 @@ public static class SceneFiller
             _inPrefab = true;
             var go = Obj(name);
             foreach (var t in Beside.GetValueOrDefault(key, Type.EmptyTypes)) Make(go, t, depth);
-            if (type != typeof(GameObject)) Make(go, type, depth);
+            if (type != typeof(GameObject) && go.GetComponent(type) == null) Make(go, type, depth);
             _inPrefab = outer;
             return go;
         });
@@ -161,7 +161,7 @@ public static class SceneFiller
             if (key.EndsWith("Prefab", StringComparison.OrdinalIgnoreCase) || Prefabs.Contains(key)) return Prefab(type, key, depth + 1);
             var child = Obj(name, owner, !(type == typeof(Canvas) && name.Length > 6 && name.EndsWith("Canvas")));
             foreach (var t in Beside.GetValueOrDefault(key, Type.EmptyTypes)) Make(child, t, depth + 1);
-            return type == typeof(GameObject) ? child : Make(child, type, depth + 1);
+            return type == typeof(GameObject) ? child : child.GetComponent(type) ?? Make(child, type, depth + 1); // one of a kind on an object
         }
         if (typeof(Object).IsAssignableFrom(type))
         {

@@ -86,7 +86,8 @@ public class SaveLoadTests
     {
         var game = TestGame.Start();
         var menu = Root<GameMenuController>("GameMenu");
-        void SaveAllowed(bool allowed) { menu.UpdateButtons(); Assert.Equal(allowed, menu.SaveButton.interactable); }
+        // The button the player sees on the object is the one the menu locks.
+        void SaveAllowed(bool allowed) { menu.UpdateButtons(); Assert.Equal(allowed, menu.SaveButton.gameObject.GetComponent<UnityEngine.UI.Button>().interactable); }
         SaveAllowed(true);
         foreach (var bonus in new[] { "start_random_lastjudgment", "start_random_predetermination" })
         {
