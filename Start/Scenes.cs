@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using Assets.Utils;
 using UnityEditor.Events;
 using UnityEngine;
@@ -117,12 +119,24 @@ public static class Scenes
         Settings(settings);
     }
 
-    // The settings sliders step through the autosave choices and the camera sensitivity indices; a login button.
+    // The settings sliders step through the autosave choices and the camera sensitivity indices; a login button. The
+    // display's modes and two monitors in the dropdowns, the current ones chosen (the player starts on the monitor
+    // stored); windowed, mode, monitor and the switch to the graphics view call the code's handlers.
     static void Settings(SettingsController s)
     {
         s.AutosaveSlider.maxValue = (int)AutosaveFreq.Every20Turns;
         s.CameraKeyboardSensitiveSlider.maxValue = s.CameraMouseSensitiveSlider.maxValue = 6;
         Button("Login", s.gameObject, s.LoginToGPGs);
+        s.Resolution.options = Screen.resolutions.Select(r => new Dropdown.OptionData(r.width + " x " + r.height)).ToList();
+        s.Resolution.value = System.Array.FindIndex(Screen.resolutions, r => r.width == Screen.width && r.height == Screen.height);
+        s.Resolution.RefreshShownValue();
+        s.Monitor.options = new List<Dropdown.OptionData> { new Dropdown.OptionData("Display 1"), new Dropdown.OptionData("Display 2") };
+        s.Monitor.value = PlayerPrefs.GetInt("UnitySelectMonitor");
+        s.Monitor.RefreshShownValue();
+        UnityEventTools.AddPersistentListener(s.Windowed.onValueChanged, s.WindowedChanged);
+        UnityEventTools.AddPersistentListener(s.Resolution.onValueChanged, s.ResolutionChanged);
+        UnityEventTools.AddPersistentListener(s.Monitor.onValueChanged, s.DisplayChanged);
+        Button("Graphics", s.gameObject, s.SwitchMode);
     }
 
     // The save panel: its delete button, and its two dialogs, which hold their message and button and open only when

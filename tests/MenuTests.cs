@@ -45,13 +45,14 @@ public class MenuTests
     public void SettingsAreKeptForTheNextRun()
     {
         var data = Directory.CreateTempSubdirectory().FullName;
-        Run(Close + "click Settings\nset MusicSlider 0.3\nset AutosaveSlider 3\nset CameraMouseSensitiveSlider 5\nset TutorialEnabled false\n", data);
+        Run(Close + "click Settings\nset MusicSlider 0.3\nset AutosaveSlider 3\nset CameraMouseSensitiveSlider 5\nset TutorialEnabled false\nset Monitor 1\n", data);
         var screen = Run(Close + "click Settings\nclick Login\nscreen\n", data);
         Assert.Contains("Social platform auth: False", screen);
         Assert.Contains("Settings/MusicLabel \"ui_settings_music(30)\"", screen);
         Assert.Contains("Settings/AutosaveSlider [slider 3]", screen);
         Assert.Contains("Settings/CameraMouseSensitiveLabel \"ui_settings_camera_mouse_sensitive(1.5)\"", screen);
         Assert.Contains("Settings/TutorialEnabled [toggle off]", screen);
+        Assert.Contains("Settings/Monitor [dropdown 1] \"Display 2\"", screen);
     }
 
     // The store stand-in answers unpaid: the unlock window stays and the menu still offers the full version.
@@ -139,6 +140,23 @@ public class MenuTests
         }
         finally { Console.SetOut(stdout); }
         Assert.Contains("OpenURL: https://store.steampowered.com/app/646500/", output.ToString());
+    }
+
+    // The graphics switch opens the graphics view, whose windowed toggle and display mode set the screen.
+    [Fact]
+    public void GraphicsSettingsSetTheScreen()
+    {
+        Menu();
+        try
+        {
+            Click("Settings");
+            Click("Graphics");
+            var settings = UnityEngine.Object.FindObjectOfType<SettingsController>();
+            settings.Windowed.isOn = true;
+            settings.Resolution.value = 1;
+            Assert.Equal(("ui_graphics", false, 1600), (settings.TitleLabel.text, Screen.fullScreen, Screen.width));
+        }
+        finally { Screen.SetResolution(1920, 1080, true); }
     }
 
     // Once a test's own call makes the store paid, the menu's buy button unlocks the full version and thanks.
