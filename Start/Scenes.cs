@@ -261,8 +261,6 @@ public static class Scenes
         UnityEventTools.AddPersistentListener(population.AddWorkerButton.GetComponent<Button>().onClick, population.CreateWorker);
         UnityEventTools.AddPersistentListener(population.KillWorkerButton.GetComponent<Button>().onClick, population.KillWorker);
         population.FixedWorkerCards.AddComponent<CardBoxView>(); // the deck the free workers' cards are dragged from
-        Button("AddWarriorButton", population.gameObject, population.CreateWarrior);
-        Button("KillWarriorButton", population.gameObject, population.KillWarrior);
         Button("FullScreenClose", fullScreen.GetComponentInChildren<Canvas>(true).gameObject, fullScreen.Hide);
         Dialogs(techs, cults, buildings, wonders);
         map.CellPrefab.GetComponent<CellView>().RootCanvas.gameObject.SetActive(true); // shown and hidden by enabled
