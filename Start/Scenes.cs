@@ -286,6 +286,7 @@ public static class Scenes
         FillPlaced();
         var canvas = Child(buildings, "BuildButton").transform.parent.gameObject;
         techs.TechScrollRect.GetComponent<RectTransform>().sizeDelta = new Vector2(1920, 768); // the part of the tree in view
+        techs.TechScrollRect.content = (RectTransform)techs.TechScrollRect.transform.parent.Find("Content"); // the tree behind it
         foreach (var (b, a) in new (Component, System.Action)[] { (techs.ResearchButton, techs.ExploreSelected), (techs.DetailsButton, techs.ShowInfoSelected),
             (techs.CloseButton, techs.Hide), (cults.CloseButton, cults.Hide), (Child(cults, "honorButton"), cults.Honor), (Child(buildings, "BuildButton"), buildings.Build),
             (Child(buildings, "LookToButton"), buildings.LookTo), (Button("CloseButton", canvas), () => canvas.SetActive(false)) })

@@ -28,17 +28,17 @@ public class TechCultWonderTests
         Assert.NotEqual(EventState.Off, game.Events[tech.EventId].State);
     }
 
-    // The tech screen opens on the first tech the player can pay for: the tree's cards move with it to its column.
+    // The tech screen opens on the first tech the player can pay for, far along the tree: its cards move with it to its column.
     [Fact]
     public void TechScreenOpensOnTheFirstTechThatCanBeResearched()
     {
         var game = Play();
-        foreach (var tech in game.Techs.Values.Where(t => t.X < 10 && t.Level == 0)) tech.Explored = true;
+        foreach (var tech in game.Techs.Values.Where(t => t.X < 23 && t.Level == 0)) tech.Explored = true;
         CloseDialogs();
         game.ResourcesContext["culture"].Count = 100000;
         Click("Techs");
         Frames(120);
-        Assert.Contains(Object.FindObjectsOfType<TechView>(), v => v.GetContext().X == 10);
+        Assert.Contains(Object.FindObjectsOfType<TechView>(), v => v.GetContext().X == 23);
     }
 
     // A levelled tech (of the last columns) is researched again and again, a level up each time: its own price rises 1.3
