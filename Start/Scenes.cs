@@ -231,10 +231,12 @@ public static class Scenes
         Canvas("AchievementNotification").Add<AchievementNotification>();
         Canvas("TutorialDragWorker").Add<TutorialDragWorkerController>();
         Obj("Battle").Add<BattleController>();
-        // The race variants of the worker skeletons the editor listed (libyan societies' workers).
+        // The race variants of the worker skeletons the editor listed: libyan societies' workers, and the warriors of the
+        // other peoples the code names (nubian and asian workers are warriors; sea raiders and aliens only attack).
         var workerAnimations = Obj("WorkerAnimations").Add<WorkerAnimationController>();
-        foreach (var a in new[] { "warrior", "gathering", "breeding", "pulling", "cook", "hunting", "fishing" })
-            workerAnimations.KeysAndAnimations.Add(new WorkerAnimationEditor { Key = "work_man_" + a + "_libyan", SkeletonData = new Spine.Unity.SkeletonDataAsset() });
+        foreach (var a in new[] { "warrior_libyan", "gathering_libyan", "breeding_libyan", "pulling_libyan", "cook_libyan", "hunting_libyan", "fishing_libyan",
+            "warrior_nubian", "warrior_asian", "warrior_seapeople", "warrior_aliens" })
+            workerAnimations.KeysAndAnimations.Add(new WorkerAnimationEditor { Key = "work_man_" + a, SkeletonData = new Spine.Unity.SkeletonDataAsset() });
         var quiz = Canvas("QuizCanvas", false).Add<QuizController>();
         Obj("Cards").Add<CardController>();
         Obj("Cheats").Add<CheatController>();

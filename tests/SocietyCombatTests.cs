@@ -98,6 +98,15 @@ public class SocietyCombatTests
         Assert.DoesNotContain("warLayout", Do("screen"));
     }
 
+    // The other peoples' warriors, on the card of a cell they raid, are shown with their own skeletons.
+    [Fact]
+    public void OtherPeoplesWarriorsHaveTheirOwnSkeletons()
+    {
+        var game = TestGame.Start();
+        foreach (var society in game.Societies.Values.Where(s => s.RaceId == "nubian" || s.RaceId == "asian"))
+            Assert.Equal("work_man_warrior_" + society.RaceId, society.WarrionAnimationId());
+    }
+
     // A society raids a player's cell: the attack waits its turns, then the player defends it in a battle.
     [Fact]
     public void SocietysRaidOnThePlayerEndsInADefence()
