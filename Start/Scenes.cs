@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using Assets.Utils;
 using UnityEditor.Events;
 using UnityEngine;
@@ -117,12 +119,24 @@ public static class Scenes
         Settings(settings);
     }
 
-    // The settings sliders step through the autosave choices and the camera sensitivity indices; a login button.
+    // The settings sliders step through the autosave choices and the camera sensitivity indices; a login button. The
+    // display's modes and two monitors in the dropdowns, the current ones chosen (the player starts on the monitor
+    // stored); windowed, mode, monitor and the switch to the graphics view call the code's handlers.
     static void Settings(SettingsController s)
     {
         s.AutosaveSlider.maxValue = (int)AutosaveFreq.Every20Turns;
         s.CameraKeyboardSensitiveSlider.maxValue = s.CameraMouseSensitiveSlider.maxValue = 6;
         Button("Login", s.gameObject, s.LoginToGPGs);
+        s.Resolution.options = Screen.resolutions.Select(r => new Dropdown.OptionData(r.width + " x " + r.height)).ToList();
+        s.Resolution.value = System.Array.FindIndex(Screen.resolutions, r => r.width == Screen.width && r.height == Screen.height);
+        s.Resolution.RefreshShownValue();
+        s.Monitor.options = new List<Dropdown.OptionData> { new Dropdown.OptionData("Display 1"), new Dropdown.OptionData("Display 2") };
+        s.Monitor.value = PlayerPrefs.GetInt("UnitySelectMonitor");
+        s.Monitor.RefreshShownValue();
+        UnityEventTools.AddPersistentListener(s.Windowed.onValueChanged, s.WindowedChanged);
+        UnityEventTools.AddPersistentListener(s.Resolution.onValueChanged, s.ResolutionChanged);
+        UnityEventTools.AddPersistentListener(s.Monitor.onValueChanged, s.DisplayChanged);
+        Button("Graphics", s.gameObject, s.SwitchMode);
     }
 
     // The save panel: its delete button, and its two dialogs, which hold their message and button and open only when
@@ -195,6 +209,11 @@ public static class Scenes
         }
 
         var dialog = Canvas("EventDialog").Add<EventDialogController>();
+        // The unlock window at the demo's end, as the menu's: buy from the store, or close; the thanks window after a purchase.
+        dialog.UnlockFullVersion = Canvas("UnlockFullVersion", false);
+        Button("Buy", dialog.UnlockFullVersion, dialog.OpenStore);
+        Button("Close", dialog.UnlockFullVersion, dialog.HideBuyFullVersionDialog);
+        dialog.ThanksForPurchase = Canvas("ThanksForPurchase", false);
         Canvas("Interface").Add<UserInterfaceProvider>();
         Canvas("NextTurn").Add<NextTurnPanelView>();
         Canvas("Stats").Add<StatsViewController>();
@@ -212,10 +231,12 @@ public static class Scenes
         Canvas("AchievementNotification").Add<AchievementNotification>();
         Canvas("TutorialDragWorker").Add<TutorialDragWorkerController>();
         Obj("Battle").Add<BattleController>();
-        // The race variants of the worker skeletons the editor listed (libyan societies' workers).
+        // The race variants of the worker skeletons the editor listed: libyan societies' workers, and the warriors of the
+        // other peoples the code names (nubian and asian workers are warriors; sea raiders and aliens only attack).
         var workerAnimations = Obj("WorkerAnimations").Add<WorkerAnimationController>();
-        foreach (var a in new[] { "warrior", "gathering", "breeding", "pulling", "cook", "hunting", "fishing" })
-            workerAnimations.KeysAndAnimations.Add(new WorkerAnimationEditor { Key = "work_man_" + a + "_libyan", SkeletonData = new Spine.Unity.SkeletonDataAsset() });
+        foreach (var a in new[] { "warrior_libyan", "gathering_libyan", "breeding_libyan", "pulling_libyan", "cook_libyan", "hunting_libyan", "fishing_libyan",
+            "warrior_nubian", "warrior_asian", "warrior_seapeople", "warrior_aliens" })
+            workerAnimations.KeysAndAnimations.Add(new WorkerAnimationEditor { Key = "work_man_" + a, SkeletonData = new Spine.Unity.SkeletonDataAsset() });
         var quiz = Canvas("QuizCanvas", false).Add<QuizController>();
         Obj("Cards").Add<CardController>();
         Obj("Cheats").Add<CheatController>();
@@ -242,8 +263,6 @@ public static class Scenes
         UnityEventTools.AddPersistentListener(population.AddWorkerButton.GetComponent<Button>().onClick, population.CreateWorker);
         UnityEventTools.AddPersistentListener(population.KillWorkerButton.GetComponent<Button>().onClick, population.KillWorker);
         population.FixedWorkerCards.AddComponent<CardBoxView>(); // the deck the free workers' cards are dragged from
-        Button("AddWarriorButton", population.gameObject, population.CreateWarrior);
-        Button("KillWarriorButton", population.gameObject, population.KillWarrior);
         Button("FullScreenClose", fullScreen.GetComponentInChildren<Canvas>(true).gameObject, fullScreen.Hide);
         Dialogs(techs, cults, buildings, wonders);
         map.CellPrefab.GetComponent<CellView>().RootCanvas.gameObject.SetActive(true); // shown and hidden by enabled
@@ -269,6 +288,7 @@ public static class Scenes
         FillPlaced();
         var canvas = Child(buildings, "BuildButton").transform.parent.gameObject;
         techs.TechScrollRect.GetComponent<RectTransform>().sizeDelta = new Vector2(1920, 768); // the part of the tree in view
+        techs.TechScrollRect.content = (RectTransform)techs.TechScrollRect.transform.parent.Find("Content"); // the tree behind it
         foreach (var (b, a) in new (Component, System.Action)[] { (techs.ResearchButton, techs.ExploreSelected), (techs.DetailsButton, techs.ShowInfoSelected),
             (techs.CloseButton, techs.Hide), (cults.CloseButton, cults.Hide), (Child(cults, "honorButton"), cults.Honor), (Child(buildings, "BuildButton"), buildings.Build),
             (Child(buildings, "LookToButton"), buildings.LookTo), (Button("CloseButton", canvas), () => canvas.SetActive(false)) })

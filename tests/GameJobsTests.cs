@@ -76,7 +76,8 @@ public class GameJobsTests
         Assert.True(Runs("Tutorial4ImprovementHint"));
     }
 
-    // Past the demo turn an unpaid game ends in the demo dialog; its second choice locks the turn button.
+    // Past the demo turn an unpaid game ends in the demo dialog. Its first choice opens the unlock window: the unpaid
+    // store leaves it open, and its close hides it. The second choice locks the turn button.
     [Fact]
     public void DemoEndsAfterTheDemoTurn()
     {
@@ -86,6 +87,11 @@ public class GameJobsTests
         UnityEngine.Object.FindObjectOfType<GameController>().Turn();
         EngineLoop.RunFrame();
         Assert.NotEqual(EventState.Off, game.Events["GeneralDemo"].State);
+        ((Events.GeneralDemo)game.Events["GeneralDemo"]).Choice1();
+        Click("Buy");
+        Assert.True(Shown("UnlockFullVersion"));
+        Click("Close");
+        Assert.False(Shown("UnlockFullVersion"));
         ((Events.GeneralDemo)game.Events["GeneralDemo"]).Choice2();
         EngineLoop.RunFrame();
         Assert.False(UnityEngine.Object.FindObjectsOfType<Button>().First(b => b.name == "Turn").interactable);
