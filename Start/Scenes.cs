@@ -181,10 +181,26 @@ public static class Scenes
         var game = Obj("GameController").Add<GameController>();
         var map = Obj("Map").Add<MapViewController>();
         map.Terrain = Obj("Terrain", map.gameObject);
+        // The pyramids' materials by finish (none, white stone, the others): blank placeholders.
+        var finishes = new[] { "none", "white_stone", "other" }.Select(f => Resources.Load<Material>("~materials/pyramid_" + f)).ToArray();
+        map.PyramidMaterials = new PyramidMaterialMap { ForStepPyramid = finishes, ForTruePyramid = finishes };
         Terrain("city", map.Terrain);
         Obj("MapDrag").Add<MapDragController>();
         Obj("FogRemovers").Add<FogRemoversLinker>();
-        Obj("MapObjects").Add<MapObjectLinker>();
+        // The map objects' art, a prefab each named by the object's id: blank placeholders for those of the city map, with
+        // the wonder's sizes and their forms (a step each) that the wonder's view switches on.
+        Obj("MapObjects").Add<MapObjectLinker>().Prefabs = Newtonsoft.Json.Linq.JObject.Parse(Resources.Load<TextAsset>("maps/city").text)["MapObjects"]
+            .Select(o => (string)o["ID"]).Select(id =>
+            {
+                EngineLoop.RegisterPrefab("~prefabs/MapObjects/" + id, () =>
+                {
+                    var model = Obj(id);
+                    foreach (var size in new[] { "small", "high", "colossal" }.Select(size => Obj(size, model)))
+                        foreach (var form in new[] { "mastaba", "step_pyramid", "glade_pyramid" }) Obj("step", Obj(form, size));
+                    return model;
+                });
+                return Resources.Load<GameObject>("~prefabs/MapObjects/" + id);
+            }).ToArray();
 
         TechController techs = Obj("Techs").Add<TechController>();
         CultController cults = Obj("Cults").Add<CultController>();
