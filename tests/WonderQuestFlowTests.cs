@@ -44,4 +44,19 @@ public class WonderQuestFlowTests
         quest.DoEnd();
         Assert.Equal(before + 20, maat.Count);
     }
+
+    // Left unbuilt, a quest fails when its turns run out: its wonder task on the cell goes.
+    [Fact]
+    public void UnbuiltQuestFailsWhenItsTurnsRunOut()
+    {
+        var game = TestGame.Play();
+        game.RunEvent("FirstDynastyPyramids");
+        TestGame.CloseDialogs();
+        var quest = game.Events["FirstDynastyPyramids"];
+        quest.Duration = 2;
+        for (int i = 0; i < 2; i++, TestGame.Frames(200), TestGame.CloseDialogs())
+            Object.FindObjectOfType<GameController>().Turn();
+        Assert.True(quest.Finished);
+        Assert.Null(game.City.Cells["MS02"].FindTask(CreateWonderTaskTemplate.TaskName));
+    }
 }

@@ -112,6 +112,11 @@ namespace Events
       UI.ExecuteInQueue("BeginNextWonder");
     }
 
+    public override void Step()
+    {
+      Duration--;
+    }
+
     public override bool IsEnded()
     {
       return _pyramidIndex >= _pyramids.Count || base.IsEnded();
