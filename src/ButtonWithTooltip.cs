@@ -24,15 +24,18 @@ public class ButtonWithTooltip : MonoBehaviour, IPointerEnterHandler, IPointerEx
 
     private static ButtonWithTooltip _shown;
 
+    // Set through Interactable (EventDialogController.SetButtonLocked); UpdateLockedState keeps it.
+    private bool _lockedByHand;
+
     public string TooltipText { set => tooltip.text = value; }
 
     public bool Interactable
     {
         get { return GetComponent<Button>().interactable; }
-        set { GetComponent<Button>().interactable = value; }
+        set { _lockedByHand = !value; GetComponent<Button>().interactable = value; }
     }
 
-    public void UpdateLockedState() => Interactable = !IsLocked();
+    public void UpdateLockedState() => GetComponent<Button>().interactable = !_lockedByHand && !IsLocked();
 
     public void LockTooltip() => tooltip.Lock();
 

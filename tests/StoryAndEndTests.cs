@@ -51,6 +51,24 @@ public class StoryAndEndTests
         }
     }
 
+    // A dialog button the event locks before showing it stays locked: the culture union's argue button, with 8.9 food
+    // and an argue cost of 10, takes no click.
+    [Fact]
+    public void ButtonLockedByItsEventTakesNoClick()
+    {
+        var game = Play();
+        game.Bonuses["start_land_order"].Selected = game.Bonuses["start_land_paradise"].Selected = false;
+        game.Bonuses["start_land_hell"].Selected = true;
+        game.ResourcesContext["food"].Count = 8.9f;
+        game.RunEvent("CultureUnion");
+        for (int i = 0; i < 20 && !Labels().Contains("event_culture_union_button_argue_text"); i++, Frames(30))
+            if (Shown("auto_close_button")) TestGame.Click("auto_close_button");
+        var argue = Buttons().First(b => b.GetComponentInChildren<Text>()?.text == "event_culture_union_button_argue_text");
+        Assert.False(argue.interactable);
+        TestGame.Click(argue.gameObject);
+        Assert.Equal(8.9f, game.ResourcesContext["food"].Count, 3);
+    }
+
     // The score screen lists the eight trials and the total, and offers the quiz, sharing and the exit.
     [Fact]
     public void ExitShowsTheScoreScreen()
