@@ -35,13 +35,15 @@ public class GameJobsTests
         Assert.Contains("Header \"tutorial_food_title\"", screens[1]);
     }
 
-    // With the tutorial on, its first step holds the turn until workers are placed; off, there is no step.
+    // With the tutorial on, its first step holds the turn until workers are placed (its food tip comes with the next
+    // step, not as the tip for players without the tutorial); off, there is no step.
     [Fact]
     public void TutorialStepsOnlyWhenOn()
     {
         var on = Play("click Turn\nscreen\n", tutorial: "Yes")[1];
         Assert.Contains("Buttons/Turn [button, locked] \"ui_bottom_end_turn_place_group\"", on);
         Assert.Contains("tutorial_place_workers_here", on);
+        Assert.DoesNotContain("tutorial_food_title", on);
         var off = Play("screen\n")[1];
         Assert.Contains("Buttons/Turn [button] \"End turn\"", off);
         Assert.DoesNotContain("tutorial_", off.Replace("tutorial_food_title", ""));

@@ -4,7 +4,8 @@ namespace Events
 	// guided step of the same name to players without tutorial mode; the step gives it otherwise.
 	public class Tutorial1EndTurnNotification: GameEvent
 	{
-		public override bool CanWeStart() { return !GC.Events["globals"].Get<bool>("tutorial_mode"); }
+		// Init runs it before Calendar.Begin copies the tutorial flag into the globals.
+		public override bool CanWeStart() { return !GC.IsTutorialOn; }
 		public override void Begin() { UI.AddNotification(this, "icon_thoth", "menu_green", "ShowDialog", LM.Get("tutorial_food_title")); }
 		public void ShowDialog() { UI.ShowDialog(LM.Get("tutorial_food_title"), LM.Get("tutorial_food_text"), "chief_teaches"); }
 	}
