@@ -14,6 +14,7 @@ public class CellActionsViewController : MonoBehaviour
     public Transform Content;
 
     private readonly Dictionary<Button, CultActionContext> _buttons = new Dictionary<Button, CultActionContext>();
+    private GameModel _game;
 
     private void Start()
     {
@@ -31,6 +32,7 @@ public class CellActionsViewController : MonoBehaviour
             Destroy(old.gameObject);
         _buttons.Clear();
 
+        _game = GameModelProvider.GetGameModel();
         string cult = Global.SelectedStartBonusCult;
         foreach (CultActionContext action in GameContext.Current.CultActions.Values)
         {
@@ -43,8 +45,13 @@ public class CellActionsViewController : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// A new game or a load replaces the game before this scene unloads: the former game's actions are not checked.
+    /// </summary>
     private void Update()
     {
+        if (_game != GameModelProvider.GetGameModel())
+            return;
         bool locked = GameContext.Current.UIState.CultActionButtonsLocked;
         foreach (KeyValuePair<Button, CultActionContext> pair in _buttons)
             pair.Key.interactable = !locked && pair.Value.CanExecute();
