@@ -8,7 +8,8 @@ using UnityEngine;
 /// The camera over the shown map. Its anchor (the terrain camera's parent) is moved over the
 /// ground and the zoom is the field of view: zoom 1 is DefaultFieldOfView, zoom 2 half of it.
 /// Positions in map units are those of the cells; MapCellReference turns them into world
-/// positions, and LeftDown/TopRight bound where the anchor may go.
+/// positions. The anchor stays over the shown map's cells, where they are drawn; the arrow keys
+/// move it as a drag does.
 /// </summary>
 public class MapDragController : MonoBehaviour
 {
@@ -29,6 +30,7 @@ public class MapDragController : MonoBehaviour
     private const float DefaultFieldOfView = 30f;
     private const float MoveTime = 1f;
     private const float JoystickSpeed = 1f;
+    private const float KeyboardSpeed = 2f; // map units a second
 
     public bool disableDrag;
     public bool IsMapLoadedDirty;
@@ -221,7 +223,16 @@ public class MapDragController : MonoBehaviour
             Step();
             return;
         }
-        if (disableDrag || CameraScripts.CameraMoveLocked || DialogCoroutine.isDialogShown || !Input.GetMouseButton(0))
+        if (disableDrag || CameraScripts.CameraMoveLocked || DialogCoroutine.isDialogShown)
+        {
+            _dragFrom = null;
+            return;
+        }
+        MapCellInfo info;
+        Vector2 keys = new Vector2(Key(KeyCode.RightArrow) - Key(KeyCode.LeftArrow), Key(KeyCode.UpArrow) - Key(KeyCode.DownArrow));
+        if (keys != Vector2.zero && TryGetInfo("current", out info))
+            MoveCamera(Vector2.Scale(keys, info.CellScale) * (KeyboardSpeed * Time.deltaTime * GlobalState.Instance.CameraKeyboardSensitive));
+        if (!Input.GetMouseButton(0))
         {
             _dragFrom = null;
             return;
@@ -237,6 +248,11 @@ public class MapDragController : MonoBehaviour
         if (!DragWithJoystick)
             _dragFrom = pointer;
         SetView(TerrainCameraTransformParent.position + delta * GlobalState.Instance.CameraMouseSensitive, CameraCurrentZoom);
+    }
+
+    private static float Key(KeyCode key)
+    {
+        return Input.GetKey(key) ? 1f : 0f;
     }
 
     private Vector3 ScreenToGround(Vector3 screenPoint)
@@ -300,15 +316,16 @@ public class MapDragController : MonoBehaviour
     }
 
     /// <summary>
-    /// The anchor stays within LeftDown and TopRight of the shown map.
+    /// The anchor stays within the extent of the shown map's cells, where they are drawn.
     /// </summary>
     private void SetView(Vector3 world, float zoom)
     {
         MapCellInfo info;
         if (TryGetInfo("current", out info))
         {
+            Vector2[] cells = GameContext.Current.GetCurrentMapContext().Cells.Values.Select(CellPosition).ToArray();
             Vector2 p = ToMap(world, info);
-            p = new Vector2(Mathf.Clamp(p.x, LeftDown.x, TopRight.x), Mathf.Clamp(p.y, LeftDown.y, TopRight.y));
+            p = new Vector2(Mathf.Clamp(p.x, cells.Min(c => c.x), cells.Max(c => c.x)), Mathf.Clamp(p.y, cells.Min(c => c.y), cells.Max(c => c.y)));
             world = new Vector3(info.CellOrigin.x + p.x * info.CellScale.x, world.y, info.CellOrigin.z + p.y * info.CellScale.y);
         }
         TerrainCameraTransformParent.position = world;

@@ -33,7 +33,8 @@ public class CheatAndKeysTests
         Assert.Contains("MapIconPrefab", s[2]);
     }
 
-    // Escape answers a dialog with a closing button; Tab brings the camera back over the start cell.
+    // Escape answers a dialog with a closing button; Tab brings the camera back over the start cell, wherever it lies
+    // on the map; the arrow keys move the camera.
     [Fact]
     public void EscapeAndTab()
     {
@@ -51,12 +52,26 @@ public class CheatAndKeysTests
         var mdc = MapDragController.Instance;
         var start = gc.FindCell(Global.StartCell);
         var p = MapViewController.GetCurrent().CellCustomPositions.TryGetValue(start.ID, out var custom) ? (Vector2)custom : (Vector2)start.Position;
-        p = new Vector2(Mathf.Clamp(p.x, mdc.LeftDown.x, mdc.TopRight.x), Mathf.Clamp(p.y, mdc.LeftDown.y, mdc.TopRight.y));
-        mdc.MoveCamera(new Vector2(-1000 * Mathf.Sign(p.x), -1000 * Mathf.Sign(p.y))); // to the far corner from the start cell
+        mdc.MoveCamera(new Vector2(-1000 * Mathf.Sign(p.x - 5), -1000 * Mathf.Sign(p.y - 5))); // to the far corner from the start cell
         Assert.True(p != mdc.CameraCurrentPosition);
         Press(KeyCode.Tab);
         Assert.Equal(p.x, mdc.CameraCurrentPosition.x, 2);
         Assert.Equal(p.y, mdc.CameraCurrentPosition.y, 2);
+
+        // The arrow keys move the camera as far as the keyboard sensitivity of the settings says.
+        float Down(int sensitivity)
+        {
+            GlobalState.Instance.CameraKeyboardSensitiveIndex = sensitivity;
+            var y = mdc.CameraCurrentPosition.y;
+            Press(KeyCode.DownArrow);
+            return y - mdc.CameraCurrentPosition.y;
+        }
+        var index = GlobalState.Instance.CameraKeyboardSensitiveIndex;
+        mdc.MoveCamera(new Vector2(0, 1000));
+        float slow = Down(0), fast = Down(6);
+        GlobalState.Instance.CameraKeyboardSensitiveIndex = index;
+        Assert.True(slow > 0);
+        Assert.Equal(7 * slow, fast, 3);
     }
 
     static void Press(KeyCode key)

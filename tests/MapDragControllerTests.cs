@@ -22,8 +22,8 @@ public class MapDragControllerTests
         }
         Assert.False(EffectQueue.IsRunning);
         var mdc = MapDragController.Instance;
-        var cell = gc.City.Cells.Values.First(c => (Vector2)c.Position != mdc.CameraCurrentPosition
-            && c.Position.x > mdc.LeftDown.x && c.Position.x < mdc.TopRight.x && c.Position.y > mdc.LeftDown.y && c.Position.y < mdc.TopRight.y
+        // A cell near the top edge of the map, whose cells lie from 0 to 10.
+        var cell = gc.City.Cells.Values.First(c => (Vector2)c.Position != mdc.CameraCurrentPosition && c.Position.y > 9
             && !MapViewController.GetCurrent().CellCustomPositions.ContainsKey(c.ID));
 
         var locker = new GameEvent();

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum KeyCode { None = 0, Tab = 9, Escape = 27, I = 105, P = 112, U = 117, Y = 121, F5 = 286, F9 = 290 }
+    public enum KeyCode { None = 0, Tab = 9, Escape = 27, I = 105, P = 112, U = 117, Y = 121, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, F5 = 286, F9 = 290 }
 
     public struct Touch
     {
