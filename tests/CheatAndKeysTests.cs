@@ -55,8 +55,8 @@ public class CheatAndKeysTests
         mdc.MoveCamera(new Vector2(-1000 * Mathf.Sign(p.x - 5), -1000 * Mathf.Sign(p.y - 5))); // to the far corner from the start cell
         Assert.True(p != mdc.CameraCurrentPosition);
         Press(KeyCode.Tab);
-        Assert.Equal(p.x, mdc.CameraCurrentPosition.x, 2);
-        Assert.Equal(p.y, mdc.CameraCurrentPosition.y, 2);
+        Assert.Equal(p.x, mdc.CameraCurrentPosition.x, 0.01f);
+        Assert.Equal(p.y, mdc.CameraCurrentPosition.y, 0.01f);
 
         // The arrow keys move the camera as far as the keyboard sensitivity of the settings says.
         float Down(int sensitivity)
@@ -71,7 +71,7 @@ public class CheatAndKeysTests
         float slow = Down(0), fast = Down(6);
         GlobalState.Instance.CameraKeyboardSensitiveIndex = index;
         Assert.True(slow > 0);
-        Assert.Equal(7 * slow, fast, 3);
+        Assert.Equal(7 * slow, fast, 0.001f);
     }
 
     static void Press(KeyCode key)
