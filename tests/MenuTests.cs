@@ -147,6 +147,7 @@ public class MenuTests
     {
         Menu();
         Store.SetPaid(Purchaser.FullVersionProductId, true);
+        PlayerPrefs.DeleteKey("PurchaseThanksShown"); // a first launch has not thanked yet (a former test's purchase may have)
         try
         {
             Click("Extras");
@@ -162,6 +163,7 @@ public class MenuTests
         {
             Store.SetPaid(Purchaser.FullVersionProductId, false);
             GlobalState.Instance.FullVersion = false;
+            PlayerPrefs.DeleteKey("PurchaseThanksShown");
         }
     }
 

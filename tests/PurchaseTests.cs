@@ -25,6 +25,7 @@ public class PurchaseTests
         {
             Store.SetPaid(Purchaser.FullVersionProductId, false);
             GlobalState.Instance.FullVersion = false;
+            PlayerPrefs.DeleteKey("PurchaseThanksShown"); // thanked by the menu a former test left open
             Object.DestroyImmediate(purchaser.gameObject);
         }
     }

@@ -18,6 +18,8 @@ static class TestGame
         typeof(GameModelProvider).GetField("gameModel", statics).SetValue(null, null);
         ((System.Collections.IList)typeof(EffectQueue).GetField("effectList", statics).GetValue(null)).Clear();
         EventDialogController.isDialogShown = false;
+        // The flag of a screen (techs, cults, the game menu) that a former test left open in the cleared queue goes too.
+        typeof(DialogCoroutine).GetProperty("isDialogShown").SetValue(null, false);
         // A loader that a former test's game kept across scenes goes (one left waiting for its map never
         // lets a game begin), as it does with a new run.
         foreach (var loader in UnityEngine.Object.FindObjectsOfType<LoaderController>()) UnityEngine.Object.DestroyImmediate(loader.gameObject);
