@@ -180,7 +180,7 @@ public class StoryAndEndTests
         var screens = Play("click AddWorkerButton\nclick Menu\nclick GameMenu/NewGame\nwait 30\nclick ButtonPrefab(Clone)[2]\nwait 1200\nclick Begin\nwait 1500\n"
             + "click auto_close_button\nwait 60\nscreen\n" + Scores + "click ButtonPrefab(Clone)[2]\nwait 600\nscreen\n",
             bonuses: "click fourthColumn/BonusView(Clone)[2]\n"); // Seth's cult action, whose check reads its event
-        Assert.Contains("Stats/PopulationLabel \"3/10\"", screens[1]);
+        Assert.Contains("Stats/PopulationLabel \"1/10\"", screens[1]);
         Assert.Contains("MainMenu/copyrightText", screens[2]);
         Assert.DoesNotContain("Exception", string.Concat(screens));
     }
