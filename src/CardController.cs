@@ -41,9 +41,11 @@ public class CardController : MonoBehaviour
             return;
         StartMove = false;
         MapDragController.Instance.disableDrag = false;
-        ICardHolder to = CellUnderPointer();
+        CardBoxView deck = FindObjectOfType<CardBoxView>();
+        // Let go over the deck, the card goes back to it, whatever cell the map shows behind the deck.
+        ICardHolder to = RectTransformUtility.RectangleContainsScreenPoint((RectTransform)deck.transform, Input.mousePosition, null) ? null : CellUnderPointer();
         if (to == null)
-            to = FindObjectOfType<CardBoxView>();
+            to = deck;
         FindObjectOfType<PopulationViewController>().MoveWorker(_from, to);
         _from = null;
     }
