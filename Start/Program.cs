@@ -13,7 +13,7 @@ using Object = UnityEngine.Object;
 /// Plays Unity's part: loads the first scene, "main", and runs the frame loop until Application.Quit.
 /// A console device stands in for mouse and keyboard: one command per line from standard input.
 /// </summary>
-static class Program
+public static class Program
 {
     const int FramesPerCommand = 5, FrameLimit = 10000;
     const string Help = "commands: screen | click PATH | point PATH | key NAME | hold PATH N | drag FROM TO | set PATH VALUE | wait N | quit";
@@ -93,7 +93,7 @@ static class Program
 
     // A mouse drag: the button goes down over FROM (its pointer-down handler and OnMouseDown), the pointer moves
     // to where TO is seen, and the button comes up there (pointer-up and OnMouseUp go to FROM, as in Unity).
-    static string Drag(GameObject from, GameObject to)
+    public static string Drag(GameObject from, GameObject to)
     {
         var e = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left };
         Input.mousePosition = ScreenPoint(from);

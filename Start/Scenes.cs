@@ -247,11 +247,12 @@ public static class Scenes
         Canvas("AchievementNotification").Add<AchievementNotification>();
         Canvas("TutorialDragWorker").Add<TutorialDragWorkerController>();
         Obj("Battle").Add<BattleController>();
-        // The race variants of the worker skeletons the editor listed: libyan societies' workers, and the warriors of the
-        // other peoples the code names (nubian and asian workers are warriors; sea raiders and aliens only attack).
+        // The race variants of the worker skeletons the editor listed: libyan societies' workers (their activities' too),
+        // and the warriors of the other peoples the code names (nubian and asian workers are warriors; sea raiders and
+        // aliens only attack; egyptian societies not the player's).
         var workerAnimations = Obj("WorkerAnimations").Add<WorkerAnimationController>();
         foreach (var a in new[] { "warrior_libyan", "gathering_libyan", "breeding_libyan", "pulling_libyan", "cook_libyan", "hunting_libyan", "fishing_libyan",
-            "warrior_nubian", "warrior_asian", "warrior_seapeople", "warrior_aliens" })
+            "cattle_breeding_libyan", "farming_libyan", "warrior_nubian", "warrior_asian", "warrior_seapeople", "warrior_aliens", "warrior_egyptians" })
             workerAnimations.KeysAndAnimations.Add(new WorkerAnimationEditor { Key = "work_man_" + a, SkeletonData = new Spine.Unity.SkeletonDataAsset() });
         var quiz = Canvas("QuizCanvas", false).Add<QuizController>();
         Obj("Cards").Add<CardController>();
@@ -285,6 +286,7 @@ public static class Scenes
         dialog.warLayout.FeaturesLayout.SetParent(Obj("Features", dialog.warLayout.gameObject).transform, false); // in the panel the battle hides
         var cellView = map.CellPrefab.GetComponent<CellView>();
         cellView.WorkerFadeController = cellView.workerView.FadeController; // the worker card and the task icon fade as one
+        cellView.workerView.name = "Worker2D"; // the name under the cell's canvas that the map looks for
         cellView.ActiveEffectIconView.Fader = cellView.ActiveEffectIconView.gameObject.AddComponent<FadeController>();
         cellView.ActiveEffectIconView.gameObject.SetActive(false); // until the cell has a task to show
         effects.earthquakeScript.enabled = false; // on only while an earthquake shakes the camera

@@ -41,12 +41,14 @@ public class CardController : MonoBehaviour
             return;
         StartMove = false;
         MapDragController.Instance.disableDrag = false;
-        CardBoxView deck = FindObjectOfType<CardBoxView>();
-        // Let go over the deck, the card goes back to it, whatever cell the map shows behind the deck.
+        PopulationViewController population = FindObjectOfType<PopulationViewController>();
+        // The deck, hidden while no worker is free; let go where it shows, the card goes back to it, whatever cell the
+        // map shows behind the deck.
+        CardBoxView deck = population.FixedWorkerCards.GetComponent<CardBoxView>();
         ICardHolder to = RectTransformUtility.RectangleContainsScreenPoint((RectTransform)deck.transform, Input.mousePosition, null) ? null : CellUnderPointer();
         if (to == null)
             to = deck;
-        FindObjectOfType<PopulationViewController>().MoveWorker(_from, to);
+        population.MoveWorker(_from, to);
         _from = null;
     }
 

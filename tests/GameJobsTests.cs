@@ -49,9 +49,10 @@ public class GameJobsTests
         Assert.DoesNotContain("tutorial_", off.Replace("tutorial_food_title", ""));
     }
 
-    // A tutorial game's steps come in order as the player does what each asks: a worker on the start cell, the turn;
-    // the worker moved to the cell to explore; a worker made (the population becomes 2) and set to work; on turn 4, no
-    // tribe has built yet, an improvement begun on the explored cell.
+    // A tutorial game's steps come in order as the player does what each asks, the workers dragged: a worker on the
+    // start cell, the turn; the worker moved to the cell to explore (with no worker free, the hidden deck takes it back
+    // too); a worker made (the population becomes 2) and set to work; on turn 4, no tribe has built yet, an improvement
+    // begun on the explored cell.
     [Fact]
     public void TutorialStepsComeInOrder()
     {
@@ -59,21 +60,28 @@ public class GameJobsTests
         Frames(1500);
         CloseDialogs();
         var (start, explore) = (game.City.Cells[Global.StartCell], game.City.Cells[Global.GetExploringCellForTutorial()]);
+        var deck = UnityEngine.Object.FindObjectOfType<PopulationViewController>().FixedWorkerCards;
         bool Runs(string step) => game.Events[step].State == EventState.Run;
         void Turn() { UnityEngine.Object.FindObjectOfType<GameController>().Turn(); Frames(300); CloseDialogs(); }
-        Assert.True(Runs("Tutorial1PlaceWorker") && View(start).AddWorker());
-        Frames(30);
+        void Drag(GameObject from, CellContext to) { Program.Drag(from, to == null ? deck : View(to).gameObject); Frames(30); }
+        Assert.True(Runs("Tutorial1PlaceWorker"));
+        Drag(deck, start);
         Assert.True(Runs("Tutorial1EndTurn"));
         Turn();
-        Assert.True(Runs("Tutorial2StartExploring") && View(start).RemoveWorker() && View(explore).AddWorker());
+        Assert.True(Runs("Tutorial2StartExploring"));
+        Drag(View(start).workerView.gameObject, null);
+        Assert.True(deck.activeSelf && start.WorkersCount == 0);
+        Drag(deck, start);
+        Drag(View(start).workerView.gameObject, explore);
+        Assert.Equal((0, 1), (start.WorkersCount, explore.WorkersCount));
         Turn();
         Assert.True(Runs("Tutorial3PlaceWorker"));
         Click("AddWorkerButton");
         Assert.Equal(2, game.Population);
-        Assert.True(View(start).AddWorker());
+        Drag(deck, start);
         Turn();
-        Assert.True(Runs("Tutorial4CreateWorker") && View(explore).AddWorker());
-        Frames(30);
+        Assert.True(Runs("Tutorial4CreateWorker"));
+        Drag(deck, explore);
         Assert.True(Use(explore, ImprovementsTaskTemplate.TaskName, "ability_houses_name"));
         Assert.True(Runs("Tutorial4ImprovementHint"));
     }

@@ -15,7 +15,7 @@ public class MapJobsTests
     public void WorkerIsDraggedOntoACellAndOff()
     {
         string Drags(string format) => string.Concat(new[] { "MH02", "MH04", "MH12", "MH14", "MH16" }.Select(c => string.Format(format, c)));
-        var screens = Play("click AddWorkerButton\n" + Drags("drag FixedWorkerCards {0}\n") + "screen\n" + Drags("drag {0}/RootCanvas/workerView FixedWorkerCards\n") + "screen\n");
+        var screens = Play("click AddWorkerButton\n" + Drags("drag FixedWorkerCards {0}\n") + "screen\n" + Drags("drag {0}/RootCanvas/Worker2D FixedWorkerCards\n") + "screen\n");
         Assert.Contains("Population/FreeWorkersCount/TextLabel \"1\"", screens[1]);
         Assert.Contains("MapIconPrefab(Clone) [clickable] \"<color=#00ff00ff>+", screens[1]);
         Assert.Contains("Population/FreeWorkersCount/TextLabel \"2\"", screens[2]);

@@ -98,13 +98,16 @@ public class SocietyCombatTests
         Assert.DoesNotContain("warLayout", Do("screen"));
     }
 
-    // The other peoples' warriors, on the card of a cell they raid, are shown with their own skeletons.
+    // The other societies' warriors, on the card of a cell they raid, are shown with their own people's skeletons, and
+    // libyan workers at each activity of the data with theirs.
     [Fact]
     public void OtherPeoplesWarriorsHaveTheirOwnSkeletons()
     {
         var game = TestGame.Start();
-        foreach (var society in game.Societies.Values.Where(s => s.RaceId == "nubian" || s.RaceId == "asian"))
+        Assert.Contains(game.Societies.Values, s => !s.PlayerSociety && s.RaceId == "egyptians");
+        foreach (var society in game.Societies.Values.Where(s => !s.PlayerSociety))
             Assert.Equal("work_man_warrior_" + society.RaceId, society.WarrionAnimationId());
+        Assert.All(game.SocietyActivities.Values, a => Assert.NotNull(WorkerAnimationController.GetSkeletonData(a.WorkerAnimationId + "_libyan")));
     }
 
     // A society raids a player's cell: the attack waits its turns, then the player defends it in a battle.

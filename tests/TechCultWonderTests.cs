@@ -102,7 +102,7 @@ public class TechCultWonderTests
     }
 
     // The first dynasty's first tomb, on its cell: made high in the builder, begun, sped up, pushed four times, each at a
-    // worker's life for four times its price (the fourth an achievement), built over the turns; its concept is then unlocked in the gallery.
+    // worker's life for four times its price (the fourth an achievement), built over the turns (logging nothing); its concept is then unlocked in the gallery.
     [Fact]
     public void TombIsCustomisedBuiltAndUnlocksItsConcept()
     {
@@ -131,12 +131,15 @@ public class TechCultWonderTests
         Assert.Equal(3, task.Complexity);
         Assert.Equal(4200, production.Count);
         Assert.Equal(1, PlayerPrefs.GetInt("BUILD_SPEEDUP"));
-        // A worker that an event takes from the tomb is put back, as a player would.
-        for (int i = 0; i < 8 && !cell.HasTask("Tomb_Aha"); i++, Frames(200), CloseDialogs())
+        // A worker that an event takes from the tomb is put back, as a player would. The tomb's completion logs nothing.
+        Assert.Equal(0, Errors(() =>
         {
-            if (cell.WorkersCount == 0) View(cell).AddWorker();
-            Object.FindObjectOfType<GameController>().Turn();
-        }
+            for (int i = 0; i < 8 && !cell.HasTask("Tomb_Aha"); i++, Frames(200), CloseDialogs())
+            {
+                if (cell.WorkersCount == 0) View(cell).AddWorker();
+                Object.FindObjectOfType<GameController>().Turn();
+            }
+        }));
         Assert.True(cell.HasTask("Tomb_Aha"));
         Assert.True(GlobalState.Instance.GetConcept("Tomb_Aha"));
     }
