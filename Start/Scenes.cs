@@ -105,8 +105,13 @@ public static class Scenes
         for (int i = 0; i < 3; i++) Button("Button" + i, menu.NotificationLayout.ButtonsGroup);
 
         FillPlaced();
-        foreach (var (b, a) in new (ButtonWithTooltip, System.Action)[] { (gallery.OpenButton, gallery.ShowConcept),
-            (gallery.DetailsButton, gallery.ShowDetails), (gallery.CloseButton, () => gallery.gameObject.SetActive(false)) })
+        // The gallery's details dialog holds its texts and its close, and opens only when the code opens it; its
+        // full-screen view closes from its own button, as the game's.
+        foreach (Component c in new Component[] { gallery.Header, gallery.Fresco, gallery.Message, gallery.CloseConceptDialog }) c.transform.SetParent(gallery.ConceptDialog.transform, false);
+        gallery.ConceptDialog.SetActive(false);
+        Button("FullScreenClose", gallery.ScreenController.GetComponentInChildren<Canvas>(true).gameObject, gallery.ScreenController.Hide);
+        foreach (var (b, a) in new (ButtonWithTooltip, System.Action)[] { (gallery.OpenButton, gallery.ShowConcept), (gallery.DetailsButton, gallery.ShowDetails),
+            (gallery.CloseButton, () => gallery.gameObject.SetActive(false)), (gallery.CloseConceptDialog, () => gallery.ConceptDialog.SetActive(false)) })
             UnityEventTools.AddPersistentListener(b.GetComponent<Button>().onClick, () => a());
         achievements.AddAchievements(); // the tiles the editor made
         SaveLoad(saveLoad);
@@ -121,9 +126,15 @@ public static class Scenes
 
     // The settings sliders step through the autosave choices and the camera sensitivity indices; a login button. The
     // display's modes and two monitors in the dropdowns, the current ones chosen (the player starts on the monitor
-    // stored); windowed, mode, monitor and the switch to the graphics view call the code's handlers.
+    // stored); windowed, mode, monitor and the switch to the graphics view call the code's handlers. Each control sits in
+    // its panel, which the code shows or hides; the panel closes from its own button.
     static void Settings(SettingsController s)
     {
+        foreach (var (c, panel) in new (Component, GameObject)[] { (s.Windowed, s.WindowedPanel), (s.Resolution, s.ResolutionPanel), (s.Quality, s.QualityPanel),
+            (s.AntiAliasing, s.AntiAliasingPanel), (s.Anisotropic, s.AnisotropicPanel), (s.TextureRes, s.TextureResPanel), (s.Monitor, s.DisplayPanel),
+            (s.TutorialEnabled, s.TutorialPanel), (s.ShadowQualityList, s.ShadowQualityPanel), (s.ShadowResolutionList, s.ShadowResolutionPanel), (s.VSync, s.VSyncPanel) })
+            c.transform.SetParent(panel.transform, false);
+        Button("CloseButton", s.gameObject, () => s.gameObject.SetActive(false));
         s.AutosaveSlider.maxValue = (int)AutosaveFreq.Every20Turns;
         s.CameraKeyboardSensitiveSlider.maxValue = s.CameraMouseSensitiveSlider.maxValue = 6;
         Button("Login", s.gameObject, s.LoginToGPGs);
@@ -139,10 +150,11 @@ public static class Scenes
         Button("Graphics", s.gameObject, s.SwitchMode);
     }
 
-    // The save panel: its delete button, and its two dialogs, which hold their message and button and open only when
-    // the code opens them.
+    // The save panel: its delete and close buttons, and its two dialogs, which hold their message and button and open
+    // only when the code opens them.
     static void SaveLoad(SaveLoadController saveLoad)
     {
+        Button("CloseButton", saveLoad.gameObject, () => saveLoad.gameObject.SetActive(false));
         UnityEventTools.AddPersistentListener(saveLoad.DeleteButton.onClick, saveLoad.DeleteButtonClicked);
         foreach (var (dialog, parts) in new[] { (saveLoad.ConfirmationDialog, new Component[] { saveLoad.ConfirmationMessage, saveLoad.YesButton }),
             (saveLoad.WrongVersionDialog, new Component[] { saveLoad.WrongVersionMessage, saveLoad.ConfirmWrongVersionButton }) })
@@ -266,9 +278,11 @@ public static class Scenes
         UnityEventTools.AddPersistentListener(gameMenu.SaveButton.onClick, saveLoad.ShowSave);
         SaveLoad(saveLoad);
         UnityEventTools.AddPersistentListener(gameMenu.LoadButton.onClick, saveLoad.ShowLoad);
-        // The pause menu's other buttons close it, then lead through the score screen to a new game or the menu, or to the settings.
+        // The settings open over the pause menu, as the save panel does (the game waits), and close back to it. The menu's
+        // other buttons close it, then lead through the score screen to a new game or the menu.
+        Button("Settings", gameMenu.gameObject, settings.Show);
         foreach (var (name, open) in new (string, System.Action)[] { ("NewGame", Object.FindObjectOfType<GameStateController>().NewGameMenu),
-            ("Exit", gameMenu.ShowScoresWhenExit), ("Settings", settings.Show), ("Continue", null) })
+            ("Exit", gameMenu.ShowScoresWhenExit), ("Continue", null) })
             Button(name, gameMenu.gameObject, () => { gameMenu.MenuCanvas.gameObject.SetActive(false); open?.Invoke(); });
         // The quiz's answer buttons and its questions, as the editor set them.
         quiz.AnswerButtons = new Button[3];

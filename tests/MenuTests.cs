@@ -45,14 +45,41 @@ public class MenuTests
     public void SettingsAreKeptForTheNextRun()
     {
         var data = Directory.CreateTempSubdirectory().FullName;
-        Run(Close + "click Settings\nset MusicSlider 0.3\nset AutosaveSlider 3\nset CameraMouseSensitiveSlider 5\nset TutorialEnabled false\nset Monitor 1\n", data);
+        Run(Close + "click Settings\nset MusicSlider 0.3\nset AutosaveSlider 3\nset CameraMouseSensitiveSlider 5\nset TutorialEnabled false\n", data);
         var screen = Run(Close + "click Settings\nclick Login\nscreen\n", data);
         Assert.Contains("Social platform auth: False", screen);
         Assert.Contains("Settings/MusicLabel \"ui_settings_music(30)\"", screen);
         Assert.Contains("Settings/AutosaveSlider [slider 3]", screen);
         Assert.Contains("Settings/CameraMouseSensitiveLabel \"ui_settings_camera_mouse_sensitive(1.5)\"", screen);
-        Assert.Contains("Settings/TutorialEnabled [toggle off]", screen);
-        Assert.Contains("Settings/Monitor [dropdown 1] \"Display 2\"", screen);
+        Assert.Contains("Settings/TutorialPanel/TutorialEnabled [toggle off]", screen);
+    }
+
+    // The graphics view shows what the code leaves there: the controls the code hides stay hidden in their panels.
+    [Fact]
+    public void GraphicsViewKeepsHiddenPanelsHidden()
+    {
+        var screen = Run(Close + "click Settings\nclick Graphics\nscreen\n");
+        Assert.Contains("Settings/UseOptimization [toggle off]", screen);
+        foreach (var c in new[] { "Windowed", "Resolution", "Quality", "AntiAliasing", "Monitor", "TutorialEnabled", "VSync" }) Assert.DoesNotContain(c + " [", screen);
+    }
+
+    // Each panel closes from its own button: the settings and the gallery's full-screen and details views over the menu,
+    // and in a game the settings and the save panel over the pause menu, which is there till Continue.
+    [Fact]
+    public void PanelsCloseFromTheirButtons()
+    {
+        var data = Directory.CreateTempSubdirectory().FullName;
+        File.WriteAllText(Path.Combine(data, "PlayerPrefs.json"), "{\"Ints\":{\"gallery_concept_Tomb_Aha\":1}}");
+        var menu = Run(Close + "click Settings\nclick Settings/CloseButton\nclick Gallery\nclick GalleryConceptView(Clone)[0]\nclick OpenButton\n" +
+            "click FullScreenClose\nclick DetailsButton\nclick CloseConceptDialog\nscreen\n", data).Split("> screen")[1];
+        Assert.DoesNotContain("Settings/", menu);
+        Assert.DoesNotContain("wonder_title_Tomb_Aha", menu);
+        Assert.Contains("Gallery/OpenButton [button]", menu);
+        var game = TestGame.Play("click Menu\nclick GameMenu/Settings\nclick Settings/CloseButton\nclick SaveButton\nclick SaveLoad/CloseButton\nscreen\nclick Continue\nscreen\n");
+        Assert.Contains("GameMenu/Continue [button]", game[1]);
+        Assert.DoesNotContain("Settings/", game[1]);
+        Assert.DoesNotContain("SaveLoad/", game[1]);
+        Assert.Contains("Buttons/Turn [button] \"End turn\"", game[2]);
     }
 
     // The store stand-in answers unpaid: the unlock window stays and the menu still offers the full version.
