@@ -125,9 +125,10 @@ static class TestGame
         Click(card.gameObject);
         if (!card.abilitiesRoot.GetComponentsInChildren<AbilityIconView>().Any()) Click(card.gameObject); // it was open: opened again
         var icon = card.abilitiesRoot.GetComponentsInChildren<AbilityIconView>()[t.ActivatedAbilities.Where(a => a.CanShow()).ToList().FindIndex(a => a.Name == ability)];
+        bool unlocked = icon.EffectButton.interactable; // once used, the icon goes back to the pool and may show another ability
         Click(icon.gameObject);
         Click(icon.gameObject);
-        return icon.EffectButton.interactable;
+        return unlocked;
     }
 
     // Runs the start in a process of its own, as a person runs it, with a data folder (a fresh one if none
