@@ -301,6 +301,7 @@ public static class Scenes
         var cellView = map.CellPrefab.GetComponent<CellView>();
         cellView.WorkerFadeController = cellView.workerView.FadeController; // the worker card and the task icon fade as one
         cellView.workerView.name = "Worker2D"; // the name under the cell's canvas that the map looks for
+        cellView.effectIconAreaViewGui.RightEffectIconViewGuiPrefab.name = "EffectIcon_gui_right"; // the name that tells a right card
         cellView.ActiveEffectIconView.Fader = cellView.ActiveEffectIconView.gameObject.AddComponent<FadeController>();
         cellView.ActiveEffectIconView.gameObject.SetActive(false); // until the cell has a task to show
         effects.earthquakeScript.enabled = false; // on only while an earthquake shakes the camera

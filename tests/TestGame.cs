@@ -124,7 +124,9 @@ static class TestGame
         var card = View(cell).GetComponentsInChildren<EffectIconViewGui>().First(c => c.Icon.sprite?.name == t.TaskIconId);
         Click(card.gameObject);
         if (!card.abilitiesRoot.GetComponentsInChildren<AbilityIconView>().Any()) Click(card.gameObject); // it was open: opened again
-        var icon = card.abilitiesRoot.GetComponentsInChildren<AbilityIconView>()[t.ActivatedAbilities.Where(a => a.CanShow()).ToList().FindIndex(a => a.Name == ability)];
+        var icons = card.abilitiesRoot.GetComponentsInChildren<AbilityIconView>();
+        int i = t.ActivatedAbilities.Where(a => a.CanShow()).ToList().FindIndex(a => a.Name == ability);
+        var icon = icons[card.name.StartsWith("EffectIcon_gui_right") ? icons.Length - 1 - i : i]; // a right card lists them from its side
         bool unlocked = icon.EffectButton.interactable; // once used, the icon goes back to the pool and may show another ability
         Click(icon.gameObject);
         Click(icon.gameObject);
