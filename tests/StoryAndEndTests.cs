@@ -69,6 +69,26 @@ public class StoryAndEndTests
         Assert.Equal(8.9f, game.ResourcesContext["food"].Count, 3);
     }
 
+    // Once the city's tribes are gone, the new chiefdom quest goes on with the tribes it makes up, and ends when
+    // they have joined; nothing is logged.
+    [Fact]
+    public void NewChiefdomQuestGoesOnWithMadeUpTribesOnceTheCitysAreGone()
+    {
+        var game = Play();
+        ((Events.Cheats)game.Events["Cheats"]).RemoveSocietiesFromCity();
+        var quest = (Events.QuestNewChiefdom)game.Events["QuestNewChiefdom"];
+        Assert.Equal(0, Errors(() =>
+        {
+            game.RunEvent("QuestNewChiefdom");
+            for (int i = 0; i < 10 && !quest.IsEnded(); i++)
+            {
+                Assert.Same(quest.GetCurrentFakeSociety(), quest.GetCurrentSociety());
+                quest.Integrate();
+            }
+        }));
+        Assert.True(quest.IsEnded());
+    }
+
     // The score screen lists the eight trials and the total, and offers the quiz, sharing and the exit.
     [Fact]
     public void ExitShowsTheScoreScreen()
