@@ -70,6 +70,7 @@ public static class Program
     // that handles it; an exception of a handler is logged.
     static string Click(GameObject go)
     {
+        if (Covered(go) is string cover) return cover;
         Input.mousePosition = ScreenPoint(go);
         var click = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left };
         try
@@ -84,6 +85,7 @@ public static class Program
     // A long press: the pointer goes down on the object, stays N frames, and comes up.
     static string Hold(GameObject go, int frames)
     {
+        if (Covered(go) is string cover) return cover;
         var e = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left };
         ExecuteEvents.Execute(go, e, ExecuteEvents.pointerDownHandler);
         Frames(frames);
@@ -95,6 +97,7 @@ public static class Program
     // to where TO is seen, and the button comes up there (pointer-up and OnMouseUp go to FROM, as in Unity).
     public static string Drag(GameObject from, GameObject to)
     {
+        if (Covered(from) is string cover) return cover;
         var e = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left };
         Input.mousePosition = ScreenPoint(from);
         Input.SetMouseButton(0, true);
@@ -107,6 +110,36 @@ public static class Program
         ExecuteEvents.Execute(from, e, ExecuteEvents.pointerUpHandler);
         Message(from, "OnMouseUp");
         return "";
+    }
+
+    // As Unity's raycast finds it: a raycast target of a shown canvas, drawn above the object and outside it, that fills the
+    // screen (a root canvas's own graphic, or one stretched over what fills it) takes the pointer instead of the object.
+    static string Covered(GameObject go)
+    {
+        var order = DrawOrder(go.transform).ToList();
+        var cover = Object.FindObjectsOfType<Graphic>().FirstOrDefault(g => g.raycastTarget && g.IsActive() && FillsTheScreen(g.transform)
+            && Ancestors(g.transform).All(t => t.GetComponent<Canvas>()?.enabled != false && t != go.transform)
+            && DrawOrder(g.transform).Zip(order, (a, b) => a.CompareTo(b)).FirstOrDefault(c => c != 0) > 0);
+        return cover == null ? null : "covered by " + Path(cover.transform) + "\n";
+    }
+
+    static bool FillsTheScreen(Transform t) => t.GetComponent<Canvas>() != null && Ancestors(t.parent).All(a => a.GetComponent<Canvas>() == null)
+        || t is RectTransform r && r.anchorMin == Vector2.zero && r.anchorMax == new Vector2(1, 1) && t.parent != null && FillsTheScreen(t.parent);
+
+    // The order in which things are drawn: by the sortingOrder of the canvas that sorts them (its own when it overrides, else
+    // its root's), world-space canvases and objects with no canvas first, then in hierarchy order.
+    static IEnumerable<int> DrawOrder(Transform t)
+    {
+        var canvases = Ancestors(t).Select(a => a.GetComponent<Canvas>()).Where(c => c != null).ToList();
+        var sorting = canvases.FirstOrDefault(c => c.overrideSorting) ?? canvases.LastOrDefault();
+        var roots = Active().Where(r => r.parent == null).ToList();
+        return Ancestors(t).Reverse().Select(a => a.parent == null ? roots.IndexOf(a) : a.GetSiblingIndex())
+            .Prepend(sorting == null || canvases.Any(c => c.worldCamera != null) ? int.MinValue : sorting.sortingOrder);
+    }
+
+    static IEnumerable<Transform> Ancestors(Transform t)
+    {
+        for (; t != null; t = t.parent) yield return t;
     }
 
     static void Message(GameObject go, string name)

@@ -22,11 +22,24 @@ public static class Scenes
         EngineLoop.RegisterPrefab("TextIcon", () => { var icon = Obj("TextIcon"); icon.AddComponent<Image>(); return icon; }); // an icon in a text
     }
 
-    static GameObject Canvas(string name, bool active = true)
+    // The HUD and the main menu are drawn under the other canvases, which draw in the order they are made, and the loading
+    // screen over them.
+    const int Hud = -1, Loader = 1;
+
+    static GameObject Canvas(string name, bool active = true, int order = 0)
     {
         var go = Obj(name, null, active);
-        go.AddComponent<Canvas>();
+        go.AddComponent<Canvas>().sortingOrder = order;
         return go;
+    }
+
+    // A window that takes the pointer over the whole screen, so nothing drawn beneath it gets a click: a graphic of the
+    // canvas's own, or of a child stretched over it.
+    static void Covering(GameObject go)
+    {
+        var r = (RectTransform)go.transform;
+        (r.anchorMin, r.anchorMax) = (Vector2.zero, new Vector2(1, 1));
+        go.AddComponent<Image>();
     }
 
     static GameObject MainCamera()
@@ -63,13 +76,13 @@ public static class Scenes
         var authors = Obj("Credits").Add<AuthorsController>();
         var gallery = Canvas("Gallery", false).Add<GalleryConceptController>();
         var achievements = Canvas("Achievements", false).Add<AchievementsView>();
-        var social = Canvas("Social").Add<SocialController>();
+        var social = Canvas("Social", order: Hud).Add<SocialController>();
         foreach (var (name, open) in new (string, System.Action)[] { ("FB", social.FB), ("VK", social.VK), ("Twitter", social.Twitter),
             ("Website", social.Website), ("Weibo", social.Weibo), ("Troubleshooting", social.Troubleshooting) })
             Button(name, social.gameObject, open);
         Obj("Logo").Add<StartLogoAnimation>();
 
-        var menu = Canvas("MainMenu").Add<MainMenuController>();
+        var menu = Canvas("MainMenu", order: Hud).Add<MainMenuController>();
         var content = menu.Content = Obj("Content", menu.gameObject);
         var buttons = menu.MainMenuContent = Obj("MainMenuContent", content);
         // The new game panel: the bonus dialog, opened by the menu and closed by its back button.
@@ -96,6 +109,7 @@ public static class Scenes
         authors.Container.AddComponent<ContentSizeFitter>(); // the list takes its entries' height
         // The unlock window of the demo: buy from the store, or close.
         menu.UnlockFullVersion = Canvas("UnlockFullVersion", false);
+        Covering(menu.UnlockFullVersion);
         Button("Buy", menu.UnlockFullVersion, menu.OpenStore);
         Button("Close", menu.UnlockFullVersion, () => menu.UnlockFullVersion.SetActive(false));
 
@@ -105,6 +119,7 @@ public static class Scenes
         for (int i = 0; i < 3; i++) Button("Button" + i, menu.NotificationLayout.ButtonsGroup);
 
         FillPlaced();
+        Covering(menu.NotificationCanvas.gameObject); // after the fill, so that no image field of the layout takes it
         // The gallery's details dialog holds its texts and its close, and opens only when the code opens it; its
         // full-screen view closes from its own button, as the game's.
         foreach (Component c in new Component[] { gallery.Header, gallery.Fresco, gallery.Message, gallery.CloseConceptDialog }) c.transform.SetParent(gallery.ConceptDialog.transform, false);
@@ -135,6 +150,7 @@ public static class Scenes
             (s.TutorialEnabled, s.TutorialPanel), (s.ShadowQualityList, s.ShadowQualityPanel), (s.ShadowResolutionList, s.ShadowResolutionPanel), (s.VSync, s.VSyncPanel) })
             c.transform.SetParent(panel.transform, false);
         Button("CloseButton", s.gameObject, () => s.gameObject.SetActive(false));
+        Covering(s.gameObject);
         s.AutosaveSlider.maxValue = (int)AutosaveFreq.Every20Turns;
         s.CameraKeyboardSensitiveSlider.maxValue = s.CameraMouseSensitiveSlider.maxValue = 6;
         Button("Login", s.gameObject, s.LoginToGPGs);
@@ -150,16 +166,19 @@ public static class Scenes
         Button("Graphics", s.gameObject, s.SwitchMode);
     }
 
-    // The save panel: its delete and close buttons, and its two dialogs, which hold their message and button and open
-    // only when the code opens them.
+    // The save panel: its delete and close buttons, and its two dialogs over the panel, which hold their message and button
+    // and open only when the code opens them.
     static void SaveLoad(SaveLoadController saveLoad)
     {
         Button("CloseButton", saveLoad.gameObject, () => saveLoad.gameObject.SetActive(false));
+        Covering(saveLoad.gameObject);
         UnityEventTools.AddPersistentListener(saveLoad.DeleteButton.onClick, saveLoad.DeleteButtonClicked);
         foreach (var (dialog, parts) in new[] { (saveLoad.ConfirmationDialog, new Component[] { saveLoad.ConfirmationMessage, saveLoad.YesButton }),
             (saveLoad.WrongVersionDialog, new Component[] { saveLoad.WrongVersionMessage, saveLoad.ConfirmWrongVersionButton }) })
         {
             dialog.SetActive(false);
+            Covering(dialog);
+            dialog.transform.SetAsLastSibling();
             foreach (var c in parts) c.transform.SetParent(dialog.transform, false);
         }
     }
@@ -184,7 +203,7 @@ public static class Scenes
 
     static void Game()
     {
-        Canvas("LockingCanvas");
+        Covering(Canvas("LockingCanvas")); // over the HUD and the map while the queue runs, under what the queue shows
         Common(LayerMask.NameToLayer("3D"));
         var weather = Obj("Weather"); // the weather camera, beside the overlay that darkens the map in rain
         Obj("WeatherEffects", weather).AddComponent<Camera>().gameObject.tag = "WeatherEffects";
@@ -219,7 +238,7 @@ public static class Scenes
         BuildController buildings = Obj("Buildings").Add<BuildController>();
         var gameMenu = Canvas("GameMenu", false).Add<GameMenuController>();
         gameMenu.MenuCanvas = gameMenu.GetComponent<Canvas>(); // the menu is its own canvas: saving hides it
-        var buttons = Canvas("Buttons").Add<ButtonsController>();
+        var buttons = Canvas("Buttons", order: Hud).Add<ButtonsController>();
         buttons.Turn = Button("Turn", buttons.gameObject, game.Turn);
         buttons.Turn.GetComponentInChildren<Text>().gameObject.AddComponent<LocalizeText>();
         buttons.Map = Button("Map", buttons.gameObject, game.SwitchMap);
@@ -239,14 +258,15 @@ public static class Scenes
         var dialog = Canvas("EventDialog").Add<EventDialogController>();
         // The unlock window at the demo's end, as the menu's: buy from the store, or close; the thanks window after a purchase.
         dialog.UnlockFullVersion = Canvas("UnlockFullVersion", false);
+        Covering(dialog.UnlockFullVersion);
         Button("Buy", dialog.UnlockFullVersion, dialog.OpenStore);
         Button("Close", dialog.UnlockFullVersion, dialog.HideBuyFullVersionDialog);
         dialog.ThanksForPurchase = Canvas("ThanksForPurchase", false);
-        Canvas("Interface").Add<UserInterfaceProvider>();
-        Canvas("NextTurn").Add<NextTurnPanelView>();
-        Canvas("Stats").Add<StatsViewController>();
-        var population = Canvas("Population").Add<PopulationViewController>();
-        var cultActions = Canvas("CultActions").Add<CellActionsViewController>();
+        Canvas("Interface", order: Hud).Add<UserInterfaceProvider>();
+        Canvas("NextTurn", order: Hud).Add<NextTurnPanelView>();
+        Canvas("Stats", order: Hud).Add<StatsViewController>();
+        var population = Canvas("Population", order: Hud).Add<PopulationViewController>();
+        var cultActions = Canvas("CultActions", order: Hud).Add<CellActionsViewController>();
         var loading = new MonoBehaviour[] { techs, cults, buildings, cultActions };
         foreach (var c in loading) c.enabled = false;
         Obj("PostLoading").Add<PostLoading>().Controllers = loading;
@@ -349,9 +369,10 @@ public static class Scenes
     // The loading screen, kept across scenes; its hint layout holds the "begin" button.
     static GameObject LoaderCanvas()
     {
-        var go = Canvas("LoaderCanvas");
+        var go = Canvas("LoaderCanvas", order: Loader);
         var loader = go.Add<LoaderController>();
         FillPlaced();
+        Covering(go);
         Button("Begin", loader.HorizontalCalsatroLayout);
         return go;
     }

@@ -82,6 +82,21 @@ public class MenuTests
         Assert.Contains("Buttons/Turn [button] \"End turn\"", game[2]);
     }
 
+    // A click goes to what is drawn on top: the HUD under the pause menu (behind the queue's locking canvas), the pause menu
+    // under the settings and the save panel under its confirmation take none; the confirmation's Yes saves and closes them.
+    [Fact]
+    public void CoveredControlsTakeNoClick()
+    {
+        var s = TestGame.Play("click Menu\nclick Menu\nclick GameMenu/Settings\nclick GameMenu/SaveButton\nclick Settings/CloseButton\nclick SaveButton\n"
+            + "click SaveLoadPrefab(Clone)\nclick SaveLoadButton\nclick Menu\nclick SaveButton\nclick SaveLoadPrefab(Clone)[1]\nclick SaveLoadButton\n"
+            + "click SaveLoad/CloseButton\nclick YesButton\nscreen\n");
+        Assert.Contains("> click Menu\ncovered by LockingCanvas\n", s[0]);
+        Assert.Contains("> click GameMenu/SaveButton\ncovered by Settings\n", s[0]);
+        Assert.Contains("> click SaveLoad/CloseButton\ncovered by SaveLoad/ConfirmationDialog\n", s[0]);
+        Assert.DoesNotContain("SaveLoad/", s[1]);
+        Assert.Contains("Buttons/Turn [button] \"End turn\"", s[1]);
+    }
+
     // The store stand-in answers unpaid: the unlock window stays and the menu still offers the full version.
     [Fact]
     public void BuyingUnpaidUnlocksNothing()
