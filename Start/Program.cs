@@ -127,14 +127,15 @@ public static class Program
         || t is RectTransform r && r.anchorMin == Vector2.zero && r.anchorMax == new Vector2(1, 1) && t.parent != null && FillsTheScreen(t.parent);
 
     // The order in which things are drawn: by the sortingOrder of the canvas that sorts them (its own when it overrides, else
-    // its root's), world-space canvases and objects with no canvas first, then in hierarchy order.
+    // its root's), world-space canvases (those seen through a camera, as a cell's) and objects with no canvas first, then in
+    // hierarchy order.
     static IEnumerable<int> DrawOrder(Transform t)
     {
         var canvases = Ancestors(t).Select(a => a.GetComponent<Canvas>()).Where(c => c != null).ToList();
         var sorting = canvases.FirstOrDefault(c => c.overrideSorting) ?? canvases.LastOrDefault();
         var roots = Active().Where(r => r.parent == null).ToList();
         return Ancestors(t).Reverse().Select(a => a.parent == null ? roots.IndexOf(a) : a.GetSiblingIndex())
-            .Prepend(sorting == null || canvases.Any(c => c.worldCamera != null) ? int.MinValue : sorting.sortingOrder);
+            .Prepend(sorting == null || WorldCamera(t) != null ? int.MinValue : sorting.sortingOrder);
     }
 
     static IEnumerable<Transform> Ancestors(Transform t)
@@ -150,13 +151,10 @@ public static class Program
 
     // Where the object is seen: through the camera of the nearest world-space canvas around it (the cards and
     // icons of a cell share one), else at its position on a screen-space canvas.
-    static Vector3 ScreenPoint(GameObject go)
-    {
-        for (var t = go.transform; t != null; t = t.parent)
-            if (t.GetComponentsInChildren<Canvas>(true).FirstOrDefault(c => c.worldCamera != null) is Canvas c)
-                return c.worldCamera.WorldToScreenPoint(go.transform.position);
-        return go.transform.position;
-    }
+    static Vector3 ScreenPoint(GameObject go) => WorldCamera(go.transform) is Camera c ? c.WorldToScreenPoint(go.transform.position) : go.transform.position;
+
+    static Camera WorldCamera(Transform t) =>
+        Ancestors(t).Select(a => a.GetComponentsInChildren<Canvas>(true).FirstOrDefault(c => c.worldCamera != null)).FirstOrDefault(c => c != null)?.worldCamera;
 
     static string Set(GameObject go, string value)
     {

@@ -256,12 +256,6 @@ public static class Scenes
         }
 
         var dialog = Canvas("EventDialog").Add<EventDialogController>();
-        // The unlock window at the demo's end, as the menu's: buy from the store, or close; the thanks window after a purchase.
-        dialog.UnlockFullVersion = Canvas("UnlockFullVersion", false);
-        Covering(dialog.UnlockFullVersion);
-        Button("Buy", dialog.UnlockFullVersion, dialog.OpenStore);
-        Button("Close", dialog.UnlockFullVersion, dialog.HideBuyFullVersionDialog);
-        dialog.ThanksForPurchase = Canvas("ThanksForPurchase", false);
         Canvas("Interface", order: Hud).Add<UserInterfaceProvider>();
         Canvas("NextTurn", order: Hud).Add<NextTurnPanelView>();
         Canvas("Stats", order: Hud).Add<StatsViewController>();
@@ -273,6 +267,13 @@ public static class Scenes
         var wonders = Obj("WonderBuilder").Add<WonderBuilderController>();
         var saveLoad = Canvas("SaveLoad", false).Add<SaveLoadController>();
         var settings = Canvas("Settings", false).Add<SettingsController>();
+        // The unlock window at the demo's end, as the menu's: buy from the store, or close; the thanks window after a purchase;
+        // over the save panel, whose refused load opens it.
+        dialog.UnlockFullVersion = Canvas("UnlockFullVersion", false);
+        Covering(dialog.UnlockFullVersion);
+        Button("Buy", dialog.UnlockFullVersion, dialog.OpenStore);
+        Button("Close", dialog.UnlockFullVersion, dialog.HideBuyFullVersionDialog);
+        dialog.ThanksForPurchase = Canvas("ThanksForPurchase", false);
         var fullScreen = Obj("FullScreen").Add<FullScreenController>();
         var effects = Obj("Effects").Add<EffectController>();
         Obj("Rain").Add<DigitalRuby.RainMaker.RainScript2D>();

@@ -82,19 +82,26 @@ public class MenuTests
         Assert.Contains("Buttons/Turn [button] \"End turn\"", game[2]);
     }
 
-    // A click goes to what is drawn on top: the HUD under the pause menu (behind the queue's locking canvas), the pause menu
-    // under the settings and the save panel under its confirmation take none; the confirmation's Yes saves and closes them.
+    // A click goes to what is drawn on top: the HUD and the map's cells under the pause menu (behind the queue's locking canvas),
+    // the pause menu under the settings and the save panel under its confirmation take none; the confirmation's Yes saves and
+    // closes them. The saves are past the demo's turn (a cheat's): loading one opens the unlock window over the save panel.
     [Fact]
     public void CoveredControlsTakeNoClick()
     {
-        var s = TestGame.Play("click Menu\nclick Menu\nclick GameMenu/Settings\nclick GameMenu/SaveButton\nclick Settings/CloseButton\nclick SaveButton\n"
-            + "click SaveLoadPrefab(Clone)\nclick SaveLoadButton\nclick Menu\nclick SaveButton\nclick SaveLoadPrefab(Clone)[1]\nclick SaveLoadButton\n"
-            + "click SaveLoad/CloseButton\nclick YesButton\nscreen\n");
+        var s = TestGame.Play("hold MobileCheats 100\n" + string.Concat(Enumerable.Repeat("click CheatPanel1/ButtonPrefab(Clone)[3]\n", 6))
+            + "wait 100\nclick Menu\nclick ActiveEffectIconView\nclick Menu\nclick GameMenu/Settings\nclick GameMenu/SaveButton\n"
+            + "click Settings/CloseButton\nclick SaveButton\nclick SaveLoadPrefab(Clone)\nclick SaveLoadButton\nclick Menu\nclick SaveButton\n"
+            + "click SaveLoadPrefab(Clone)[1]\nclick SaveLoadButton\nclick SaveLoad/CloseButton\nclick YesButton\nscreen\n"
+            + "click Menu\nclick LoadButton\nclick SaveLoadPrefab(Clone)\nclick SaveLoadButton\nclick UnlockFullVersion/Buy\nclick UnlockFullVersion/Close\nscreen\n");
+        Assert.Contains("> click ActiveEffectIconView\ncovered by LockingCanvas\n", s[0]);
         Assert.Contains("> click Menu\ncovered by LockingCanvas\n", s[0]);
         Assert.Contains("> click GameMenu/SaveButton\ncovered by Settings\n", s[0]);
         Assert.Contains("> click SaveLoad/CloseButton\ncovered by SaveLoad/ConfirmationDialog\n", s[0]);
         Assert.DoesNotContain("SaveLoad/", s[1]);
         Assert.Contains("Buttons/Turn [button] \"End turn\"", s[1]);
+        Assert.Contains("> click UnlockFullVersion/Buy\nPurchase of full_version failed: not paid\n", s[1]);
+        Assert.Contains("SaveLoad/SaveLoadButton [button]", s[2]);
+        Assert.DoesNotContain("UnlockFullVersion", s[2]);
     }
 
     // The store stand-in answers unpaid: the unlock window stays and the menu still offers the full version.
