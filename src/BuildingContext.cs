@@ -294,9 +294,9 @@ public class BuildingContext : Context, System.IComparable<BuildingContext>
 		get {
             foreach (var level_id in RequiredBuildings) {
                 // GetLevel returns null for an unknown id, so an unknown id in RequiredBuildings
-                // throws on the next line.
+                // counts as not built.
                 BuildingLevel lvl = BuildingContext.GetLevel(level_id);
-                if(!lvl.Builded)
+                if(lvl == null || !lvl.Builded)
                     return false;
 			}
 			return true;

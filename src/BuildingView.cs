@@ -124,13 +124,13 @@ public class BuildingView : ContextView<BuildingContext>
                     foreach (var requiredBuilding in buildings)
                     {
                         var level = BuildingContext.GetLevel(requiredBuilding);
-                        if (level.Builded)
+                        if (level != null && level.Builded)
                         {
                             continue;
                         }
                         var lastForRequired = BuildingContext.GetBuildingForLevel(requiredBuilding);
                         required += LocalizationManager.Get("ui_buildings_in_requirements") + " ";
-                        required += LocalizationManager.Get(lastForRequired.Name) + ", ";
+                        required += LocalizationManager.Get(lastForRequired?.Name ?? requiredBuilding) + ", ";
                     }
                 }
                 else if (building.IsRequiredEvent)
