@@ -438,7 +438,7 @@ public class CellContext : Context, ITarget
 		get => _activeEffectTask ?? (_activeEffectTask = _assignedTasks.FirstOrDefault(t => t.ModelID() == _cell.ActiveEffectTaskId));
 		set
 		{
-			if (_activeEffectTask != null && _activeEffectTask.Name != value.Name && HasTask(_activeEffectTask.Name))
+			if (_activeEffectTask != null && (value == null || _activeEffectTask.Name != value.Name) && HasTask(_activeEffectTask.Name))
 			{
 				CancelTask(_activeEffectTask, false);
 			}
