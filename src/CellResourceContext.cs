@@ -211,7 +211,7 @@ public class CellResourceContext : Context
 	{
 		if (block) 
 		{
-			this._blockedProductivityValue = Productivity;
+			this._blockedProductivityValue = cellResource.Productivity;
 			this.Productivity = 0;
 		} 
 		else 
