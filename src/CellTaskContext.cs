@@ -626,10 +626,10 @@ public class CellTaskContext : Context
                 foreach (var resourceAmount in strategicResource.Bonus)
                 {
                     cell.CellResources[resourceAmount.ResourceId].Productivity -= resourceAmount.Amount * task.DevelopmentLevel * task.ExpeditionBonusBuff;
-                    // The re-added contribution is amount × new level without the expedition buff,
-                    // so after this the buff is no longer part of that cell bonus. Example: amount
-                    // 2, old level 3, buff 1.5 removes 9 and adds 2 × 4 = 8 for level 4.
-                    cell.CellResources[resourceAmount.ResourceId].Productivity += resourceAmount.Amount * value;
+                    // The re-added contribution is amount × new level × expedition buff, so the
+                    // buff stays part of that cell bonus. Example: amount 2, old level 3, buff 1.5
+                    // removes 9 and adds 2 × 4 × 1.5 = 12 for level 4.
+                    cell.CellResources[resourceAmount.ResourceId].Productivity += resourceAmount.Amount * value * task.ExpeditionBonusBuff;
                 }
                 cell.UpdateProductivity();
             }
