@@ -337,6 +337,7 @@ public class CombatController
 		_societyArmy = _society.GetAttackArmyCount(_playerAttacked, _attackReasonType, _attackedCell);
 		_playerArmy = GetPlayerArmy(_playerAttacked, _attackReasonType, _attackedCell);
 
+		SetDefaultModifiers();
 		ApplyGeneratedFeatures(args.Features);
 
 
@@ -347,7 +348,6 @@ public class CombatController
 
 		args.SocietyArmy = _societyArmy;
 		args.PlayerArmy = _playerArmy;
-		SetDefaultModifiers();
 		CombatAction.StartFight.Effect = () => { Begin(args.Actions[0].Description); };
 		CombatAction.StartFight.Interactable = _playerArmy > 0;
 		args.Actions[0] = CombatAction.StartFight;
@@ -1600,7 +1600,7 @@ public class CombatController
 			{
 				_forecastModifier -= forecastModifierDelta;
 			}
-			else if (_attackReasonType == CombatCases.Exile || feature == CombatFeature.BadOrganizationByAi)
+			else if (feature == CombatFeature.BadOrganizationByAi)
 			{
 				_forecastModifier += forecastModifierDelta;
 			}
