@@ -187,7 +187,7 @@ public abstract class Context : IContext
         for (Int32 i = _subscribers.Count - 1; i >= 0; --i)
         {
             var sub = _subscribers[i];
-            if (sub == null || sub.Equals(null))
+            if (sub == null || sub.Sub == null || sub.Sub.Equals(null))
             {
                 _subscribers.RemoveAt(i);
                 continue;
