@@ -89,7 +89,7 @@ public class DialogDecorator : MonoBehaviour {
         // its saved position.
         if (firstFrame) {
             firstFrame = false;
-        } else {
+        } else if (HideForFirstDraw) {
             _transf.localPosition = originalPosition;
         }
     }
