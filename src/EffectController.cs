@@ -61,11 +61,11 @@ public class EffectController : MonoBehaviour
 	{
 		_rainDarkerer.enabled = true;
 		Color darkererColor = _rainDarkerer.color;
-		// The loop stops at the target or once intensity leaves 0..1. The clamps below put it back
-		// in range, so the loop ends on the next check.
+		// MoveTowards lands exactly on a target within 0..1, which ends the loop; the clamps below
+		// keep intensity within 0..1.
 		while (Rain.RainIntensity != val && Rain.RainIntensity >= 0 && Rain.RainIntensity <= 1)
 		{
-			Rain.RainIntensity += Mathf.Sign(val - Rain.RainIntensity) * Speed * Time.deltaTime;
+			Rain.RainIntensity = Mathf.MoveTowards(Rain.RainIntensity, val, Speed * Time.deltaTime);
 			// Darkness follows rain intensity: full rain gives 0.2 alpha.
 			darkererColor.a = Mathf.Lerp(0.0f, 0.2f, Rain.RainIntensity);
 			_rainDarkerer.color = darkererColor;
