@@ -178,7 +178,8 @@ public class EffectQueue: MonoBehaviour
 	
 	void Start()
 	{
-		lockingCanvas.SetActive(false);
+		if (!IsRunning)
+			lockingCanvas.SetActive(false);
 		buttonController = FindObjectOfType<ButtonsController>();
 	}
 
