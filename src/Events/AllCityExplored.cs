@@ -5,10 +5,11 @@ namespace Events
         private string _title;
         private int _bonus;
         /// <summary>
-        /// Static, so it is shared by all instances and not saved; after the first Begin, later
-        /// instances skip the reward until the app restarts.
+        /// Held per instance and not saved; after the first Begin, this instance
+        /// skips the reward on later calls.
         /// </summary>
-        private static bool _eventStarted;
+        [Newtonsoft.Json.JsonIgnore]
+        private bool _eventStarted;
 
         public AllCityExplored()
         {
