@@ -54,8 +54,8 @@ namespace Events
             // An extra 2 is added only while neither omen event is running.
             var additionalMaatCost = GC.Events["RandomBadOmen"].IsRun || GC.Events["GeneralWrathOfGods"].IsRun ? 0 : 2;
             // The absolute value keeps negative production from lowering the cost, e.g. production
-            // -4 with no omen gives 6.
-            var maatCost = Mathf.Abs(GC.ResourcesContext["authority"].Production) + additionalMaatCost;
+            // of the other sources -4 with no omen gives 6.
+            var maatCost = Mathf.Abs(GC.ResourcesContext["authority"].Production - MaatSource.Production) + additionalMaatCost;
             MaatSource.Production = maatCost;
 
             ModifyBuildingsRent();
