@@ -42,11 +42,12 @@ namespace Events
         }
 
         /// <summary>
-        /// Undoes the building consumption and population changes; army consumption set in Begin is
-        /// not restored here.
+        /// Undoes the building consumption and population changes and sets army consumption back
+        /// to 1.
         /// </summary>
         public override void End()
         {
+            GC.EconomyArmyConsumption = 1f;
             GC.ChangeBuildingsConsumptions(false, EconomyBuildingConsumption);
             GC.PopulationLimit -= EconomyPopulationLimit;
         }
