@@ -135,9 +135,9 @@ namespace Events
 
 		public override bool IsEnded()
 		{
-			// This ends only on exactly turn 302; if the event is still running after that turn,
-			// it never ends.
-			return GC.Turn == 302;
+			// This ends on turn 302, or on the first check after it if the event is still
+			// running then.
+			return GC.Turn >= 302;
 		}
 
 		public override void End()
