@@ -312,6 +312,7 @@ namespace Events
                 {
                     title = _wins[2][2] + "_title";
                     luxury = MathUtility.Parse(_wins[2][1]);
+                    authority = 0;
                     bonus = LM.Get("trial_egypt_conquer_success_text_bonus_3", luxury);
                     GC.Events["globals"].Set("trial_finish_2", "gold");
                 }
@@ -333,6 +334,7 @@ namespace Events
                 _successTitle = LM.Get(title);
                 _successText = LM.Get("trial_egypt_conquer_success_text", bonus);
                 GC.ResourcesContext["luxury"].Count += luxury;
+                GC.ResourcesContext["authority"].Count += authority;
                 PlaySoundInQueue(EventSoundType.BattleWin, true);
                 ShowSuccess();
                 // Only a win chains the new-kingdom and death events.
