@@ -29,9 +29,10 @@ namespace Events
             Global.EventModBonusSet(this, "production", 0.9f, "events");
             Global.EventModBonusSet(this, "luxury", 0.9f, "events");
 
-            // Unlike ClearUpperEgyptCells, there is no null check here.
+            // As in ClearUpperEgyptCells, the society may be missing.
             var upperEgypt = GC.Societies.Values.FirstOrDefault(s => s.OriginCultId == "upper_egypt");
-            upperEgypt.PlayerRelationship().SetLevelSilent(upperEgypt.PlayerRelationship().Level + relationsBonus);
+            if (upperEgypt != null)
+                upperEgypt.PlayerRelationship().SetLevelSilent(upperEgypt.PlayerRelationship().Level + relationsBonus);
 
             // Must run after the relationship change because it reassigns cells to this society.
             ClearUpperEgyptCells();
