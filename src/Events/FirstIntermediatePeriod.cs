@@ -429,7 +429,7 @@ namespace Events
       var events = _events.Where(x => GC.Events[x].CanWeStart()).ToArray();
       // Random.Range with ints excludes its upper bound, so the roll is 1..98. Example: at chaos
       // 40 the chance is 30 + 20 = 50, so rolls 1..49 trigger a disaster.
-      if (events.Length >= 0 && GetEvilEventChance() > Random.Range(1, 99))
+      if (events.Length > 0 && GetEvilEventChance() > Random.Range(1, 99))
       {
         // A stored Seth protection uses up this disaster, and the early return also skips this
         // turn's criminals roll.
