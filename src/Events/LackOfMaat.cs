@@ -90,9 +90,10 @@ namespace Events
 			}
 
 			_sources.Clear();
-			// Subtracts the last value that was added; _prevDebuff is not reset here, so
-			// UpdateResult subtracts it again on the next active update.
+			// Subtracts the last value that was added and resets _prevDebuff, so UpdateResult
+			// does not subtract it again on the next active update.
 			Global.AddExtraChanceToRunEvilEvents(-_prevDebuff);
+			_prevDebuff = 0;
 
 			_maatGlobalSource.Production = 0;
 			_ancestryTypeCount = 0;
