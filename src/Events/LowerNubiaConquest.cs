@@ -31,7 +31,7 @@ namespace Events {
       if (Global.GameParamSelected("company_full")) {
         UI.AddButton(LM.Get("quest_new_society_button_target_text"), LM.Get("quest_new_society_button_target_tooltip"), "ShowTarget");
       }
-      UI.AddButton(LM.Get("quest_button_help_text"), LM.Get("quest_button_help_tooltip"), "ShowInfo");
+      UI.AddButton(LM.Get("quest_button_help_text"), LM.Get("quest_button_help_tooltip"), "ShowHelp");
       UI.AddButton(LM.Get("button_move_text"), LM.Get("quest_new_capital_button_tooltip"), () => {
         // Moves to the first target still independent; nothing happens when none is left.
         string id = _targets.FirstOrDefault(x => GC.Egypt.Cells[x].HasSociety && GC.Egypt.Cells[x].SocietyContext.ControlType == SocietyControlType.Independent);
