@@ -52,13 +52,13 @@ namespace Events
             UI.AddEffect(this, "icon_egyptian_man", "menu_red", "ShowEffect", LM.Get("overpopulation_warning_title"));
 
             // tutorial
-            if (GC.Events["globals"].Get<bool>("is_first_limit_reached") && GC.Events["globals"].Get<bool>("tutorial_mode"))
+            if (!GC.Events["globals"].Get<bool>("is_first_limit_reached") && GC.Events["globals"].Get<bool>("tutorial_mode"))
             {
                 // flag
                 GC.Events["globals"].Set("is_first_limit_reached", true);
 
-                // The dialog opens by itself only when both global flags read true; otherwise the
-                // player opens it from the effect.
+                // The dialog opens by itself only the first time the limit is reached in tutorial
+                // mode; otherwise the player opens it from the effect.
                 ShowEffect();
             }
         }
