@@ -480,7 +480,7 @@ namespace Events
                                             SneferuCompletedCount, sneferuEvent.PyramidsCount, bonusInfo, authority);
 
                 GC.ResourcesContext[ResourceType.Food].Count += food;
-                GC.ResourcesContext[ResourceType.Production].Count += food;
+                GC.ResourcesContext[ResourceType.Production].Count += production;
                 GC.ResourcesContext[ResourceType.Authority].Count += authority;
 
                 PlaySoundInQueue(EventSoundType.BattleWin, true);
