@@ -131,10 +131,10 @@ namespace Events
 
 		public override void Begin()
 		{
-			// Counts every non-removed society on the city map, the player's own included when it
-			// is flagged that way. The filter has to match UpdateCurrentReal so that _currentReal
+			// Counts every non-removed society on the city map, the player's own excluded. The
+			// filter has to match UpdateCurrentReal so that _currentReal
 			// starts at zero.
-			_targetsReal = GC.Societies.Values.Count((SocietyContext x) => x.IsOnCityMap && !x.Remove);
+			_targetsReal = GC.Societies.Values.Count((SocietyContext x) => x.IsOnCityMap && !x.PlayerSociety && !x.Remove);
 			// The int overload of Range excludes its upper bound, so this always yields 3. The
 			// bonuses below raise it to 5 or 7.
 			_targetsFake = UnityEngine.Random.Range(3, 4);
@@ -544,7 +544,7 @@ namespace Events
 		{
 			// Progress is derived from how many city-map societies have been removed since Begin,
 			// not from a stored counter.
-			_currentReal = _targetsReal - GC.Societies.Values.Count((SocietyContext x) => x.IsOnCityMap && !x.Remove);
+			_currentReal = _targetsReal - GC.Societies.Values.Count((SocietyContext x) => x.IsOnCityMap && !x.PlayerSociety && !x.Remove);
 		}
 
 		public SocietyContext GetCurrentSociety()
