@@ -264,7 +264,7 @@ namespace Events
                 return;
             }
             _robberedCells.Add(_lastRobberedCellId);
-            ResourceAmount resourceLost = GetResourceLost(robberedItemName, _lastRobberedCell);
+            ResourceAmount resourceLost = GetResourceLost(improvementId, _lastRobberedCell);
             // The stored resource is reduced directly, so it can drop below zero.
             GC.ResourcesContext[resourceLost.ResourceId].Count -= resourceLost.Amount;
             string description = LM.Get("notification_despoiled_text", robberedItemName, resourceLost.Amount.ToString("0.#"), Consts.Resource.ResourceToIcon[resourceLost.ResourceId]);
@@ -349,8 +349,7 @@ namespace Events
         }
 
         /// <summary>
-        /// Takes the improvement ID, yet RobCell passes the localized item name; any name not
-        /// listed falls back to luxury.
+        /// Takes the improvement ID; any ID not listed, or an empty one, falls back to luxury.
         /// </summary>
         private ResourceAmount GetResourceLost(string buildName, CellContext cell)
         {
@@ -386,9 +385,9 @@ namespace Events
                 return GetRepairCostForEgyptImprovements(cellContext, ref repairTime, ref improvementId);
             }
             
-            // Matched by dialog text ID; a tomb-raider cell with only a cemetery falls through to
+            // Matched by fresco ID; a tomb-raider cell with only a cemetery falls through to
             // the improvement path below.
-            if (_currentCriminal.DialogTextId == "criminal_tomb_raiders")
+            if (_currentCriminal.FrescoId == "criminal_tomb_raiders")
             {
                 if (cellContext.AssignedTasks.Any(t => t.IsWonder))
                 {
@@ -458,7 +457,7 @@ namespace Events
             ref string improvementId)
         {
             Dictionary<string, float> dictionary = new Dictionary<string, float>();
-            if (!cell.HasSociety)
+            if (cell.HasSociety && cell.SocietyContext.ControlType.Equals(SocietyControlType.Independent))
             {
                 return dictionary;
             }
