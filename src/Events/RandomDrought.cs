@@ -32,6 +32,7 @@ namespace Events {
 			// dialog or the rain effect.
 			if (Duration <= 0 && GC.Events["PrepareDrought"].IsRun) {
 				Global.EventModifierBonusRemove(this, "food");
+				UI.DeleteEffect(this);
 				_isEnded = true;
 				UI.ExecuteInQueue(() => GC.NotifySubscribers());
 				return;
