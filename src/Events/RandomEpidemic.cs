@@ -219,6 +219,7 @@ namespace Events
         {
             // Cursed-place epidemics always use the city map.
             _mapName = "city";
+            EgyptEpidemic = false;
             _startedByCursedPlace = true;
             _selectedCell = cell;
         }
