@@ -206,6 +206,10 @@ namespace Events
                             return priorityEvents.RandomElement();
                         }
                     }
+                    else
+                    {
+                        return selectedEventId;
+                    }
                 }
             }
 
