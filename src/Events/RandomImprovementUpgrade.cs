@@ -146,7 +146,7 @@ namespace Events
         public void ShowDialog()
         {
             var data = this._data[this._targetImprovementId];
-            UI.CreateDialog(this, LM.Get(data[2]), LM.Get("random_improvement_upgrade_text", LM.Get(data[3]), Duration), LM.Get(data[0]), "top");
+            UI.CreateDialog(this, LM.Get(data[2]), LM.Get("random_improvement_upgrade_text", LM.Get(data[3]), Duration), data[0], "top");
             UI.AddButton(LM.Get("button_move_text"), string.Empty, () => UI.MoveCameraTo(_targetCell, 1.5f));
 
             UI.AddCloseButton();
