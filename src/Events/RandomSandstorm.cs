@@ -40,7 +40,7 @@ namespace Events
             Global.EventModBonusSet(this, "production", 1.0f - 0.01f * _debuff, "events");
             // Stops at whichever comes first, the storm size or the number of candidates, so a
             // short list just buries fewer cells.
-            for (int j = 0; j < _cells.Count && j < cellsCount; j++) {
+            for (int j = 0; _cells.Count > 0 && j < cellsCount; j++) {
                 var col = _cells.RandomElement();
                 var cell = GC.City.Cells[col];
                 UI.MoveCameraTo(cell, 1f);
