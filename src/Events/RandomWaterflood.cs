@@ -170,7 +170,7 @@ namespace Events
 
 				// If a target cell has gained a society since the flood started, it is skipped and
 				// the reported house count shrinks to match.
-				for (int i = 0; i < _damagedHouses; i++) {
+				for (int i = _damagedHouses; i > 0; i--) {
 					if (_targetCells.Count == 0) {
 						Debug.LogWarning("Waterflood: _targetCells count not match _damagedHouses");
 						_damagedHouses--; // hot-fix
@@ -193,11 +193,11 @@ namespace Events
 								// Workers are killed from house cells first; any victims left over
 								// are killed in the queued step below.
 								if (workersToKill > 0 && cell.WorkersCount > 0) {
+									workersToKill--;
 									UI.ExecuteInQueue(delegate() {
 										cell.RemoveWorker();
 										cell.InvokeKilled(this);
 										GC.KillWorker();
-										workersToKill--;
 									});
 								}
 							});
