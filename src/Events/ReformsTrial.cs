@@ -344,9 +344,9 @@ namespace Events
                 // the trial ends.
                 _failDebuff = Global.GetCultureProductionByTurn();
                 Global.AbsolutBonusSet(this, "culture", -_failDebuff);
-                rot.FoodConsumption.ConsBuff -= 0.01f * _rotFailBuff;
-                rot.LuxuryConsumption.ConsBuff -= 0.01f * _rotFailBuff;
-                rot.ProductionConsumption.ConsBuff -= 0.01f * _rotFailBuff;
+                rot.FoodConsumption.ConsBuff += 0.01f * _rotFailBuff;
+                rot.LuxuryConsumption.ConsBuff += 0.01f * _rotFailBuff;
+                rot.ProductionConsumption.ConsBuff += 0.01f * _rotFailBuff;
                 PlaySoundInQueue(EventSoundType.Negative, true);
                 UI.CreateDialog(this, LM.Get("trial_reforms_fail_title"), LM.Get("trial_reforms_fail_text", _rotFailBuff, _failDebuff), "rebellion", "top", string.Empty);
                 UI.AddCloseButton();
