@@ -65,7 +65,8 @@ namespace Events
         public override void Begin()
         {
             SocietyContext society = AttackingSociety;
-            if (society.ControlType == SocietyControlType.Controlled || 
+            if (society == null ||
+                society.ControlType == SocietyControlType.Controlled || 
                 society.ControlType == SocietyControlType.Dependent || 
                 SocietyController.ShouldSocietyCancelAttack(society, "raid", TargetCell) )
             {
