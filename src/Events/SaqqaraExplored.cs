@@ -11,10 +11,10 @@ namespace Events
         /// </summary>
         private int _bonus = 5;
         /// <summary>
-        /// Static, so it persists across instances for the whole process lifetime and is not reset
-        /// when a new game is loaded.
+        /// Per instance and not saved, so it starts false again for each new game.
         /// </summary>
-        private static bool _eventStarted;
+        [Newtonsoft.Json.JsonIgnore]
+        private bool _eventStarted;
 
         public SaqqaraExplored()
         {
