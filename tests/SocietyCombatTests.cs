@@ -158,7 +158,8 @@ public class SocietyCombatTests
     }
 
     // Once Memphis's nom is united the Egypt map's tribes count for a turn's society events. A ban by an explored
-    // tribe that is not friendly cuts relations by 10 and refuses diplomacy till its 20 to 40 turns run out.
+    // tribe that is not friendly cuts relations by 10, bans each of its cells and refuses diplomacy till its 20 to 40
+    // turns run out.
     [Fact]
     public void SocietyBanRefusesDiplomacyTillItRunsOut()
     {
@@ -173,7 +174,8 @@ public class SocietyCombatTests
         var improve = cell.FindTask(CreateSocietyTaskTemplate.TaskName).ActivatedAbilities.First(a => a.Name == "ability_improve_relation_society_name");
         Assert.True(game.Events["SocietyBan"].CanWeStart());
         game.RunEvent("SocietyBan"); // as the turn's society events run it once it can start
-        Assert.Contains("event_society_ban_title", WaitFor("event_society_ban_title", 300));
+        Assert.Contains("event_society_ban_title", WaitFor("event_society_ban_title")); // each cell's hidden ban icon is waited for
+        Assert.All(society.GetSocietyCells(), c => Assert.NotNull(c.FindTask(SocietyBanTaskTemplate.TaskName)));
         Assert.Equal(Math.Max(level - 10, 0), society.PlayerRelationship().Level, 3);
         Assert.False(improve.CanActivate());
         var ban = cell.FindTask(SocietyBanTaskTemplate.TaskName);

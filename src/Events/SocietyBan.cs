@@ -59,16 +59,15 @@ namespace Events {
             _target.PlayerRelationship().Level -= _realtionsDebuff;
             var societyCells = _target.GetSocietyCells();
             foreach (CellContext cell in societyCells) {
-                // The camera move and task creation use the chosen cell _cell, not the loop cell,
-                // on every pass.
-                UI.MoveCameraTo(_cell);
-                var template = new SocietyBanTaskTemplate(_cell);
-                TaskTemplate.CreateTaskFrom(template, _cell, cellTask => {
+                // The camera move and task creation use the loop cell on every pass.
+                UI.MoveCameraTo(cell);
+                var template = new SocietyBanTaskTemplate(cell);
+                TaskTemplate.CreateTaskFrom(template, cell, cellTask => {
                     cellTask.Complexity = _debuffDuration;
                     cellTask.Visible = false;
                     cellTask.Activated = false;
                     PlaySoundInQueue(EventSoundType.TaskNegative, forceStart: true);
-                    UI.FadeInTaskIcon(_cell, cellTask);
+                    UI.FadeInTaskIcon(cell, cellTask);
                 }, false);
                 CellTaskContext task = cell.ActiveEffectTask;
                 if (task == null) continue;
