@@ -77,7 +77,7 @@ namespace Events
         public override void Begin()
         {
             // A society removed since CanWeStart ends the event at once through Duration 0.
-            if (TargetSociety == null || !GC.Societies.ContainsKey(TargetSocietyId))
+            if (string.IsNullOrEmpty(TargetSocietyId) || !GC.Societies.ContainsKey(TargetSocietyId))
             {
                 Duration = 0;
                 return;
@@ -94,8 +94,8 @@ namespace Events
             Duration = _dialogDuration;
             PlaySoundInQueue(EventSoundType.Negative);
             var descKey = TargetSociety.EnemyUnion
-                ? "task_cell_under_society_attack_exile_text"
-                : "task_cell_under_society_union_attack_exile_text";
+                ? "task_cell_under_society_union_attack_exile_text"
+                : "task_cell_under_society_attack_exile_text";
             var attackOrUnionDescr = LM.Get(descKey, TargetSociety.CultOnlyName);
             // The displayed loss is fixed at 1.
             var losts = LM.Get("task_cell_under_society_attack_exile_losts", 1);
