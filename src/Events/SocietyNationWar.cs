@@ -65,13 +65,16 @@ namespace Events
         private bool _helpedB;
 
         private string _frescoId;
+
+        [JsonIgnore]
+        private int _startDuration;
         
         /// <summary>
         /// Gate for the random early-win roll in Step.
         /// </summary>
         private bool CanEndWar()
         {
-            return Duration <= Duration - 3;
+            return Duration <= _startDuration - 3;
         }
 
         public override bool CanWeStart()
@@ -100,6 +103,7 @@ namespace Events
             // Assuming Global.Random has an exclusive upper bound like Unity's int Random.Range,
             // Duration is 4 to 10 and the start chances are 1 to 5.
             Duration = Global.Random(4, 11);
+            _startDuration = Duration;
 
             _opponentAId = _cells.RandomElement();
             // Removing A first guarantees B is a different society.
