@@ -120,6 +120,8 @@ namespace Events
             // Ни кто не должен набегать пока не начнется прохождения событий с миносом
             if (!AttackingSociety.IsOnCityMap && !GC.Events["MenesProjects"].IsEnd)
             {
+                AttackingSociety = null;
+                TargetCell = null;
                 return false;
             }
             
