@@ -117,6 +117,16 @@ namespace Events
             // Rechecks each turn whether any other untargeted dependents remain. That flag
             // controls the dialog text and the chance growth.
             UpdateTargets();
+            UpdateExtendedChances();
+
+            if (_hasManyTargets && Global.Random(0, 100) < _extendedChances)
+            {
+                var next = FindDependents().RandomElement();
+                _targets.Add(next.ID);
+                next.SocietyContext.ControlType = SocietyControlType.Independent;
+                _extendedChances = 0;
+                UpdateTargets();
+            }
         }
     }
 }
