@@ -57,13 +57,14 @@ namespace Events {
                     if (_egyptCells.Contains(CurrentCell.ID)) {
                         events.RemoveAll(x => !GC.Events[x].Good());
                     }
-                    // First throws if the cell has no explored strategic-resource task.
-                    var resourceId = 
-                        CurrentCell.AssignedTasks.First(x => x.IsStrategicResource && x.StrategicResourceExplored).StrategicResourceId;
+                    // Null if the cell has no explored strategic-resource task; then develop cannot be rolled.
+                    var resourceTask = 
+                        CurrentCell.AssignedTasks.FirstOrDefault(x => x.IsStrategicResource && x.StrategicResourceExplored);
                     // After 10 develop level-ups for a resource, that incident can no longer be
                     // rolled.
-                    if (GC.GetEvent<Globals>().ResourceDevelopLevelUps.ContainsKey(resourceId)
-                        && GC.GetEvent<Globals>().ResourceDevelopLevelUps[resourceId] >= _LevelUpLimit)
+                    if (resourceTask == null
+                        || (GC.GetEvent<Globals>().ResourceDevelopLevelUps.ContainsKey(resourceTask.StrategicResourceId)
+                        && GC.GetEvent<Globals>().ResourceDevelopLevelUps[resourceTask.StrategicResourceId] >= _LevelUpLimit))
                     {
                         events.Remove("RandomIncreaseDevelop");
                     }
@@ -78,6 +79,7 @@ namespace Events {
                         GC.Events["RandomEventManager"].SafeCall<object>("ExpeditionEventExecuted", eventId);
                         if (eventId == "RandomIncreaseDevelop")
                         {
+                            var resourceId = resourceTask.StrategicResourceId;
                             if (!GC.GetEvent<Globals>().ResourceDevelopLevelUps.ContainsKey(resourceId))
                             {
                                 GC.GetEvent<Globals>().ResourceDevelopLevelUps[resourceId] = 0;
