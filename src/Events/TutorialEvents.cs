@@ -721,7 +721,7 @@ namespace Events
 		public void Begin2()
 		{
 			// Target is the first cell with workers and a hyena task. It can still be null, which
-			// the camera move guards against.
+			// the camera move and the tooltip guard against.
 			if (_targetCell == null)
 				FindTargetCell();
 
@@ -731,7 +731,8 @@ namespace Events
 				UI.MoveCameraTo(_targetCell);
 
 			_targetTaskName = "task_hyenas_name";
-			_targetCell.FindTask(_targetTaskName).TutorialTooltipText = LM.Get("tutorial_attack_hyenas");
+			if (_targetCell != null)
+				_targetCell.FindTask(_targetTaskName).TutorialTooltipText = LM.Get("tutorial_attack_hyenas");
 
 			UI.SetTurnButtonTextKey(LM.Get("ui_bottom_end_turn_attack_hyenas"));
 			UI.SetTurnButtonLocked(true);
