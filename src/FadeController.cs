@@ -94,10 +94,14 @@ public class FadeController : MonoBehaviour
     public void FadeOut(float duration = 1f)
     {
         GetAllComponents();
+        // A running fade is stopped so two coroutines do not fight over alpha.
+        if (_fadeCoroutine != null)
+        {
+            CoroutineHelper.Instance.StopCoroutine(_fadeCoroutine);
+        }
         if (gameObject.activeSelf)
         {
-            // A fade out replaces the stored handle without stopping an earlier fade in, so both
-            // may run at once.
+            // A fade out replaces the stored handle of the fade it has just stopped.
             _fadeCoroutine = CoroutineHelper.Instance.StartCoroutine(FadeOutCoroutine(duration));
         }
         else
