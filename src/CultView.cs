@@ -138,7 +138,7 @@ public class CultView : ContextView<CultContext>
 			Tooltip.CanvasCache.sortingLayerID = SortingLayer.NameToID("Dialogs");
 		}
 
-		Vector3 tooltipPosition = _rectTransform.position;
+		Vector3 tooltipPosition = Vector3.zero;
 		tooltipPosition.x -= _rectTransform.rect.width;
 		tooltipPosition = _rectTransform.TransformPoint(tooltipPosition);
 		Tooltip.transform.position = tooltipPosition;

@@ -159,7 +159,7 @@ public class GalleryConceptView : ContextView<GalleryConceptContext>, IPointerCl
   {
     // The tooltip is placed from this tile's position, shifted left by half its width and up by
     // half its height.
-    Vector3 position = ((Transform) this._rectTransform).position;
+    Vector3 position = Vector3.zero;
     position.x -= this._rectTransform.rect.width * 0.5f;
     position.y += this._rectTransform.rect.height * 0.5f;
     Vector3 vector3 = ((Transform) this._rectTransform).TransformPoint(position);
