@@ -1251,10 +1251,9 @@ public class GameContext : Context
 			for (int j = 0; j < array.Length; j++)
 			{
 				SourceContext sourceById = resourceContext.GetSourceById(array[j].ModelID);
-				// The new consumption is built from the source's current consumption, not from the
-				// base rent. The add and multiply modifiers are applied on top of whatever is
-				// already there.
-				sourceById.Consumption = (sourceById.Consumption + taskPriceModifiers.AddModifier) * taskPriceModifiers.MultiplyModifier;
+				// The new consumption is rebuilt from the base rent amount, so repeated calls
+				// compound only through MultiplyModifier.
+				sourceById.Consumption = (item.Amount + taskPriceModifiers.AddModifier) * taskPriceModifiers.MultiplyModifier;
 			}
 		}
 		CellContext[] array2 = City.Cells.Values.Where((CellContext x) => x.HasTask(improvementId)).ToArray();
@@ -1288,6 +1287,7 @@ public class GameContext : Context
 		// The event method name is chosen before the clamp below changes the count. The test uses
 		// the unclamped sum, so crossing 1 is judged on count plus value.
 		string text = string.Empty;
+		string text2 = string.Empty;
 		if (ResourcesContext["decentralization"].IsUnlocked)
 		{
 			// Both checks fire only when the count crosses 1 from below while the resource is
@@ -1298,7 +1298,7 @@ public class GameContext : Context
 			}
 			if (ResourcesContext["decentralization"].Count < 1f && ResourcesContext["decentralization"].Count + value >= 1f)
 			{
-				text = "ShowArmyBuff";
+				text2 = "ShowArmyBuff";
 			}
 		}
 		// The stored value is clamped to the range 1 to 100 whatever the sign or size of value. A
@@ -1309,6 +1309,10 @@ public class GameContext : Context
 		if (!string.IsNullOrEmpty(text))
 		{
 			Events["decentralization"].SafeCall(text);
+		}
+		if (!string.IsNullOrEmpty(text2))
+		{
+			Events["decentralization"].SafeCall(text2);
 		}
 		// Only explored, society-held Egypt cells whose society is not Independent get their
 		// strategic improvement tooltips refreshed. These tooltips depend on the decentralization
@@ -1417,6 +1421,7 @@ public class GameContext : Context
 	public void ChangeBuildingsConsumptions(bool addMod, float multiplyModifier, Func<Improvement, bool> filter)
 	{
 		Dictionary<string, CellContext>.ValueCollection values = City.Cells.Values;
+		HashSet<string> processedImprovements = new HashSet<string>();
 		foreach (CellContext item in values)
 		{
 			List<Improvement> improvements = item.GetImprovements();
@@ -1438,6 +1443,10 @@ public class GameContext : Context
 				{
 					continue;
 				}
+				if (!processedImprovements.Add(improvement.Id))
+				{
+					continue;
+				}
 				ImprovementModifiers improvementModifiers = GetImprovementModifiers(improvement.Id);
 				ResourceAmount[] rent = improvement.Rent;
 				for (int j = 0; j < rent.Length; j++)
@@ -1456,8 +1465,7 @@ public class GameContext : Context
 						taskPriceModifiers.MultiplyModifier *= 1f / multiplyModifier;
 					}
 					// This selects every city cell that has the improvement, not only the current
-					// cell. That is why upkeep sources can be updated again for each matching cell
-					// in the outer loop.
+					// cell, so each improvement is handled once across the outer loop.
 					CellTask[] array = (from x in values
 						where x.HasTask(improvement.Id)
 						select x).Select((CellContext x) => x.GetTask(improvement.Id + "_upkeep_" + item2.ResourceId)).ToArray();
