@@ -40,6 +40,7 @@ public class GameEventProvider {
 			} catch ( System.Exception e ) {
 				Debug.LogError("Error reading script "+id);
 				Debug.LogError(e.Message);
+				evt = null;
 			}
 		}
 		if (evt == null) {
