@@ -113,6 +113,7 @@ public class GameLabelView : MonoBehaviour
     Vector3 vector3 = this.BackgroundRenderer.sprite.bounds.size;
     vector3.Scale(((Component) this).transform.lossyScale);
     vector3.Scale(b * 2f);
+    this.label_background.transform.localScale = vector3;
     // Text ending in "1" gets one leading space per set, e.g. "x1" becomes " x1". The getter
     // returns the padded text.
     if (!this.label_mesh.text.EndsWith("1", StringComparison.OrdinalIgnoreCase))
