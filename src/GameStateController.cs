@@ -264,9 +264,9 @@ public class GameStateController : MonoBehaviour
     public static void SaveToPlayerPrefs(Save save, string gameData)
     {
         var saveMap = PlayerPrefs.GetString(SAVE_MAP_KEY, string.Empty);
-        // This is a substring test, so a name contained in an existing one, such as "save" inside
-        // "autosave", is never added to the index.
-        if (!saveMap.Contains(save.Filename))
+        // Entries are compared whole, so a name contained in an existing one, such as "save" inside
+        // "autosave", is still added to the index.
+        if (!saveMap.Split(SAVE_MAP_SEPARATOR, StringSplitOptions.RemoveEmptyEntries).Contains(save.Filename))
         {
             // Each name is written with a trailing ";", which keeps the next append separated.
             PlayerPrefs.SetString(SAVE_MAP_KEY, saveMap + save.Filename + SAVE_MAP_SEPARATOR.First());
