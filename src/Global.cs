@@ -101,10 +101,9 @@ public static class Global
         // The column 4 bonus sets the main cult through SetSelectedMainCult.
         SetSelectedMainCult(bonus4);
 
-        // The no_gods option turns off Osiris's base power. This static field is reset only here,
-        // so a later game in the same session keeps the 0.
-        if (Global.GameParamSelected("no_gods"))
-            Global.OsirisBasicPowerBonus = 0;
+        // The no_gods option turns off Osiris's base power. This static field is set only here,
+        // so each new game starts from its own value.
+        Global.OsirisBasicPowerBonus = Global.GameParamSelected("no_gods") ? 0 : 4;
         // The global Unity random state is reseeded from the clock, so Random results differ
         // between runs.
         InitSeedRandom();
@@ -1008,7 +1007,7 @@ public static class Global
     {
         // Multiplicative: two 10% calls give 0.9 × 0.9 = 0.81.
         GlobalsEvent.WonderRentDiscount *= 1 - 0.01f*value;
-        ModifyWonderRent(GlobalsEvent.WonderRentDiscount);
+        ModifyWonderRent(1 - 0.01f*value);
     }
 
     /// <summary>
@@ -1041,7 +1040,7 @@ public static class Global
             string temp = tasks[i].Name.Split(divStr, StringSplitOptions.RemoveEmptyEntries)[1];
             var tmpSource = GameContext.Current.ResourcesContext[temp].GetSourceById(tasks[i].ModelID());
             if (tmpSource != null)
-                tmpSource.Consumption *= GlobalsEvent.WonderRentIncrease;
+                tmpSource.Consumption *= 1+0.01f*value;
         }
     }
 
@@ -1325,7 +1324,7 @@ public static class Global
         {
             i += 1;
             if (cell.CellResources[resourceName].Productivity == 0) continue;
-            cell.CellResources[resourceName].Productivity += buff[i];
+            cell.CellResources[resourceName].Productivity -= buff[i];
         }
     }
 
@@ -2214,7 +2213,7 @@ public static class Global
 
     public static void RemoveOsirisPowerBonus(float modifier)
     {
-        SetOsirisPowerBonus(modifier);
+        SetOsirisPowerBonus(-modifier);
     }
 
     private static void SetOsirisPowerBonus(float modifier)
