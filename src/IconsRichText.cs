@@ -130,6 +130,12 @@ public class IconsRichText : MonoBehaviour
     {
         if (string.IsNullOrEmpty(text))
         {
+            ReleaseIcons();
+            positions.Clear();
+            if (textField != null)
+            {
+                textField.text = string.Empty;
+            }
             return;
         }
 
