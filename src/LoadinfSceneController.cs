@@ -31,7 +31,7 @@ public class LoadinfSceneController : MonoBehaviour
 
     public void ShowCanvas()
     {
-        ZBufferCanvas.SetActive(false);
+        ZBufferCanvas.SetActive(true);
     }
 
 }
