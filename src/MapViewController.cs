@@ -1312,7 +1312,10 @@ public class MapViewController : ContextView<MapContext>
 
           bool contains = ContainsPoint(p, positions);
 
-          layerData[j, i] = 0;
+          if (!contains)
+          {
+            layerData[j, i] = destDetails[j, i];
+          }
         }
       }
 
