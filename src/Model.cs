@@ -11,14 +11,17 @@ public class Model
 {
     private Guid _modelId;
     private static Dictionary<Guid, Model> guidToModelMap = null;
+    private static readonly object mapLock = new object();
     
     public Model()
     {
-        if (guidToModelMap == null) {
-			guidToModelMap = new Dictionary<Guid, Model> ();
+        lock (mapLock) {
+            if (guidToModelMap == null) {
+                guidToModelMap = new Dictionary<Guid, Model> ();
+            }
+            _modelId = Guid.NewGuid();
+            guidToModelMap.Add(_modelId, this);
         }
-        _modelId = Guid.NewGuid();        
-        guidToModelMap.Add(_modelId, this);
     }
 
 
@@ -27,13 +30,15 @@ public class Model
     /// ModelID removes entries from the table.
     /// </summary>
     public static void Flush() {
-        if (guidToModelMap == null) {
-            return;
+        lock (mapLock) {
+            if (guidToModelMap == null) {
+                return;
+            }
+            foreach (Model model in new List<Model>(guidToModelMap.Values)) {
+                model.ModelID = Guid.Empty;
+            }
+            guidToModelMap.Clear();
         }
-        foreach (Model model in new List<Model>(guidToModelMap.Values)) {
-            model.ModelID = Guid.Empty;
-		}
-        guidToModelMap.Clear();
     }
 
 
@@ -42,14 +47,18 @@ public class Model
     /// </summary>
     public static List<Model> getCells()
     {
-        return new List<Model>(guidToModelMap.Values).FindAll(m => m is Cell);      
+        lock (mapLock) {
+            return new List<Model>(guidToModelMap.Values).FindAll(m => m is Cell);
+        }
     }
 
     public static Model GetByID(Guid id)
     {
         Model model = null;
 
-        if (!guidToModelMap.TryGetValue(id, out model)) return null;
+        lock (mapLock) {
+            if (!guidToModelMap.TryGetValue(id, out model)) return null;
+        }
         return model;
     }
 
@@ -65,16 +74,20 @@ public class Model
         }
         set
         {
-            guidToModelMap.Remove(_modelId);
-            _modelId = value;
-            if(_modelId != Guid.Empty && !guidToModelMap.ContainsKey(_modelId)) {
-                guidToModelMap.Add(_modelId, this);
-			}
+            lock (mapLock) {
+                guidToModelMap.Remove(_modelId);
+                _modelId = value;
+                if(_modelId != Guid.Empty && !guidToModelMap.ContainsKey(_modelId)) {
+                    guidToModelMap.Add(_modelId, this);
+                }
+            }
         }
     }
 
     ~Model() {
-        guidToModelMap.Remove(ModelID);
-        ModelID = Guid.Empty;
+        lock (mapLock) {
+            guidToModelMap.Remove(ModelID);
+            ModelID = Guid.Empty;
+        }
     }
 }
