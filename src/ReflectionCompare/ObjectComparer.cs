@@ -151,8 +151,21 @@ namespace ReflectionCompare
 
 						}
 
+						// Enums and strings are compared by value.
+						if (t1.IsEnum || t1 == typeof(string))
+						{
+								if (!o1.Equals(o2))
+								{
+										rootPath[o1] = BuildName(o1, o2, "this");
+										print(rootPath);
+										return false;
+								}
+								rootPath.Remove(o1);
+								return true;
+						}
+
 						//Сравнение массивов
-						if (t1.IsArray || t1.IsEnum || o1 is IList || o1 is Array)
+						if (t1.IsArray || o1 is IList || o1 is Array)
 						{
 								bool areCollectionsEqual = AreCollectionsEqual(o1 as IEnumerable, o2 as IEnumerable, rootPath);
 								if (areCollectionsEqual)
@@ -201,8 +214,8 @@ namespace ReflectionCompare
 							continue;
 						}
 
-						//Если тип поля объекта - класс, рекурсивно вызываем AreEqual
-						if(fieldType.IsClass)
+						//Если тип поля объекта - класс или структура, рекурсивно вызываем AreEqual
+						if(fieldType.IsClass || fieldType.IsValueType)
 							{
 										rootPath[o1] = fieldInfo.Name;
 
