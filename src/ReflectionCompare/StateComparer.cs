@@ -39,8 +39,13 @@ namespace ReflectionCompare
             var state2 = GetState(obj2, null);
             _rootPath = new Dictionary<object, string>();
 
-            System.IO.File.WriteAllText(@"C:\Work\old.json", JsonConvert.SerializeObject(_state, Formatting.Indented));
-            System.IO.File.WriteAllText(@"C:\Work\new.json", JsonConvert.SerializeObject(state2, Formatting.Indented));
+#if DEBUG
+            if (System.IO.Directory.Exists(@"C:\Work"))
+            {
+                System.IO.File.WriteAllText(@"C:\Work\old.json", JsonConvert.SerializeObject(_state, Formatting.Indented));
+                System.IO.File.WriteAllText(@"C:\Work\new.json", JsonConvert.SerializeObject(state2, Formatting.Indented));
+            }
+#endif
 
             var comparer = new ObjectComparer(printRoot, new Type[0]);
             return comparer.AreEqual(_state, state2, _rootPath);
@@ -71,8 +76,8 @@ namespace ReflectionCompare
             {
                 return GetDictionaryState((System.Collections.IDictionary)stateSource, breadcrumbs);
             }
-            // Enums are sent down the collection path too; nothing is enumerated from them there.
-            if (stateSourceType.IsArray || stateSourceType.IsEnum || stateSource is System.Collections.IList || stateSource is System.Array)
+            // Enums are not collections; they go through the object path below.
+            if (stateSourceType.IsArray || stateSource is System.Collections.IList || stateSource is System.Array)
             {
                 return GetCollectionState((System.Collections.IEnumerable)stateSource, breadcrumbs);
             }
@@ -95,11 +100,17 @@ namespace ReflectionCompare
 
         void CheckFields(object stateSource, List<object> breadcrumbs, Type type, ObjectState state)
         {
-            // DeclaredOnly means inherited fields are not captured.
-            FieldInfo[] fieldsToCheck = type.GetFields(BindingFlags.Public
-                | BindingFlags.NonPublic
-                | BindingFlags.Instance
-                | BindingFlags.DeclaredOnly);
+            // Each type in the hierarchy is read with DeclaredOnly, so inherited fields, private
+            // ones included, are captured too.
+            var fieldList = new List<FieldInfo>();
+            for (Type t = type; t != null; t = t.BaseType)
+            {
+                fieldList.InsertRange(0, t.GetFields(BindingFlags.Public
+                    | BindingFlags.NonPublic
+                    | BindingFlags.Instance
+                    | BindingFlags.DeclaredOnly));
+            }
+            FieldInfo[] fieldsToCheck = fieldList.ToArray();
 
             foreach (var item in fieldsToCheck)
             {
@@ -110,7 +121,7 @@ namespace ReflectionCompare
 
                 var fieldType = item.FieldType;
 
-                if (fieldType.IsClass && (fieldType != typeof(string)))
+                if ((fieldType.IsClass || fieldType.IsInterface) && (fieldType != typeof(string)))
                 {
                     object fieldValue = item.GetValue(stateSource);
 
