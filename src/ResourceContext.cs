@@ -272,7 +272,7 @@ public class ResourceContext : Context
         sources[sourceContext.SourceID] = sourceContext;
         sourceContext.AddDependecy(this);
 
-        NotifySubscribers();
+        ClearCache();
     }
 
 

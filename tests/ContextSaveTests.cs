@@ -16,9 +16,11 @@ public class ContextSaveTests
         model = GameModelProvider.GetGameModel();
 
         var food = new ResourceContext(model.Resources[0]);
-        var kept = new Source(Guid.NewGuid(), "events");
+        var kept = new Source(Guid.NewGuid(), "events") { Production = 3 };
         var dropped = new Source(Guid.NewGuid(), "events");
+        var production = food.Production;
         food.AddSource(kept);
+        Assert.Equal(production + 3, food.Production); // an added source counts at once, past the totals read before
         food.AddSource(dropped);
         food.RemoveSource(dropped.SourceID);
         new CellContext(model.City.Cells[0]).AddStrategicImprovementUpgrade(new StrategicImprovementUpgrade { Id = "up" });
