@@ -86,7 +86,7 @@ public class SaveLoadController: UnityEngine.MonoBehaviour
     void UpdateSaves(Save toIgnore = null)
     {
         SaveLoadController.saveCollection = GameStateController.GetSaveMap();
-        SaveLoadView[] array = Container.gameObject.GetComponentsInChildren<SaveLoadView>();
+        SaveLoadView[] array = Container.gameObject.GetComponentsInChildren<SaveLoadView>(true);
         int num = 0;
         SaveLoadController.saveCollection.Sort();
         using (List<Save>.Enumerator enumerator = SaveLoadController.saveCollection.GetEnumerator())
@@ -105,6 +105,7 @@ public class SaveLoadController: UnityEngine.MonoBehaviour
                         if (num < array.Length)
                         {
                             saveLoadView = array[num];
+                            saveLoadView.gameObject.SetActive(true);
                             num++;
                             saveLoadView.BindWith(saveContext);
                             // The index is set after incrementing, so the first reused view goes
@@ -200,8 +201,8 @@ public class SaveLoadController: UnityEngine.MonoBehaviour
             UpdateButtons();
             return;
         }
-        // There is no null check on ShownTooltip here, unlike in ShowLoad.
-        SaveLoadView.ShownTooltip.HideImmediately();
+        if (SaveLoadView.ShownTooltip != null)
+            SaveLoadView.ShownTooltip.HideImmediately();
         ConfirmationMessage.text = LocalizationManager.Get("ui_want_to_delete");
         ConfirmationDialog.SetActive(true);
         YesButton.onClick.RemoveAllListeners();
@@ -273,7 +274,8 @@ public class SaveLoadController: UnityEngine.MonoBehaviour
 
     private void CheckSaveVersion(SaveContext selectedSave)
     {
-        SaveLoadView.ShownTooltip.HideImmediately();
+        if (SaveLoadView.ShownTooltip != null)
+            SaveLoadView.ShownTooltip.HideImmediately();
         // The limit comes from PlayerPrefs and defaults to "52"; a stored string that is not a
         // number makes int.Parse throw.
         var turnLimit = int.Parse(PlayerPrefs.GetString("demo_turn", "52"));
