@@ -359,7 +359,7 @@ public class ScreenshotTaker : MonoBehaviour
 					chain.ChainPolicy.RevocationFlag = X509RevocationFlag.EntireChain;
 					chain.ChainPolicy.RevocationMode = X509RevocationMode.Online;
 					chain.ChainPolicy.UrlRetrievalTimeout = new TimeSpan(0, 1, 0);
-					chain.ChainPolicy.VerificationFlags = X509VerificationFlags.AllFlags;
+					chain.ChainPolicy.VerificationFlags = X509VerificationFlags.NoFlag;
 					bool chainIsValid = chain.Build((X509Certificate2)certificate);
 					if (!chainIsValid)
 					{
