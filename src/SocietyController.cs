@@ -50,7 +50,7 @@ public class SocietyController
 		// RemoveSociety changes GameContext.Societies, and changing a dictionary while enumerating
 		// it throws.
 		_societiesToRemove.Clear();
-		foreach (var societyContext in GameContext.Societies.Values)
+		foreach (var societyContext in GameContext.Societies.Values.ToList())
 		{
 			if (societyContext.PlayerSociety)
 				continue;
@@ -229,6 +229,7 @@ public class SocietyController
 				// Drop the defended cell from the candidates so the loop cannot add more NPCs to
 				// it.
 				connectedCells.RemoveAll(x => x.Cell == cell);
+				cells.Remove(cell);
 			}
 		}
 
@@ -433,8 +434,8 @@ public class SocietyController
 
 	/// <summary>
 	/// Unique cults and cults already used are never picked. The chosen cult is recorded, so each
-	/// cult founds at most one society until ClearUsedCults. With no cult left, the cell joins a
-	/// neighbouring society and null is returned.
+	/// cult founds at most one society until ClearUsedCults. With no cult left, an Egypt-map cell
+	/// joins a neighbouring society, and null is returned.
 	/// </summary>
 	private SocietyCultContext GenerateCult(List<string> activities, CellContext cell, bool egyptMap)
 	{
@@ -449,7 +450,8 @@ public class SocietyController
 
 		if (freeCults.Count == 0)
 		{
-			AddSocietyFromNearCell(cell);
+			if (egyptMap)
+				AddSocietyFromNearCell(cell);
 			return null;
 		}
 
