@@ -55,7 +55,7 @@ public class SocietyRelationshipContext : Context
             _relationship.Value = Mathf.Clamp(value, 0, 100);
             // The band is looked up again only when the new value leaves the cached band's range,
             // and only then is the relationship-changed callback fired.
-            if (_relationship.Value < _relationshipInfo.MinValue || _relationship.Value > _relationshipInfo.MaxValue)
+            if (_relationship.Value <= _relationshipInfo.MinValue || _relationship.Value > _relationshipInfo.MaxValue)
             {
                 ChangeRelationshipInfo();
                 _onPlayerRelationshipChanged();
