@@ -49,6 +49,7 @@ public class SoundController : MonoBehaviour {
 	}
 
     private float bgChangeDelay;
+    private string _pendingBackground;
     private void Update()
 	{
         SoundVolume = GlobalState.Instance.SoundsVolume;
@@ -57,6 +58,13 @@ public class SoundController : MonoBehaviour {
 		battleSource.volume = SoundVolume;
 
         bgChangeDelay -= Time.deltaTime;
+
+        if (bgChangeDelay < 0f && _pendingBackground != null)
+        {
+            var next = _pendingBackground;
+            _pendingBackground = null;
+            PlayBackground(next);
+        }
 
         if (bgChangeDelay < 0f)
         {
@@ -163,10 +171,15 @@ public class SoundController : MonoBehaviour {
     public void PlayBackground(string sound)
     {
         if (backgroundSound.clip != null && _backgroundClipName.Equals(sound, StringComparison.OrdinalIgnoreCase))
+        {
+            _pendingBackground = null;
             return;
+        }
 
         if (bgChangeDelay < 0f)
             StartCoroutine(BackgroundCoroutine(sound));
+        else
+            _pendingBackground = sound;
     }
 
     IEnumerator BackgroundCoroutine(string sound)
