@@ -12,7 +12,7 @@ public class StartExploringTaskTemplate : TaskTemplateSource
 		})).AssignRule(delegate(TaskAssignRule.Parameters p)
 		{
 			p.WorkerRequired = false;
-			p.Condition = ((CellTask task, CellContext cell) => !cell.IsExplored && (cell.ActiveTask == null || cell.ActiveTask.FinalEventId != "!explore_manager"));
+			p.Condition = ((CellTask task, CellContext cell) => !cell.IsExplored && (cell.ActiveTask == null || cell.ActiveTask.FinalEventId != "ExploreManager"));
 		}).WithParameters(delegate(TaskParameters p)
 		{
 			p.CancelableWhenEmpty = false;
