@@ -259,6 +259,7 @@ public class TooltipView : MonoBehaviour
             TooltipCanvasScaler = GetComponentInParent<CanvasScaler>();
             RootRect = TooltipCanvasScaler.GetComponent<RectTransform>();
             RectTransformCache = GetComponent<RectTransform>();
+            TooltipVerticalLayoutGroup = GetComponent<VerticalLayoutGroup>();
             cam = Camera.main;
         }
         RectTransformCache.GetWorldCorners(_corners);
