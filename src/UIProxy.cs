@@ -98,9 +98,8 @@ public class UIProxy {
 
 	#region prompt
 	public void OpenPauseMenu() {
-		// GameObject.Find skips inactive objects, so this only works while "MenuCanvas" is still
-		// active.
-		GameObject.Find("MenuCanvas").SetActive(true);
+		// FindObj also finds inactive root objects, so this works while "MenuCanvas" is hidden.
+		FindObj("MenuCanvas").SetActive(true);
 	}
 
 	public void ClosePauseMenu() {
