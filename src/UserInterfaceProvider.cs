@@ -97,8 +97,8 @@ public class UserInterfaceProvider : MonoBehaviour
     {
         EffectQueue.Add(() =>
         {
-            // The turns argument is not used here. A count of 1 is always passed.
-            EventIcon icn = new EventIcon(background, icon, tooltip, null, null, cell.ID, true, true, 1, showOnLoad);
+            // The turns argument sets how long the notification lasts.
+            EventIcon icn = new EventIcon(background, icon, tooltip, null, null, cell.ID, true, true, turns, showOnLoad);
             gc.AddNotificationIcon(icn);
             return null;
         });
@@ -108,8 +108,8 @@ public class UserInterfaceProvider : MonoBehaviour
     {
         EffectQueue.Add(() =>
         {
-            // The event ID also fills the position where the cell-ID overload passes cell.ID.
-            EventIcon icn = new EventIcon(background, icon, tooltip, e.ID, callback, e.ID, true, false, turns, showOnLoad);
+            // The cell ID fills the same position as in the cell-ID overload.
+            EventIcon icn = new EventIcon(background, icon, tooltip, e.ID, callback, cell.ID, true, false, turns, showOnLoad);
             gc.AddNotificationIcon(icn);
             return null;
         });
