@@ -60,10 +60,8 @@ public class BarracksUpgradesTaskTemplate : TaskTemplateSource {
                 }
 
                 if (_bonus == BonusCost) {
-                    // This runs while the template is being built, not inside the effect, so it
-                    // happens each time CreateTemplate runs.
-                    Global.AddBarracksDiscountModifier(5);
-                    p.Effect = () => new CompoundEffect();
+                    // Added when the ability triggers; on load the effect is only restored.
+                    p.Effect = () => new ActionOnResolveEffect(() => Global.AddBarracksDiscountModifier(5));
                 }
 
                 p.AddTimingRule(new DefaultExpiredOnAssign());

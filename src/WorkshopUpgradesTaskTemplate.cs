@@ -71,11 +71,9 @@ public class WorkshopUpgradesTaskTemplate : TaskTemplateSource
             {
                 // The discount is applied when this ability triggers, and the second ability
                 // removes the same 5 when the workshop task leaves the cell; both amounts must
-                // stay equal or the global discount drifts.
-                Global.AddImprovementCostDiscountModifier(5f);
-                // An empty compound effect, because the cost bonus lives in the global modifier
-                // rather than in a per-cell effect.
-                p.Effect = () => new CompoundEffect();
+                // stay equal or the global discount drifts. On load the effect is only restored,
+                // so the discount already saved in the global modifier is not added again.
+                p.Effect = () => new ActionOnResolveEffect(() => Global.AddImprovementCostDiscountModifier(5f));
             }
 
             p.AddTimingRule(new DefaultExpiredOnAssign());

@@ -44,4 +44,19 @@ public class AbilityTests
         Assert.Equal(new[] { TaskTimingPhase.OnAssign }, Fired(new DefaultExpiredOnAssign()));
         Assert.Equal(new[] { TaskTimingPhase.OnCompleted }, Fired(null));
     }
+
+    // The workshop's cost upgrade lowers the improvements' costs by 5% once: a load rebuilds its task and leaves
+    // the saved discount as it is.
+    [Fact]
+    public void WorkshopCostUpgradeDiscountsOnceAcrossALoad()
+    {
+        var cell = StartedGameCell();
+        cell.AddTask(new CellTask { Name = "workshop", Complexity = 1 }); // the upgrade lasts while its workshop stands
+        float Discount() => GameContext.Current.Events["globals"].Get<float>("ImprovementCostDiscount");
+        var discount = Discount();
+        TaskTemplate.CreateTaskFrom(new WorkshopUpgradesTaskTemplate(WorkshopUpgradesTaskTemplate.BonusCost, 0), cell);
+        Assert.Equal(discount * 0.95f, Discount(), 4);
+        GameContext.Current.RestoreCellTasks();
+        Assert.Equal(discount * 0.95f, Discount(), 4);
+    }
 }
