@@ -111,12 +111,12 @@ public class WorshipAnimalTemplate : TaskTemplateSource
 							text = "task_animal_relation_changed_best_text";
 							cellTaskContext.ChangeCharacteristic(CharacteristicType.Danger, cellTaskContext.GetCharacteristic(CharacteristicType.Danger) * -1f);
 						}
-						else if (previousRelation < 33f && characteristic > 33f)
+						else if (previousRelation < 33f && characteristic >= 33f)
 						{
 							text = (_badAnimal ? "task_badanimal_relation_changed_neutral_text" : "task_goodanimal_relation_changed_neutral_text");
 							cellTaskContext.ChangeCharacteristic(CharacteristicType.Danger, cellTaskContext.GetCharacteristic(CharacteristicType.Danger) * -0.5f);
 						}
-						else if (previousRelation < 66f && characteristic > 66f)
+						else if (previousRelation < 66f && characteristic >= 66f)
 						{
 							text = (_badAnimal ? "task_badanimal_relation_changed_good_text" : "task_goodanimal_relation_changed_good_text");
 							cellTaskContext.ChangeCharacteristic(CharacteristicType.Danger, cellTaskContext.GetCharacteristic(CharacteristicType.Danger) * -1f);
