@@ -217,8 +217,8 @@ public class GameContext : Context
 			// A worker on the current building is counted as busy, but is never released here.
 			if (Population < BusyWorkers)
 			{
-				int num = BusyWorkers - Population;
-				for (int i = 0; i < num; i++)
+				int workersToRelease = BusyWorkers - Population;
+				for (int i = 0; i < workersToRelease; i++)
 				{
 					ReleaseOneWorker();
 				}
@@ -238,7 +238,7 @@ public class GameContext : Context
 	/// Each idle citizen gives half a point of culture. A population of 10 with 4 busy workers
 	/// gives 3. The value is negative when busy workers exceed population.
 	/// </summary>
-	public float CultureFromIdlers => 0.5f * (float)(Population - BusyWorkers);
+	public float CultureFromIdlers => 0.5f * (Population - BusyWorkers);
 
 	public bool IsPlayerAttackedSociety
 	{
@@ -273,20 +273,20 @@ public class GameContext : Context
 	/// </summary>
 	private int CountBusyWorkers()
 	{
-		int num = 0;
+		int busyWorkers = 0;
 		if (CurrentBuilding != null)
 		{
-			num += CurrentBuilding.WorkersCount;
+			busyWorkers += CurrentBuilding.WorkersCount;
 		}
-		foreach (CellContext value in City.Cells.Values)
+		foreach (CellContext cell in City.Cells.Values)
 		{
-			num += value.WorkersCount;
+			busyWorkers += cell.WorkersCount;
 		}
-		foreach (CellContext value2 in Egypt.Cells.Values)
+		foreach (CellContext cell in Egypt.Cells.Values)
 		{
-			num += value2.WorkersCount;
+			busyWorkers += cell.WorkersCount;
 		}
-		return num;
+		return busyWorkers;
 	}
 
 	public float Nilometer
@@ -433,9 +433,9 @@ public class GameContext : Context
 		// removed and the task cleared, so the next StartBuilding can proceed.
 		if (CurrentBuilding.Progress >= CurrentBuilding.Complexity)
 		{
-			foreach (KeyValuePair<string, object> item in CurrentBuilding.Building.InitializationMap)
+			foreach (KeyValuePair<string, object> initValue in CurrentBuilding.Building.InitializationMap)
 			{
-				Events[CurrentBuilding.BuildingLevel.EventId].Set(item.Key, item.Value);
+				Events[CurrentBuilding.BuildingLevel.EventId].Set(initValue.Key, initValue.Value);
 			}
 			RunEvent(CurrentBuilding.BuildingLevel.EventId, FindCell(CurrentBuilding.BuildingLevel.Cells[0]));
 			CurrentBuilding.BuildingLevel.Builded = true;
@@ -528,19 +528,19 @@ public class GameContext : Context
 			ResourcesContext.AddResourceContext(new ResourceContext(resource));
 		}
 		Races = new global::System.Collections.Generic.Dictionary<string, Race>();
-		foreach (Race item in Config.LoadRaces())
+		foreach (Race race in Config.LoadRaces())
 		{
-			Races.Add(item.Id, item);
+			Races.Add(race.Id, race);
 		}
 		SocietyCults = new global::System.Collections.Generic.Dictionary<string, SocietyCultContext>();
-		foreach (SocietyCult item2 in Config.LoadSocietyCults())
+		foreach (SocietyCult societyCult in Config.LoadSocietyCults())
 		{
-			SocietyCults.Add(item2.ID, new SocietyCultContext(item2));
+			SocietyCults.Add(societyCult.ID, new SocietyCultContext(societyCult));
 		}
 		SocietyActivities = new global::System.Collections.Generic.Dictionary<string, SocietyActivity>();
-		foreach (SocietyActivity item3 in Config.LoadSocietyActivities())
+		foreach (SocietyActivity societyActivity in Config.LoadSocietyActivities())
 		{
-			SocietyActivities.Add(item3.Id, item3);
+			SocietyActivities.Add(societyActivity.Id, societyActivity);
 		}
 		SocietyRelationships = new global::System.Collections.Generic.Dictionary<string, SocietyRelationshipInfo>();
 		foreach (SocietyRelationshipInfo societyRelationship in gameModel.SocietyRelationships)
@@ -560,9 +560,9 @@ public class GameContext : Context
 			RemovedSocieties.Add(removedSociety.Id, SocietyContextCreator.SocietyContext(removedSociety));
 		}
 		SocietiesInfos = new Dictionary<string, SocietyInfo>();
-		foreach (SocietyInfo item4 in Config.LoadSocietiesInfos())
+		foreach (SocietyInfo societyInfo in Config.LoadSocietiesInfos())
 		{
-			SocietiesInfos.Add(item4.Id, item4);
+			SocietiesInfos.Add(societyInfo.Id, societyInfo);
 		}
 		Techs = new Dictionary<string, TechContext>();
 		foreach (Tech tech in gameModel.Techs)
@@ -616,19 +616,19 @@ public class GameContext : Context
 			Directions.Add(direction.ID, new DirectionContext(direction));
 		}
 		CellLandTypes = new global::System.Collections.Generic.Dictionary<string, CellLandType>();
-		foreach (CellLandType item5 in Config.LoadCellLandTypes())
+		foreach (CellLandType cellLandType in Config.LoadCellLandTypes())
 		{
-			CellLandTypes.Add(item5.ID, item5);
+			CellLandTypes.Add(cellLandType.ID, cellLandType);
 		}
 		CellLandscapes = new global::System.Collections.Generic.Dictionary<string, CellLandscape>();
-		foreach (CellLandscape item6 in Config.LoadCellLandscapes())
+		foreach (CellLandscape cellLandscape in Config.LoadCellLandscapes())
 		{
-			CellLandscapes.Add(item6.ID, item6);
+			CellLandscapes.Add(cellLandscape.ID, cellLandscape);
 		}
 		AbilityAssets = new global::System.Collections.Generic.Dictionary<string, AbilityAssets>();
-		foreach (AbilityAssets item7 in Config.LoadAbilityAssets())
+		foreach (AbilityAssets abilityAsset in Config.LoadAbilityAssets())
 		{
-			AbilityAssets.Add(item7.Name, item7);
+			AbilityAssets.Add(abilityAsset.Name, abilityAsset);
 		}
 		TaskAssets = new Dictionary<string, TaskAssets>();
 		foreach (TaskAssets taskAsset in gameModel.TaskAssets)
@@ -636,9 +636,9 @@ public class GameContext : Context
 			TaskAssets.Add(taskAsset.Name, taskAsset);
 		}
 		CellConnections = new global::System.Collections.Generic.Dictionary<string, CellConnection>();
-		foreach (CellConnection item8 in Config.LoadCellConnections())
+		foreach (CellConnection cellConnection in Config.LoadCellConnections())
 		{
-			CellConnections.Add(item8.CellId, item8);
+			CellConnections.Add(cellConnection.CellId, cellConnection);
 		}
 		City = new MapContext(gameModel.City);
 		Egypt = new MapContext(gameModel.Egypt);
@@ -681,9 +681,9 @@ public class GameContext : Context
 			StrategicImprovementUpgrades.Add(strategicImprovementUpgrade.Id, strategicImprovementUpgrade);
 		}
 		CheatButtons = new global::System.Collections.Generic.Dictionary<string, CheatButton>();
-		foreach (CheatButton item9 in Config.LoadCheatButtons())
+		foreach (CheatButton cheatButton in Config.LoadCheatButtons())
 		{
-			CheatButtons.Add(item9.Id, item9);
+			CheatButtons.Add(cheatButton.Id, cheatButton);
 		}
 		// A building saved mid-construction has its production source attached again, matching
 		// what StartBuilding does.
@@ -698,9 +698,9 @@ public class GameContext : Context
 			Regions.Add(region.Id, region);
 		}
 		Bonuses = new global::System.Collections.Generic.Dictionary<string, StartBonusContext>();
-		foreach (StartBonus bonuse in gameModel.Bonuses)
+		foreach (StartBonus bonus in gameModel.Bonuses)
 		{
-			Bonuses.Add(bonuse.ID, new StartBonusContext(bonuse));
+			Bonuses.Add(bonus.ID, new StartBonusContext(bonus));
 		}
 		GameParams = new global::System.Collections.Generic.Dictionary<string, StartBonusContext>();
 		foreach (StartBonus gameParam in gameModel.GameParams)
@@ -721,16 +721,16 @@ public class GameContext : Context
 
 	public void RestoreCellTasks()
 	{
-		IEnumerable<KeyValuePair<string, CellContext>> enumerable = City.Cells.Concat(Egypt.Cells);
-		List<CellTaskContext> list = new List<CellTaskContext>();
-		foreach (KeyValuePair<string, CellContext> item in enumerable)
+		IEnumerable<KeyValuePair<string, CellContext>> allCells = City.Cells.Concat(Egypt.Cells);
+		List<CellTaskContext> tasks = new List<CellTaskContext>();
+		foreach (KeyValuePair<string, CellContext> cellEntry in allCells)
 		{
 			// The task list is copied before the loop, so RestoreTask can change the cell's
 			// assigned tasks while they are iterated.
-			list = new List<CellTaskContext>(item.Value.AssignedTasks);
-			foreach (CellTaskContext item2 in list)
+			tasks = new List<CellTaskContext>(cellEntry.Value.AssignedTasks);
+			foreach (CellTaskContext task in tasks)
 			{
-				TaskTemplate.RestoreTask(item2, item.Value);
+				TaskTemplate.RestoreTask(task, cellEntry.Value);
 			}
 		}
 	}
@@ -768,9 +768,9 @@ public class GameContext : Context
 	/// </summary>
 	private string GetWonderConstructionAvailable<T>(Dictionary<string, T> constructions, string constructionId) where T : IWonderConstruction
 	{
-		T val = constructions[constructionId];
-		bool flag = string.IsNullOrEmpty(val.RequiredTechnologyId) || Techs[val.RequiredTechnologyId].Explored;
-		if (flag)
+		T construction = constructions[constructionId];
+		bool isAvailable = string.IsNullOrEmpty(construction.RequiredTechnologyId) || Techs[construction.RequiredTechnologyId].Explored;
+		if (isAvailable)
 		{
 			return constructionId;
 		}
@@ -779,31 +779,31 @@ public class GameContext : Context
 
 	public KeyValuePair<string, int>[] GetConnectedCells(string originCellId, int depth = 1)
 	{
-		string[] array = CellConnections[originCellId].ConnectedCellIds;
+		string[] reachedCellIds = CellConnections[originCellId].ConnectedCellIds;
 		int cellDepth = 1;
 		// cellDepth is captured by the lambdas in the loop below. Each Select is materialised with
 		// ToArray before cellDepth is raised, which keeps the depth in each pair fixed.
-		KeyValuePair<string, int>[] result = array.Select((string x) => new KeyValuePair<string, int>(x, cellDepth)).ToArray();
-		int num = 0;
-		int num2;
-		// This is a breadth-first walk over CellConnections. num..num2 marks the cells added by
+		KeyValuePair<string, int>[] result = reachedCellIds.Select((string x) => new KeyValuePair<string, int>(x, cellDepth)).ToArray();
+		int ringStart = 0;
+		int ringEnd;
+		// This is a breadth-first walk over CellConnections. ringStart..ringEnd marks the cells added by
 		// the previous ring, and each pass adds one ring and raises cellDepth by 1. With depth 3
 		// and the origin linked to A, and A linked to B, the result is A at 1 and B at 2, plus any
 		// cell reached from B at 3. The loop stops early once a ring adds nothing new.
-		for (; depth > 1 && num < array.Length; num = num2)
+		for (; depth > 1 && ringStart < reachedCellIds.Length; ringStart = ringEnd)
 		{
 			depth--;
 			cellDepth++;
-			num2 = array.Length;
-			for (int i = num; i < num2; i++)
+			ringEnd = reachedCellIds.Length;
+			for (int i = ringStart; i < ringEnd; i++)
 			{
 				// Neighbours already listed, and the origin itself, are excluded, so no cell
 				// appears twice and the origin is never in the result.
-				array = array.Concat(CellConnections[array[i]].ConnectedCellIds.Except(array).Except(new string[1] { originCellId })).ToArray();
+				reachedCellIds = reachedCellIds.Concat(CellConnections[reachedCellIds[i]].ConnectedCellIds.Except(reachedCellIds).Except(new string[1] { originCellId })).ToArray();
 			}
 			// Only cells not yet in result get the current cellDepth, so each cell keeps the
 			// smallest depth at which it was first reached.
-			result = result.Concat(array.Where((string x) => result.All((KeyValuePair<string, int> y) => y.Key != x)).Select((string x) => new KeyValuePair<string, int>(x, cellDepth)).ToArray())
+			result = result.Concat(reachedCellIds.Where((string x) => result.All((KeyValuePair<string, int> y) => y.Key != x)).Select((string x) => new KeyValuePair<string, int>(x, cellDepth)).ToArray())
 				.ToArray();
 		}
 		return result;
@@ -817,24 +817,24 @@ public class GameContext : Context
 	/// </summary>
 	public int GetDepthBetweenCells(string originCellId, string targetCellId)
 	{
-		string[] array = new string[1] { originCellId };
-		string[] array2 = array;
-		int num = 0;
-		int num2 = 100;
+		string[] originCellIds = new string[1] { originCellId };
+		string[] reachedCellIds = originCellIds;
+		int depth = 0;
+		int ringsLeft = 100;
 		int i = 0;
 		// Unlike GetConnectedCells, i is never advanced, so each ring rescans the array from the
 		// start. The Except filters keep the array free of repeats.
-		while (num2 > 1 && i < array2.Length)
+		while (ringsLeft > 1 && i < reachedCellIds.Length)
 		{
-			num2--;
-			num++;
-			int num3 = array2.Length;
-			for (int j = i; j < num3; j++)
+			ringsLeft--;
+			depth++;
+			int ringEnd = reachedCellIds.Length;
+			for (int j = i; j < ringEnd; j++)
 			{
-				array2 = array2.Concat(CellConnections[array2[j]].ConnectedCellIds.Except(array2).Except(array)).ToArray();
-				if (array2.Contains(targetCellId))
+				reachedCellIds = reachedCellIds.Concat(CellConnections[reachedCellIds[j]].ConnectedCellIds.Except(reachedCellIds).Except(originCellIds)).ToArray();
+				if (reachedCellIds.Contains(targetCellId))
 				{
-					return num;
+					return depth;
 				}
 			}
 		}
@@ -933,18 +933,18 @@ public class GameContext : Context
 
 	public void PlayKillWorkerEffectAtRandomCells(int workersToKill)
 	{
-		List<CellContext> list = (from c in City.Cells.Values.Concat(Egypt.Cells.Values)
+		List<CellContext> cellsWithWorkers = (from c in City.Cells.Values.Concat(Egypt.Cells.Values)
 			where c.WorkersCount > 0
 			select c).ToList();
 		// At most one worker is taken per cell. Each picked cell is removed from the list, so
 		// fewer workers die than requested when fewer cells have workers.
-		int num = Mathf.Min(workersToKill, list.Count);
-		for (int i = 0; i < num; i++)
+		int killCount = Mathf.Min(workersToKill, cellsWithWorkers.Count);
+		for (int i = 0; i < killCount; i++)
 		{
-			CellContext cellContext = list.RandomElement();
+			CellContext cellContext = cellsWithWorkers.RandomElement();
 			cellContext.InvokeKilled();
 			cellContext.RemoveWorker();
-			list.Remove(cellContext);
+			cellsWithWorkers.Remove(cellContext);
 		}
 	}
 
@@ -956,21 +956,21 @@ public class GameContext : Context
 
 	private void ReleaseOneWorker()
 	{
-		foreach (CellContext value in City.Cells.Values)
+		foreach (CellContext cell in City.Cells.Values)
 		{
-			if (value.WorkersCount > 0)
+			if (cell.WorkersCount > 0)
 			{
-				value.RemoveWorker();
-				value.InvokeKilled();
+				cell.RemoveWorker();
+				cell.InvokeKilled();
 				return;
 			}
 		}
-		foreach (CellContext value2 in Egypt.Cells.Values)
+		foreach (CellContext cell in Egypt.Cells.Values)
 		{
-			if (value2.WorkersCount > 0)
+			if (cell.WorkersCount > 0)
 			{
-				value2.RemoveWorker();
-				value2.InvokeKilled();
+				cell.RemoveWorker();
+				cell.InvokeKilled();
 				return;
 			}
 		}
@@ -1134,7 +1134,7 @@ public class GameContext : Context
 		{
 			// The dried-well debuff is a percentage taken off the bonus. A Debuff of 20 turns a
 			// bonus of 1.0 into 0.8.
-			bonus *= 1f - 0.01f * (float)DriedWellTaskTemplate.Debuff;
+			bonus *= 1f - 0.01f * DriedWellTaskTemplate.Debuff;
 		}
 		// The yield covers only strategic-resource tasks on the cell that have been explored.
 		// Their bonus amounts are summed per resource, then multiplied by 15, by
@@ -1147,7 +1147,7 @@ public class GameContext : Context
 
 	public float GetMaatConsumption()
 	{
-		if ((object)Events != null)
+		if (Events != null)
 		{
 			return (Events["Consumption"] as global::Events.Consumption).GetMaatConsumption();
 		}
@@ -1156,7 +1156,7 @@ public class GameContext : Context
 
 	public float GetNextMaatConsumption()
 	{
-		if ((object)Events != null)
+		if (Events != null)
 		{
 			return (Events["Consumption"] as global::Events.Consumption).GetNextMaatConsumption();
 		}
@@ -1207,10 +1207,10 @@ public class GameContext : Context
 		ImprovementModifiers improvementModifiers = GetImprovementModifiers(improvementId);
 		TaskPriceModifiers taskPriceModifiers = improvementModifiers.GetResourceModifierFor(resourceId, ImprovementModifiersType.Bonus);
 		taskPriceModifiers.AddModifier += value;
-		CellContext[] array = City.Cells.Values.Where((CellContext x) => x.HasTask(improvementId)).ToArray();
-		for (int i = 0; i < array.Length; i++)
+		CellContext[] cellsWithImprovement = City.Cells.Values.Where((CellContext x) => x.HasTask(improvementId)).ToArray();
+		for (int i = 0; i < cellsWithImprovement.Length; i++)
 		{
-			array[i].UpdateProductivity();
+			cellsWithImprovement[i].UpdateProductivity();
 		}
 		NotifySubscribers();
 	}
@@ -1219,18 +1219,17 @@ public class GameContext : Context
 	{
 		Improvement improvement = Improvements[improvementId];
 		ImprovementModifiers improvementModifiers = GetImprovementModifiers(improvementId);
-		ResourceAmount[] bonus = improvement.Bonus;
-		foreach (ResourceAmount resourceAmount in bonus)
+		foreach (ResourceAmount resourceAmount in improvement.Bonus)
 		{
 			TaskPriceModifiers taskPriceModifiers = improvementModifiers.GetResourceModifierFor(resourceAmount.ResourceId, ImprovementModifiersType.Bonus);
 			// Successive calls compound: two calls with 0.1 give a multiplier of 1.1 × 1.1 = 1.21,
 			// not 1.2.
 			taskPriceModifiers.MultiplyModifier *= 1f + value;
 		}
-		CellContext[] array = City.Cells.Values.Where((CellContext x) => x.HasTask(improvementId)).ToArray();
-		for (int i = 0; i < array.Length; i++)
+		CellContext[] cellsWithImprovement = City.Cells.Values.Where((CellContext x) => x.HasTask(improvementId)).ToArray();
+		for (int i = 0; i < cellsWithImprovement.Length; i++)
 		{
-			array[i].UpdateProductivity();
+			cellsWithImprovement[i].UpdateProductivity();
 		}
 		NotifySubscribers();
 	}
@@ -1239,27 +1238,26 @@ public class GameContext : Context
 	{
 		Improvement improvement = Improvements[improvementId];
 		ImprovementModifiers improvementModifiers = GetImprovementModifiers(improvementId);
-		ResourceAmount[] rent = improvement.Rent;
-		foreach (ResourceAmount item in rent)
+		foreach (ResourceAmount rentAmount in improvement.Rent)
 		{
-			TaskPriceModifiers taskPriceModifiers = improvementModifiers.GetResourceModifierFor(item.ResourceId, ImprovementModifiersType.Rent);
+			TaskPriceModifiers taskPriceModifiers = improvementModifiers.GetResourceModifierFor(rentAmount.ResourceId, ImprovementModifiersType.Rent);
 			taskPriceModifiers.MultiplyModifier *= 1f + value;
-			CellTask[] array = (from x in City.Cells.Values
+			CellTask[] upkeepTasks = (from x in City.Cells.Values
 				where x.HasTask(improvementId)
-				select x).Select((CellContext x) => x.GetTask(improvementId + "_upkeep_" + item.ResourceId)).ToArray();
-			ResourceContext resourceContext = ResourceContext.ContextForResource(item.ResourceId);
-			for (int j = 0; j < array.Length; j++)
+				select x).Select((CellContext x) => x.GetTask(improvementId + "_upkeep_" + rentAmount.ResourceId)).ToArray();
+			ResourceContext resourceContext = ResourceContext.ContextForResource(rentAmount.ResourceId);
+			for (int j = 0; j < upkeepTasks.Length; j++)
 			{
-				SourceContext sourceById = resourceContext.GetSourceById(array[j].ModelID);
+				SourceContext sourceById = resourceContext.GetSourceById(upkeepTasks[j].ModelID);
 				// The new consumption is rebuilt from the base rent amount, so repeated calls
 				// compound only through MultiplyModifier.
-				sourceById.Consumption = (item.Amount + taskPriceModifiers.AddModifier) * taskPriceModifiers.MultiplyModifier;
+				sourceById.Consumption = (rentAmount.Amount + taskPriceModifiers.AddModifier) * taskPriceModifiers.MultiplyModifier;
 			}
 		}
-		CellContext[] array2 = City.Cells.Values.Where((CellContext x) => x.HasTask(improvementId)).ToArray();
-		for (int k = 0; k < array2.Length; k++)
+		CellContext[] cellsWithImprovement = City.Cells.Values.Where((CellContext x) => x.HasTask(improvementId)).ToArray();
+		for (int k = 0; k < cellsWithImprovement.Length; k++)
 		{
-			array2[k].UpdateProductivity();
+			cellsWithImprovement[k].UpdateProductivity();
 		}
 		NotifySubscribers();
 	}
@@ -1270,35 +1268,35 @@ public class GameContext : Context
 	{
 		// Workshop and barraks do not get the tech population modifier. Every other improvement
 		// adds it before the total is floored, so 2 plus 1.5 gives 3.
-		float num = ((improvement.Id != "workshop" && improvement.Id != "barraks") ? PopulationLimitModifierFromTeches : 0f);
-		return Mathf.FloorToInt(improvement.PopulationLimitModifier + num);
+		float techModifier = ((improvement.Id != "workshop" && improvement.Id != "barraks") ? PopulationLimitModifierFromTeches : 0f);
+		return Mathf.FloorToInt(improvement.PopulationLimitModifier + techModifier);
 	}
 
 	public int GetExpeditionDuration()
 	{
 		// The trial buff is a percentage cut to a base of 10 turns, rounded up. A buff of 25 gives
 		// ceil(7.5) = 8 turns. A buff of 0 gives 10.
-		float a = 1f - ((global::Events.Globals)(object)Events["globals"]).ExpeditionBuffFromTrial * 0.01f;
-		return Mathf.CeilToInt(10f * a);
+		float durationFactor = 1f - ((global::Events.Globals)Events["globals"]).ExpeditionBuffFromTrial * 0.01f;
+		return Mathf.CeilToInt(Global.ExpeditionDuration * durationFactor);
 	}
 
 	public void AddToDecentralization(float value)
 	{
 		// The event method name is chosen before the clamp below changes the count. The test uses
 		// the unclamped sum, so crossing 1 is judged on count plus value.
-		string text = string.Empty;
-		string text2 = string.Empty;
+		string freeExpeditionCall = string.Empty;
+		string armyBuffCall = string.Empty;
 		if (ResourcesContext["decentralization"].IsUnlocked)
 		{
 			// Both checks fire only when the count crosses 1 from below while the resource is
 			// unlocked.
 			if (ResourcesContext["decentralization"].Count < 1f && ResourcesContext["decentralization"].Count + value >= 1f)
 			{
-				text = "ShowFreeExpedition";
+				freeExpeditionCall = "ShowFreeExpedition";
 			}
 			if (ResourcesContext["decentralization"].Count < 1f && ResourcesContext["decentralization"].Count + value >= 1f)
 			{
-				text2 = "ShowArmyBuff";
+				armyBuffCall = "ShowArmyBuff";
 			}
 		}
 		// The stored value is clamped to the range 1 to 100 whatever the sign or size of value. A
@@ -1306,20 +1304,20 @@ public class GameContext : Context
 		ResourcesContext["decentralization"].Count = Mathf.Clamp(ResourcesContext["decentralization"].Count + value, 1f, 100f);
 		// The decentralization event is called only after the new count is stored, so its handler
 		// reads the updated value.
-		if (!string.IsNullOrEmpty(text))
+		if (!string.IsNullOrEmpty(freeExpeditionCall))
 		{
-			Events["decentralization"].SafeCall(text);
+			Events["decentralization"].SafeCall(freeExpeditionCall);
 		}
-		if (!string.IsNullOrEmpty(text2))
+		if (!string.IsNullOrEmpty(armyBuffCall))
 		{
-			Events["decentralization"].SafeCall(text2);
+			Events["decentralization"].SafeCall(armyBuffCall);
 		}
 		// Only explored, society-held Egypt cells whose society is not Independent get their
 		// strategic improvement tooltips refreshed. These tooltips depend on the decentralization
 		// count.
-		foreach (CellContext item in Egypt.Cells.Values.Where((CellContext x) => x.IsExplored && x.HasSociety && x.SocietyContext.ControlType != SocietyControlType.Independent))
+		foreach (CellContext cell in Egypt.Cells.Values.Where((CellContext x) => x.IsExplored && x.HasSociety && x.SocietyContext.ControlType != SocietyControlType.Independent))
 		{
-			foreach (StrategicImprovementContext strategicImprovement in item.StrategicImprovements)
+			foreach (StrategicImprovementContext strategicImprovement in cell.StrategicImprovements)
 			{
 				strategicImprovement.UpdateTooltip();
 			}
@@ -1420,11 +1418,10 @@ public class GameContext : Context
 
 	public void ChangeBuildingsConsumptions(bool addMod, float multiplyModifier, Func<Improvement, bool> filter)
 	{
-		Dictionary<string, CellContext>.ValueCollection values = City.Cells.Values;
 		HashSet<string> processedImprovements = new HashSet<string>();
-		foreach (CellContext item in values)
+		foreach (CellContext cell in City.Cells.Values)
 		{
-			List<Improvement> improvements = item.GetImprovements();
+			List<Improvement> improvements = cell.GetImprovements();
 			if (improvements == null || improvements.Count == 0)
 			{
 				continue;
@@ -1436,7 +1433,7 @@ public class GameContext : Context
 				{
 					continue;
 				}
-				CellTaskContext cellTaskContext = item.FindTask(improvement.Id);
+				CellTaskContext cellTaskContext = cell.FindTask(improvement.Id);
 				// Tasks whose improvement prices are blocked keep their current upkeep, and their
 				// modifiers are not touched.
 				if (cellTaskContext == null || cellTaskContext.ImprovementPricesBlocked)
@@ -1451,8 +1448,8 @@ public class GameContext : Context
 				ResourceAmount[] rent = improvement.Rent;
 				for (int j = 0; j < rent.Length; j++)
 				{
-					ResourceAmount item2 = rent[j];
-					TaskPriceModifiers taskPriceModifiers = improvementModifiers.GetResourceModifierFor(item2.ResourceId, ImprovementModifiersType.Rent);
+					ResourceAmount rentAmount = rent[j];
+					TaskPriceModifiers taskPriceModifiers = improvementModifiers.GetResourceModifierFor(rentAmount.ResourceId, ImprovementModifiersType.Rent);
 					if (addMod)
 					{
 						taskPriceModifiers.MultiplyModifier *= multiplyModifier;
@@ -1466,22 +1463,21 @@ public class GameContext : Context
 					}
 					// This selects every city cell that has the improvement, not only the current
 					// cell, so each improvement is handled once across the outer loop.
-					CellTask[] array = (from x in values
+					CellTask[] upkeepTasks = (from x in City.Cells.Values
 						where x.HasTask(improvement.Id)
-						select x).Select((CellContext x) => x.GetTask(improvement.Id + "_upkeep_" + item2.ResourceId)).ToArray();
-					ResourceContext resourceContext = ResourceContext.ContextForResource(item2.ResourceId);
-					CellTask[] array2 = array;
-					foreach (CellTask cellTask in array2)
+						select x).Select((CellContext x) => x.GetTask(improvement.Id + "_upkeep_" + rentAmount.ResourceId)).ToArray();
+					ResourceContext resourceContext = ResourceContext.ContextForResource(rentAmount.ResourceId);
+					foreach (CellTask cellTask in upkeepTasks)
 					{
 						SourceContext sourceContext = resourceContext.GetSourceById(cellTask.ModelID);
 						// Here consumption is rebuilt from the base rent amount each time, so
 						// repeated calls compound only through MultiplyModifier.
-						sourceContext.Consumption = (item2.Amount + taskPriceModifiers.AddModifier) * taskPriceModifiers.MultiplyModifier;
+						sourceContext.Consumption = (rentAmount.Amount + taskPriceModifiers.AddModifier) * taskPriceModifiers.MultiplyModifier;
 					}
 					resourceContext.NotifySubscribers();
 				}
 			}
-			item.UpdateProductivity();
+			cell.UpdateProductivity();
 		}
 		NotifySubscribers();
 	}
