@@ -163,13 +163,13 @@ namespace Events
 			// This runs before the tooltips are built so the shown army counts already include the
 			// sandstorm debuff.
 			ApplySethDebuf();
-			string text = LocalizationManager.Get(GC.SocietyCults[_cultId].Name);
-			string text2 = string.Empty;
+			string cultName = LocalizationManager.Get(GC.SocietyCults[_cultId].Name);
+			string targetText = string.Empty;
 			if (_currentFake < _targetsFake)
 			{
-				text2 = LM.Get("quest_new_chiefdom_text_target", text);
+				targetText = LM.Get("quest_new_chiefdom_text_target", cultName);
 			}
-			UI.CreateDialog(this, LM.Get("quest_new_chiefdom_title"), LM.Get("quest_new_chiefdom_text", GC.Techs["tech_chiefdoms"].Name, _currentReal + _currentFake, _targetsTotal, _foodBonus.ToString("0.#"), _productionBonus.ToString("0.#"), _maatBonus.ToString("0.#"), text2), _frescoId);
+			UI.CreateDialog(this, LM.Get("quest_new_chiefdom_title"), LM.Get("quest_new_chiefdom_text", GC.Techs["tech_chiefdoms"].Name, _currentReal + _currentFake, _targetsTotal, _foodBonus.ToString("0.#"), _productionBonus.ToString("0.#"), _maatBonus.ToString("0.#"), targetText), _frescoId);
 			UI.AddButton(LM.Get("quest_button_help_text"), LM.Get("quest_button_help_tooltip"), "ShowHelp");
 			string lockedHint = string.Empty;
 			if (!GC.Techs["tech_chiefdoms"].Explored)
@@ -184,10 +184,10 @@ namespace Events
 			}
 			// The annex button is disabled only while the tech is unexplored. Army strength is not
 			// checked here; the combat decides the outcome.
-			UI.AddButton(LM.Get("quest_new_chiefdom_button_annexy_text"), LM.Get("quest_new_chiefdom_button_annexy_tooltip", text, GC.ResourcesContext["army"].Count, (!_currentSocietyReal) ? _fakeSociety.GetAttackArmyCount(true, "chiefdomFormation", GC.Egypt.Cells["ED03"]) : _currentRealSocietyArmyShown, _annexyBonus, lockedHint), "Annexy", true, !string.IsNullOrEmpty(lockedHint));
+			UI.AddButton(LM.Get("quest_new_chiefdom_button_annexy_text"), LM.Get("quest_new_chiefdom_button_annexy_tooltip", cultName, GC.ResourcesContext["army"].Count, (!_currentSocietyReal) ? _fakeSociety.GetAttackArmyCount(true, "chiefdomFormation", GC.Egypt.Cells["ED03"]) : _currentRealSocietyArmyShown, _annexyBonus, lockedHint), "Annexy", true, !string.IsNullOrEmpty(lockedHint));
 			// The predicate is passed as a lambda, presumably so the enabled state follows the
 			// current luxury count rather than the count at the time the dialog was built.
-			UI.AddButton2(LM.Get("quest_new_chiefdom_button_integrate_text"), LM.Get("quest_new_chiefdom_button_integrate_tooltip", text, _luxuryCost, _integrateBonus, lockedHint), "Integrate", true, () => GC.ResourcesContext["luxury"].Count < _luxuryCost || !string.IsNullOrEmpty(lockedHint));
+			UI.AddButton2(LM.Get("quest_new_chiefdom_button_integrate_text"), LM.Get("quest_new_chiefdom_button_integrate_tooltip", cultName, _luxuryCost, _integrateBonus, lockedHint), "Integrate", true, () => GC.ResourcesContext["luxury"].Count < _luxuryCost || !string.IsNullOrEmpty(lockedHint));
 			if (GC.Bonuses["start_spirits_frendly"].Selected)
 			{
 				UI.AddButton2(LM.Get("quest_new_chiefdom_button_horus_text"), LM.Get("quest_new_chiefdom_button_horus_tooltip", _horusBonus, _horusCost, lockedHint), "Horus", true, () => GC.ResourcesContext["luxury"].Count < _horusCost || !string.IsNullOrEmpty(lockedHint));
@@ -272,11 +272,11 @@ namespace Events
 			// This assignment goes through the Army property, which writes the fake society's army
 			// back onto itself.
 			_fakeSociety.Army = Army;
-			QuestNewChiefdom locker2 = this;
-			CellContext cell2 = GC.Egypt.Cells["ED03"];
-			EffectQueue.Add(locker2, delegate
+			QuestNewChiefdom fakeLocker = this;
+			CellContext formationCell = GC.Egypt.Cells["ED03"];
+			EffectQueue.Add(fakeLocker, delegate
 			{
-				CombatController.Instance.Initialize(locker2, _fakeSociety, cell2, "chiefdomFormation", OnFakeSocietyCombatComplete, true);
+				CombatController.Instance.Initialize(fakeLocker, _fakeSociety, formationCell, "chiefdomFormation", OnFakeSocietyCombatComplete, true);
 			});
 		}
 
@@ -363,11 +363,11 @@ namespace Events
 					int socArmyCount = RealSociety.GetAttackArmyCount(true, "annexation", RealSociety.GetSocietyOriginCell());
 					if (socArmyCount != _currentRealSocietyArmyShown)
 					{
-						string text = LocalizationManager.Get(GC.SocietyCults[_cultId].Name);
-						string s = LM.Get("quest_new_chiefdom_button_annexy_tooltip", text, GC.ResourcesContext["army"].Count, socArmyCount, _annexyBonus, string.Empty);
+						string cultName = LocalizationManager.Get(GC.SocietyCults[_cultId].Name);
+						string annexTooltip = LM.Get("quest_new_chiefdom_button_annexy_tooltip", cultName, GC.ResourcesContext["army"].Count, socArmyCount, _annexyBonus, string.Empty);
 						// Index 1 assumes the annex button is the second one added in ShowDialog,
 						// after the help button. Reordering the buttons breaks this.
-						UI.SetButtonTooltip(1, s);
+						UI.SetButtonTooltip(1, annexTooltip);
 					}
 				}
 			}
@@ -414,12 +414,12 @@ namespace Events
 		{
 			// The list is copied before removal so the dictionary is not modified while it is
 			// being enumerated.
-			List<SocietyContext> list = (from s in GC.Societies.Values
+			List<SocietyContext> societiesToRemove = (from s in GC.Societies.Values
 				where s.IsOnCityMap && !s.PlayerSociety
 				select s).ToList();
-			foreach (SocietyContext item in list)
+			foreach (SocietyContext society in societiesToRemove)
 			{
-				SocietyController.Instance.RemoveSociety(item.SocietyId);
+				SocietyController.Instance.RemoveSociety(society.SocietyId);
 			}
 		}
 
@@ -428,17 +428,17 @@ namespace Events
 			Global.AbsolutBonusSet(this, "food", _foodBonus);
 			Global.AbsolutBonusSet(this, "production", _productionBonus);
 			Global.AbsolutBonusSet(this, "authority", _maatBonus);
-			string text;
+			string resultText;
 			if (GC.Turn == 124)
 			{
-				text = LM.Get("quest_new_chiefdom_result_text_auto", _foodBonus.ToString("0.#"), _productionBonus.ToString("0.#"), _maatBonus.ToString("0.#"));
+				resultText = LM.Get("quest_new_chiefdom_result_text_auto", _foodBonus.ToString("0.#"), _productionBonus.ToString("0.#"), _maatBonus.ToString("0.#"));
 			}
 			else
 			{
-				text = LM.Get("quest_new_chiefdom_result_text", _foodBonus.ToString("0.#"), _productionBonus.ToString("0.#"), _maatBonus.ToString("0.#"), _extraRewardText);
+				resultText = LM.Get("quest_new_chiefdom_result_text", _foodBonus.ToString("0.#"), _productionBonus.ToString("0.#"), _maatBonus.ToString("0.#"), _extraRewardText);
 			}
 			PlaySoundInQueue(EventSoundType.Positive);
-			UI.CreateDialog(this, LM.Get("quest_new_chiefdom_result_title"), text, "happy-4");
+			UI.CreateDialog(this, LM.Get("quest_new_chiefdom_result_title"), resultText, "happy-4");
 			UI.AddCloseButton();
 			UI.ShowDialog();
 			if (GC.City.Cells.Values.Any((CellContext x) => !x.IsExplored))
@@ -457,8 +457,8 @@ namespace Events
 		{
 			// Materialized first because each iteration flips IsExplored, which is the filter
 			// condition.
-			CellContext[] array = GC.City.Cells.Values.Where((CellContext x) => !x.IsExplored).ToArray();
-			foreach (CellContext cellContext in array)
+			CellContext[] unexploredCells = GC.City.Cells.Values.Where((CellContext x) => !x.IsExplored).ToArray();
+			foreach (CellContext cellContext in unexploredCells)
 			{
 				cellContext.IsExplored = true;
 				cellContext.IsVisible = true;
@@ -512,20 +512,20 @@ namespace Events
 
 		private void GenerateFakeSociety()
 		{
-			int num = UnityEngine.Random.Range(0, 3);
-			_raceId = _races[num];
-			_frescoId = _frescos[num];
-			string[] array = (from x in GC.Societies.Values
+			int raceIndex = UnityEngine.Random.Range(0, 3);
+			_raceId = _races[raceIndex];
+			_frescoId = _frescos[raceIndex];
+			string[] excludedCults = (from x in GC.Societies.Values
 				where x.IsOnCityMap
 				select x.CultId).Union(_usedCults).ToArray();
-			_cultId = SocietyController.Instance.GetRandomCult(array).Cult.ID;
+			_cultId = SocietyController.Instance.GetRandomCult(excludedCults).Cult.ID;
 			_usedCults.Add(_cultId);
 			// The last fake is 25 to 50 percent stronger. For example, 60 × 1.4 = 84. The base
 			// range is 36 to 84 because the upper bound is exclusive.
-			float num2 = ((!LastFakeLeft()) ? 1f : UnityEngine.Random.Range(1.25f, 1.5f));
-			int num3 = Mathf.FloorToInt((float)UnityEngine.Random.Range(36, 85) * num2);
+			float armyMultiplier = ((!LastFakeLeft()) ? 1f : UnityEngine.Random.Range(1.25f, 1.5f));
+			int army = Mathf.FloorToInt((float)UnityEngine.Random.Range(36, 85) * armyMultiplier);
 			_luxuryCost = _costs.RandomElement();
-			_fakeSociety = SocietyController.Instance.GenerateFakeSociety(_raceId, _cultId, num3);
+			_fakeSociety = SocietyController.Instance.GenerateFakeSociety(_raceId, _cultId, army);
 			_currentSocietyReal = false;
 			RealSociety = null;
 		}
