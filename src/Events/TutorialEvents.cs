@@ -58,8 +58,7 @@ namespace Events
 			// The elapsed time is truncated to whole seconds, so 95.7 seconds is sent as 95.
 			AnalyticsEvent.Custom("Tutorial: make first turn", new System.Collections.Generic.Dictionary<string, object> { { "time", (int)(DateTime.Now - _showTime).TotalSeconds } });
 
-			var le = TutorialDragWorkerController.Instance;
-			le.StartTutorial(false);
+			TutorialDragWorkerController.Instance.StartTutorial(false);
 		}
 
 		public void ShowDialog()
@@ -95,8 +94,7 @@ namespace Events
 
 			AnalyticsEvent.Custom("Disable tutorial", new System.Collections.Generic.Dictionary<string, object> { { "source", "EndTurn" } });
 
-			var le = TutorialDragWorkerController.Instance;
-			le.StartTutorial(false);
+			TutorialDragWorkerController.Instance.StartTutorial(false);
 		}
 	}
 
@@ -135,8 +133,7 @@ namespace Events
 			UI.SetTurnButtonTextKey(LM.Get("ui_bottom_end_turn_place_group"));
 			UI.SetTurnButtonLocked(true);
 
-			var le = TutorialDragWorkerController.Instance;
-			le.StartTutorial(true);
+			TutorialDragWorkerController.Instance.StartTutorial(true);
 
 			_showTime = DateTime.Now;
 		}
@@ -609,8 +606,8 @@ namespace Events
 		string GetImprovementName()
 		{
 			var task = _targetCell.FindTask(_targetTaskName);
-			var text = task.ActivatedAbilities.FirstOrDefault().Name;
-			return LM.Get(text);
+			var abilityName = task.ActivatedAbilities.FirstOrDefault().Name;
+			return LM.Get(abilityName);
 		}
 	}
 
