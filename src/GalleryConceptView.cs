@@ -95,7 +95,7 @@ public class GalleryConceptView : ContextView<GalleryConceptContext>, IPointerCl
 
   protected void Awake()
   {
-    this._rectTransform = ((Component) this).GetComponent<RectTransform>();
+    this._rectTransform = this.GetComponent<RectTransform>();
   }
 
   /// <summary>
@@ -103,9 +103,9 @@ public class GalleryConceptView : ContextView<GalleryConceptContext>, IPointerCl
   /// </summary>
   protected void Start()
   {
-    ((Component) this.Hover).gameObject.SetActive(false);
-    ((Component) this.Border).gameObject.SetActive(false);
-    ((Component) this.Lock).gameObject.SetActive(false);
+    this.Hover.gameObject.SetActive(false);
+    this.Border.gameObject.SetActive(false);
+    this.Lock.gameObject.SetActive(false);
   }
 
   /// <summary>
@@ -114,9 +114,9 @@ public class GalleryConceptView : ContextView<GalleryConceptContext>, IPointerCl
   /// </summary>
   protected override void UpdateState()
   {
-    ((Component) this.Lock).gameObject.SetActive(!this.GetContext().Unlocked);
+    this.Lock.gameObject.SetActive(!this.GetContext().Unlocked);
     this.Background.sprite = ConceptProvider.GetIcon(this.GetContext().ImageId);
-    ((Graphic) this.Background).material = this.GetContext().Unlocked ? (Material) null : this.Grayscale;
+    this.Background.material = this.GetContext().Unlocked ? null : this.Grayscale;
   }
 
   /// <summary>
@@ -126,11 +126,11 @@ public class GalleryConceptView : ContextView<GalleryConceptContext>, IPointerCl
   {
     get
     {
-      return ((Component) this.Border).gameObject.activeSelf;
+      return this.Border.gameObject.activeSelf;
     }
     set
     {
-      ((Component) this.Border).gameObject.SetActive(value);
+      this.Border.gameObject.SetActive(value);
     }
   }
 
@@ -141,7 +141,7 @@ public class GalleryConceptView : ContextView<GalleryConceptContext>, IPointerCl
 
   public void OnPointerEnter(PointerEventData eventData)
   {
-    ((Component) this.Hover).gameObject.SetActive(true);
+    this.Hover.gameObject.SetActive(true);
     this.UpdateTooltip();
     this.Tooltip.ShowImmediately();
   }
@@ -151,7 +151,7 @@ public class GalleryConceptView : ContextView<GalleryConceptContext>, IPointerCl
     // On mobile, the hover highlight and tooltip stay up after the pointer leaves.
     if (InfoWrapper.IsMobile)
       return;
-    ((Component) this.Hover).gameObject.SetActive(false);
+    this.Hover.gameObject.SetActive(false);
     this.Tooltip.HideImmediately();
   }
 
@@ -162,12 +162,11 @@ public class GalleryConceptView : ContextView<GalleryConceptContext>, IPointerCl
     Vector3 position = Vector3.zero;
     position.x -= this._rectTransform.rect.width * 0.5f;
     position.y += this._rectTransform.rect.height * 0.5f;
-    Vector3 vector3 = ((Transform) this._rectTransform).TransformPoint(position);
-    ((Component) this.Tooltip).transform.position = vector3;
+    this.Tooltip.transform.position = this._rectTransform.TransformPoint(position);
     StringBuilder stringBuilder = new StringBuilder();
     // Tomb_Menkaure shows a shared Giza tombs title instead of its own.
-    string str = this.GetContext().Id == "Tomb_Menkaure" ? LocalizationManager.Get("wonder_giza_tombs_title", new object[0]) : LocalizationManager.Get(this.GetContext().Title, new object[0]);
-    stringBuilder.AppendLine(string.Format("<color=blue>{0}</color>", str));
+    string title = this.GetContext().Id == "Tomb_Menkaure" ? LocalizationManager.Get("wonder_giza_tombs_title", new object[0]) : LocalizationManager.Get(this.GetContext().Title, new object[0]);
+    stringBuilder.AppendLine(string.Format("<color=blue>{0}</color>", title));
     if (this.GetContext().Unlocked)
     {
       stringBuilder.AppendLine(string.Format("<color=green>{0}</color>", LocalizationManager.Get("ui_gallery_unlocked_concept", new object[0])));
@@ -183,18 +182,18 @@ public class GalleryConceptView : ContextView<GalleryConceptContext>, IPointerCl
         // the _3 text. Other Ids name their own title.
         if (this.GetContext().Id == "Tomb_Menkaure")
         {
-          string str1 = LocalizationManager.Get("wonder_title_Tomb_Cheops", new object[0]) + ", " + LocalizationManager.Get("wonder_title_Tomb_Khafra", new object[0]) + ", " + LocalizationManager.Get("wonder_title_Tomb_Menkaure", new object[0]);
-          stringBuilder.Append(LocalizationManager.Get("ui_gallery_locked_concept_requirements_3", (object) str1));
-          stringBuilder.Append(string.Join("\n", GalleryConceptView._map[this.GetContext().Id].Select<KeyValuePair<string, string>, string>((Func<KeyValuePair<string, string>, string>) (x => string.Format("<color=yellow>{0}: {1}</color>", (object) LocalizationManager.Get(x.Key, new object[0]), (object) LocalizationManager.Get(x.Value, new object[0])))).ToArray<string>()));
+          string gizaTombTitles = LocalizationManager.Get("wonder_title_Tomb_Cheops", new object[0]) + ", " + LocalizationManager.Get("wonder_title_Tomb_Khafra", new object[0]) + ", " + LocalizationManager.Get("wonder_title_Tomb_Menkaure", new object[0]);
+          stringBuilder.Append(LocalizationManager.Get("ui_gallery_locked_concept_requirements_3", gizaTombTitles));
+          stringBuilder.Append(string.Join("\n", GalleryConceptView._map[this.GetContext().Id].Select<KeyValuePair<string, string>, string>(x => string.Format("<color=yellow>{0}: {1}</color>", LocalizationManager.Get(x.Key, new object[0]), LocalizationManager.Get(x.Value, new object[0]))).ToArray<string>()));
         }
         else
         {
-          stringBuilder.AppendLine(LocalizationManager.Get("ui_gallery_locked_concept_requirements", (object) this.GetContext().Title));
-          stringBuilder.Append(string.Join("\n", GalleryConceptView._map[this.GetContext().Id].Select<KeyValuePair<string, string>, string>((Func<KeyValuePair<string, string>, string>) (x => string.Format("<color=yellow>{0}: {1}</color>", (object) LocalizationManager.Get(x.Key, new object[0]), (object) LocalizationManager.Get(x.Value, new object[0])))).ToArray<string>()));
+          stringBuilder.AppendLine(LocalizationManager.Get("ui_gallery_locked_concept_requirements", this.GetContext().Title));
+          stringBuilder.Append(string.Join("\n", GalleryConceptView._map[this.GetContext().Id].Select<KeyValuePair<string, string>, string>(x => string.Format("<color=yellow>{0}: {1}</color>", LocalizationManager.Get(x.Key, new object[0]), LocalizationManager.Get(x.Value, new object[0]))).ToArray<string>()));
         }
       }
       else
-        stringBuilder.Append(LocalizationManager.Get("ui_gallery_locked_concept_requirements_2", (object) this.GetContext().Title));
+        stringBuilder.Append(LocalizationManager.Get("ui_gallery_locked_concept_requirements_2", this.GetContext().Title));
     }
     this.Tooltip.text = stringBuilder.ToString();
   }
