@@ -24,21 +24,21 @@ public class GameLabelView : MonoBehaviour
   {
     get
     {
-      return this._backgroundRenderer ?? (this._backgroundRenderer = (SpriteRenderer)this.label_background.GetComponent<SpriteRenderer>());
+      return this._backgroundRenderer ?? (this._backgroundRenderer = this.label_background.GetComponent<SpriteRenderer>());
     }
   }
   private SpriteRenderer IconRenderer
   {
     get
     {
-      return this._iconRenderer ?? (this._iconRenderer = (SpriteRenderer)this.icon_sprite.GetComponent<SpriteRenderer>());
+      return this._iconRenderer ?? (this._iconRenderer = this.icon_sprite.GetComponent<SpriteRenderer>());
     }
   }
   private MeshRenderer LabelRenderer
   {
     get
     {
-      return this._labelRenderer ?? (this._labelRenderer = (MeshRenderer)((Component)this.label_mesh).GetComponent<MeshRenderer>());
+      return this._labelRenderer ?? (this._labelRenderer = this.label_mesh.GetComponent<MeshRenderer>());
     }
   }
   public void SetBackground(string backgroundId)
@@ -54,20 +54,20 @@ public class GameLabelView : MonoBehaviour
     }
     set
     {
-      if ((UnityEngine.Object) this.icon_sprite != (UnityEngine.Object) null)
+      if (this.icon_sprite != null)
       {
         this.label_mesh.text = this.ReplaceColors(this.ProcessIconTag(value));
         // Empty text means the icon is shown, so the icon's bounds are used. Otherwise the label's
         // bounds are used.
         if (string.IsNullOrEmpty(this.label_mesh.text))
-          this.UpdateBackground(((Renderer)this.IconRenderer).bounds.size);
+          this.UpdateBackground(this.IconRenderer.bounds.size);
         else
-          this.UpdateBackground(((Renderer)this.LabelRenderer).bounds.size);
+          this.UpdateBackground(this.LabelRenderer.bounds.size);
       }
       else
       {
         this.label_mesh.text = this.ReplaceColors(value);
-        this.UpdateBackground(((Renderer)this.LabelRenderer).bounds.size);
+        this.UpdateBackground(this.LabelRenderer.bounds.size);
       }
     }
   }
@@ -84,20 +84,20 @@ public class GameLabelView : MonoBehaviour
 
   private string ChangeColor(string s, string old_color, string new_color)
   {
-    return s.Replace(string.Format("<color={0}>", (object) old_color), string.Format("<color={0}>", (object) new_color));
+    return s.Replace(string.Format("<color={0}>", old_color), string.Format("<color={0}>", new_color));
   }
 
   private string ProcessIconTag(string value)
   {
     if (value == null)
       return value;
-    int num1 = value.IndexOf("<icon=");
-    if (num1 >= 0)
+    int tagStart = value.IndexOf("<icon=");
+    if (tagStart >= 0)
     {
-      int num2 = num1 + "<icon=".Length;
-      int num3 = value.IndexOf("/>");
-      int length = num3 - num2;
-      string icon = value.Substring(num2, length);
+      int iconStart = tagStart + "<icon=".Length;
+      int tagEnd = value.IndexOf("/>");
+      int length = tagEnd - iconStart;
+      string icon = value.Substring(iconStart, length);
       this.label_mesh.gameObject.SetActive(false);
       this.icon_sprite.SetActive(true);
       this.IconRenderer.sprite = TextIconProvider.GetIcon(icon);
@@ -110,10 +110,10 @@ public class GameLabelView : MonoBehaviour
 
   private void UpdateBackground(Vector3 b)
   {
-    Vector3 vector3 = this.BackgroundRenderer.sprite.bounds.size;
-    vector3.Scale(((Component) this).transform.lossyScale);
-    vector3.Scale(b * 2f);
-    this.label_background.transform.localScale = vector3;
+    Vector3 backgroundScale = this.BackgroundRenderer.sprite.bounds.size;
+    backgroundScale.Scale(this.transform.lossyScale);
+    backgroundScale.Scale(b * 2f);
+    this.label_background.transform.localScale = backgroundScale;
     // Text ending in "1" gets one leading space per set, e.g. "x1" becomes " x1". The getter
     // returns the padded text.
     if (!this.label_mesh.text.EndsWith("1", StringComparison.OrdinalIgnoreCase))
