@@ -86,31 +86,31 @@ public class SaveLoadController: UnityEngine.MonoBehaviour
     void UpdateSaves(Save toIgnore = null)
     {
         SaveLoadController.saveCollection = GameStateController.GetSaveMap();
-        SaveLoadView[] array = Container.gameObject.GetComponentsInChildren<SaveLoadView>(true);
-        int num = 0;
+        SaveLoadView[] existingViews = Container.gameObject.GetComponentsInChildren<SaveLoadView>(true);
+        int viewIndex = 0;
         SaveLoadController.saveCollection.Sort();
         using (List<Save>.Enumerator enumerator = SaveLoadController.saveCollection.GetEnumerator())
         {
             while (enumerator.MoveNext())
             {
-                Save current = enumerator.Current;
-                if (toIgnore == null || !(current.Filename == toIgnore.Filename))
+                Save save = enumerator.Current;
+                if (toIgnore == null || !(save.Filename == toIgnore.Filename))
                 {
                     // In load mode empty slots are skipped; in save mode every slot is listed so
                     // an empty one can be written.
-                    if (!(State == SaveLoadController.SaveLoadState.Load && !current.IsUsed))
+                    if (!(State == SaveLoadController.SaveLoadState.Load && !save.IsUsed))
                     {
-                        SaveContext saveContext = new SaveContext(current);
+                        SaveContext saveContext = new SaveContext(save);
                         SaveLoadView saveLoadView;
-                        if (num < array.Length)
+                        if (viewIndex < existingViews.Length)
                         {
-                            saveLoadView = array[num];
+                            saveLoadView = existingViews[viewIndex];
                             saveLoadView.gameObject.SetActive(true);
-                            num++;
+                            viewIndex++;
                             saveLoadView.BindWith(saveContext);
                             // The index is set after incrementing, so the first reused view goes
                             // to sibling index 1, not 0.
-                            saveLoadView.transform.SetSiblingIndex(num);
+                            saveLoadView.transform.SetSiblingIndex(viewIndex);
                         }
                         else
                         {
@@ -124,19 +124,19 @@ public class SaveLoadController: UnityEngine.MonoBehaviour
                             // size under Container.
                             saveLoadView.transform.localScale = UnityEngine.Vector3.one;
                         }
-                        if (current.Filename == GameStateController.AUTOSAVE_FILENAME)
+                        if (save.Filename == GameStateController.AUTOSAVE_FILENAME)
                             autosaveView = saveLoadView;
-                        if (current.Filename == GameStateController.QUICKSAVE_FILENAME)
+                        if (save.Filename == GameStateController.QUICKSAVE_FILENAME)
                             quickSaveView = saveLoadView;
                     }
                 }
             }
         }
-        if (num < array.Length)
+        if (viewIndex < existingViews.Length)
         {
             // With 5 views and 3 saves, the views at indices 3 and 4 are destroyed.
-            for (; num < array.Length; num++)
-                UnityEngine.Object.Destroy(array[num].gameObject);
+            for (; viewIndex < existingViews.Length; viewIndex++)
+                UnityEngine.Object.Destroy(existingViews[viewIndex].gameObject);
         }
         ScrollRect.horizontalNormalizedPosition = 0f;
     }
