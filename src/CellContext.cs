@@ -423,12 +423,12 @@ public class CellContext : Context, ITarget
             
             // The active task is the first model task that requires workers. The matching context
             // is found by reference.
-            var at = _cell.Tasks.FirstOrDefault(x => x.WorkerRequired);
-            if (at == null)
+            var workerTask = _cell.Tasks.FirstOrDefault(x => x.WorkerRequired);
+            if (workerTask == null)
             {
                 return null;
             }
-            return _assignedTasks.FirstOrDefault(x => x.Task == at);
+            return _assignedTasks.FirstOrDefault(x => x.Task == workerTask);
         }
     }
     
@@ -1391,24 +1391,24 @@ public class CellContext : Context, ITarget
 		var modifierModifiersTasks = ModifierModifiersTasks;
 		foreach (var price in improvement.Prices)
 		{
-			var price0 = 0f;
+			var bonusAmount = 0f;
 			var multiplier = 1f;
 			// Temple and palace bonuses scale by the global temple modifier.
 			if (improvement.Name == "temple" || improvement.Name == "palace")
 			{
 				multiplier = GameContext.Current.TempleBonusModifier;
 			}
-			price0 += price.Value * multiplier * ProductivityModifier;
+			bonusAmount += price.Value * multiplier * ProductivityModifier;
 
 			var mods = GameContext.Current.GetImprovementModifiers(improvement.Name).GetResourceModifierFor(price.Key, ImprovementModifiersType.Bonus);
 
 			// The improvement modifiers are applied first as (value + add) × multiply, and then
 			// the "builds" modifiers from the tasks.
-			price0 = (price0 + mods.AddModifier) * mods.MultiplyModifier;
+			bonusAmount = (bonusAmount + mods.AddModifier) * mods.MultiplyModifier;
 
-			price0 = ModifierModifiers.ApplyModifyModifiers(price0, price.Key, "builds", modifierModifiersTasks);
+			bonusAmount = ModifierModifiers.ApplyModifyModifiers(bonusAmount, price.Key, "builds", modifierModifiersTasks);
 
-			specialBonus.Add(price.Key, price0);
+			specialBonus.Add(price.Key, bonusAmount);
 		}
 
 		return specialBonus;
