@@ -10,11 +10,11 @@ public class BuildingContext : Context, System.IComparable<BuildingContext>
     public BuildingContext(Building b)
     {
         _building = b;
-        foreach (var item in b.Levels)
+        foreach (var level in b.Levels)
         {
             // Registers every level id in the shared static map; Add throws if two buildings reuse
             // a level id, or if the same building is wrapped twice without Flush.
-            levels_map.Add(item.ID, new Tuple<BuildingLevel, BuildingContext>(item, this));
+            levels_map.Add(level.ID, new Tuple<BuildingLevel, BuildingContext>(level, this));
         }
     }
 
