@@ -119,11 +119,11 @@ public class CombatController
 	{
 		// Dictionary.Add throws on a repeated id, so the combat_events ids must be unique. The
 		// effects are bound once here because the controller is created only once, lazily.
-		List<CombatEvent> list =
+		List<CombatEvent> combatEvents =
 			Resources.Load<CombatEventsMapper>("linkers/combat_events").CombatEvents;
-		_combateEventsMapper = new Dictionary<string, CombatEvent>(list.Count);
-		foreach (CombatEvent el in list)
-			_combateEventsMapper.Add(el.Id, el);
+		_combateEventsMapper = new Dictionary<string, CombatEvent>(combatEvents.Count);
+		foreach (CombatEvent combatEvent in combatEvents)
+			_combateEventsMapper.Add(combatEvent.Id, combatEvent);
 
 
 		CombatAction.Devastate(string.Empty).Effect = DevastateEffect;
@@ -447,8 +447,8 @@ public class CombatController
 
 	public int GetPlayerArmy(bool playerAttacked, string attackReasonType, CellContext attackedCell)
 	{
-		bool a = false;
-		return GetPlayerArmy(playerAttacked, attackReasonType, attackedCell, out a);
+		bool supplyComplexity = false;
+		return GetPlayerArmy(playerAttacked, attackReasonType, attackedCell, out supplyComplexity);
 	}
 
 	/// <summary>
@@ -1857,10 +1857,10 @@ public class CombatController
 		{
 			if (!society.StoredCombatFeatures.Contains(CombatFeature.NeithSupport))
 			{
-				var t = society.StoredCombatFeatures;
-				System.Array.Resize(ref t, t.Length + 1);
-				t[t.Length - 1] = CombatFeature.NeithSupport;
-				society.StoredCombatFeatures = t;
+				var storedFeatures = society.StoredCombatFeatures;
+				System.Array.Resize(ref storedFeatures, storedFeatures.Length + 1);
+				storedFeatures[storedFeatures.Length - 1] = CombatFeature.NeithSupport;
+				society.StoredCombatFeatures = storedFeatures;
 			}
 		}
 
@@ -1868,9 +1868,9 @@ public class CombatController
 		{
 			if (society.StoredCombatFeatures.Contains(CombatFeature.NeithSupport))
 			{
-				var t = society.StoredCombatFeatures.ToList();
-				t.Remove(CombatFeature.NeithSupport);
-				society.StoredCombatFeatures = t.ToArray();
+				var storedFeatures = society.StoredCombatFeatures.ToList();
+				storedFeatures.Remove(CombatFeature.NeithSupport);
+				society.StoredCombatFeatures = storedFeatures.ToArray();
 			}
 		}
 	}
@@ -1878,8 +1878,8 @@ public class CombatController
 	private void DevastateEffect()
 	{
 		string description = LocalizationManager.Get("ui_combat_action_devastate_dialog_header", _societyCultName);
-		string text = LocalizationManager.Get("ui_combat_action_devastate_dialog_text", _societyCultName, DevastatePopulationDebuff);
-		ShowDialog(true, description, text, _society.GetRaidCalsatroId);
+		string message = LocalizationManager.Get("ui_combat_action_devastate_dialog_text", _societyCultName, DevastatePopulationDebuff);
+		ShowDialog(true, description, message, _society.GetRaidCalsatroId);
 		_society.AddPopulationModifier(-DevastatePopulationDebuff);
 	}
 
@@ -1916,11 +1916,11 @@ public class CombatController
 	{
 		float trophyIncomingArmy = GetTrophyBonus();
 		string header = LocalizationManager.Get("combat_trophy_result_title");
-		string text = LocalizationManager.Get("combat_trophy_result_text") + "\n" + Global.GetIncomeOneTimeString(trophyIncomingArmy.ToString("#"), ResourceTypes.Army);
+		string message = LocalizationManager.Get("combat_trophy_result_text") + "\n" + Global.GetIncomeOneTimeString(trophyIncomingArmy.ToString("#"), ResourceTypes.Army);
 		string frescoId = "background_shore";
 		string frescoForeground = "battle_prepare";
 		GameContext.Current.ResourcesContext[ResourceTypes.Army].Count += trophyIncomingArmy;
-		ShowDialog(true, header, text, frescoId, frescoForeground);
+		ShowDialog(true, header, message, frescoId, frescoForeground);
 	}
 
 	private void LeaveEffect()
