@@ -35,14 +35,14 @@ namespace Events
             _eventStarted = true;
             this._bonus = Global.GetCultureBonusByTurn();
             GC.ResourcesContext["culture"].Count += this._bonus;
-            this._title = LM.Get("exploring_completed", (object) LM.Get("explored_all_saqqara"));
+            this._title = LM.Get("exploring_completed", LM.Get("explored_all_saqqara"));
             UI.AddNotification(this, "icon_wedjat_blue", "menu_green", nameof (ShowResult), this._title);
         }
 
         public void ShowResult()
         {
             UI.CreateDialog(this, this._title, LM.Get("explored_all_saqqara_text", this._bonus), Global.GetFrescoByLand(GC.City.Cells["MS05"]), iconName: "exploring");
-            UI.AddButton(LM.Get("button_move_text"), LM.Get("ui_find_region"), (System.Action) (() => UI.MoveCameraTo(GC.City.Cells["MS05"])));
+            UI.AddButton(LM.Get("button_move_text"), LM.Get("ui_find_region"), () => UI.MoveCameraTo(GC.City.Cells["MS05"]));
             UI.AddCloseButton();
             UI.ShowDialog();
         }
