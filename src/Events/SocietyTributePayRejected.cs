@@ -34,8 +34,7 @@ namespace Events
         public override bool CanWeStart()
         {
             // Only one instance of this event may be active at a time.
-            var run = GC.Events["SocietyTributePayRejected"].IsRun;
-            if (run)
+            if (GC.Events["SocietyTributePayRejected"].IsRun)
                 return false;
 
             return FindDependents().Length > 0;
@@ -93,12 +92,12 @@ namespace Events
 
         public void ShowDialog()
         {
-            var text = LM.Get("event_society_tribute_pay_rejected_text", _cell.SocietyContext.CultName, LM.Get(GC.Regions[_cell.ID].Title), Duration);
+            var dialogText = LM.Get("event_society_tribute_pay_rejected_text", _cell.SocietyContext.CultName, LM.Get(GC.Regions[_cell.ID].Title), Duration);
 
             if (_hasManyTargets)
-                text = LM.Get("event_society_tribute_pay_rejected_many_text", _cell.SocietyContext.CultName, LM.Get(GC.Regions[_cell.ID].Title), _extendedChances, Duration);
+                dialogText = LM.Get("event_society_tribute_pay_rejected_many_text", _cell.SocietyContext.CultName, LM.Get(GC.Regions[_cell.ID].Title), _extendedChances, Duration);
 
-            UI.CreateDialog(this, LM.Get("event_society_tribute_pay_rejected_title"), text, _cell.SocietyContext.FrescoId);
+            UI.CreateDialog(this, LM.Get("event_society_tribute_pay_rejected_title"), dialogText, _cell.SocietyContext.FrescoId);
             UI.AddCloseButton();
 
             UI.ShowDialog();
