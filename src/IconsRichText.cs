@@ -249,11 +249,11 @@ public class IconsRichText : MonoBehaviour
 
         image.raycastTarget = false;
 
-        var c = image.color;
+        var color = image.color;
 
-        c.a = 1f;
+        color.a = 1f;
 
-        image.color = c;
+        image.color = color;
 
         return image;
     }
