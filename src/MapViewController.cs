@@ -197,8 +197,8 @@ public class MapViewController : ContextView<MapContext>
   public IEnumerator ExploreEffect(CellView cellView)
   {
     cellView.gameObject.SetActive(true);
-    SoundController sCont = SoundController.Instance;
-    if (sCont != null) sCont.PlayImmediately("order_explore_whoosh", false);
+    SoundController soundController = SoundController.Instance;
+    if (soundController != null) soundController.PlayImmediately("order_explore_whoosh", false);
     if (AlternativeClouds)
     {
       RemoveFogForCell_Alternative(cellView, true);
@@ -554,8 +554,7 @@ public class MapViewController : ContextView<MapContext>
     FadeController fadeController = cv.gameObject.AddComponent<FadeController>();
     WorkerView workerView = cv.transform.GetChild(0).FindChild("Worker2D").GetComponent<WorkerView>();
 
-    var magicNumber = 1;
-    var fadeDuration = magicNumber;
+    var fadeDuration = 1;
     
     fadeController.FadeOut(fadeDuration);
     if (workerView != null)
@@ -1060,12 +1059,12 @@ public class MapViewController : ContextView<MapContext>
       {
         try
         {
-          var ctds = LZ4MessagePackSerializer.Deserialize<TerrainInfo[]>(m, MessagePack.Resolvers.GeneratedResolver.Instance);
-          for (var t = 0; t < ctds.Length; t++)
+          var terrainInfos = LZ4MessagePackSerializer.Deserialize<TerrainInfo[]>(m, MessagePack.Resolvers.GeneratedResolver.Instance);
+          for (var t = 0; t < terrainInfos.Length; t++)
           {
-            if (cell.TerrainId.Equals(ctds[t].TerrainId, StringComparison.Ordinal))
+            if (cell.TerrainId.Equals(terrainInfos[t].TerrainId, StringComparison.Ordinal))
             {
-              terrainInfo = ctds[t];
+              terrainInfo = terrainInfos[t];
             }
           }
         }
@@ -1365,22 +1364,22 @@ public class MapViewController : ContextView<MapContext>
 
     for (int i = 0; i < cells.Count; i++)
     {
-      CellView c = cells[i];
-      GameObject iGameObject = c.gameObject;
+      CellView cellView = cells[i];
+      GameObject cellGameObject = cellView.gameObject;
 
       if (closestView == null)
       {
-        closestView = c;
+        closestView = cellView;
         closestDistance = Vector3.Distance(terrainPosition, closestView.transform.position);
         continue;
       }
 
-      Vector3 position = iGameObject.transform.position;
+      Vector3 position = cellGameObject.transform.position;
       float distance = Vector3.Distance(terrainPosition, position);
 
       if (distance < closestDistance)
       {
-        closestView = c;
+        closestView = cellView;
         closestDistance = distance;
       }
     }
@@ -1395,8 +1394,8 @@ public class MapViewController : ContextView<MapContext>
         soundName = closestView.GetContext().GetCellLandSound();
       }
 
-      SoundController sCont = SoundController.Instance;
-      if (sCont != null) sCont.PlayBackground(soundName);
+      SoundController soundController = SoundController.Instance;
+      if (soundController != null) soundController.PlayBackground(soundName);
     }
   }
 
