@@ -252,9 +252,9 @@ public class ScreenshotTaker : MonoBehaviour
 	{
 		string folderPath = Application.persistentDataPath;
 		var directory = new DirectoryInfo(folderPath);
-		var myFile = directory.GetFiles("*.jpg");
+		var jpgFiles = directory.GetFiles("*.jpg");
 
-		foreach (var file in myFile)
+		foreach (var file in jpgFiles)
 		{
 			File.Delete(file.FullName);
 		}
@@ -317,7 +317,7 @@ public class ScreenshotTaker : MonoBehaviour
 			var clientKey = "YOUR_IMGUR_CLIENT_ID";
 			client.Headers.Add("Authorization", "Client-ID " + clientKey);
 
-			NameValueCollection values = new NameValueCollection
+			NameValueCollection formData = new NameValueCollection
             {
                        { "image", Convert.ToBase64String(image) },
                        { "name", "Egypt old kingdom" },
@@ -326,7 +326,7 @@ public class ScreenshotTaker : MonoBehaviour
             };
 			ServicePointManager.ServerCertificateValidationCallback = MyRemoteCertificateValidationCallback;
 
-			var response = client.UploadValues("https://api.imgur.com/3/upload.xml", values);
+			var response = client.UploadValues("https://api.imgur.com/3/upload.xml", formData);
 
 			var doc = XDocument.Load(new MemoryStream(response));
 			var link = doc.Descendants("link").FirstOrDefault();
