@@ -36,23 +36,23 @@ public class UIProxy {
 
 	#region popups
 	public void OpenTechs() {
-		(UnityEngine.Object.FindObjectOfType<TechController>() as TechController).ShowInQueue();
+		UnityEngine.Object.FindObjectOfType<TechController>().ShowInQueue();
 	}
 
 	public void CloseTechs() {
-		(UnityEngine.Object.FindObjectOfType<TechController>() as TechController).Hide();
+		UnityEngine.Object.FindObjectOfType<TechController>().Hide();
 	}
 
     public void OpenBuildings() {
-		(UnityEngine.Object.FindObjectOfType<BuildController>() as BuildController).ShowInQueue();
+		UnityEngine.Object.FindObjectOfType<BuildController>().ShowInQueue();
     }
 
 	public void CloseBuildings() {
-        (UnityEngine.Object.FindObjectOfType<BuildController>() as BuildController).Hide();
+        UnityEngine.Object.FindObjectOfType<BuildController>().Hide();
 	}
 
 	public void OpenCults() {
-		(UnityEngine.Object.FindObjectOfType<CultController>() as CultController).ShowInQueue();
+		UnityEngine.Object.FindObjectOfType<CultController>().ShowInQueue();
 	}
 
     /// <summary>
@@ -81,18 +81,18 @@ public class UIProxy {
         var count = SceneManager.sceneCount;
         for (int i = count - 1; i >= 0 ; i--)
         {
-            GameObject[] rootGo = SceneManager.GetSceneAt(i).GetRootGameObjects();
-            foreach (var item in rootGo)
+            GameObject[] rootObjects = SceneManager.GetSceneAt(i).GetRootGameObjects();
+            foreach (var rootObject in rootObjects)
             {
-                if (item.name == name)
-                    return item;
+                if (rootObject.name == name)
+                    return rootObject;
             }
         }
         return null;
     }
 
     public void CloseCults() {
-        (UnityEngine.Object.FindObjectOfType<CultController>() as CultController).Hide();
+        UnityEngine.Object.FindObjectOfType<CultController>().Hide();
     }
 	#endregion
 
@@ -425,7 +425,7 @@ public class UIProxy {
         });
 
         // We need Event for this one, so…
-        FullScreenController controller = UnityEngine.Object.FindObjectOfType<FullScreenController>() as FullScreenController;
+        FullScreenController controller = UnityEngine.Object.FindObjectOfType<FullScreenController>();
         controller.Show(currentEventWrapper.Get(), image_name, text, text_x, text_y, text_size, color);
     }
     #endregion
@@ -434,14 +434,12 @@ public class UIProxy {
 
     public void ShowCultDialog()
     {
-        var CultsController = CultController.Instance;
-        CultsController.ShowInQueue();
+        CultController.Instance.ShowInQueue();
     }
 
     public void ShowTechDialog()
     {
-        var TechsController = TechController.Instance;
-        TechsController.ShowInQueue();
+        TechController.Instance.ShowInQueue();
     }
 
     #region Scoring
