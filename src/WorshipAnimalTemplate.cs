@@ -97,33 +97,33 @@ public class WorshipAnimalTemplate : TaskTemplateSource
 				p.Condition = (CellContext context) => context.WorkersCount > 0 && context.FindTask(_parentTaskName) != null;
 				p.Effect = () => new ChangeCharacteristicEffect(CharacteristicType.Relationship, _parentTaskName, RelationPerTurn, true, delegate(CellContext cell, float previousRelation)
 				{
-					CellTaskContext cellTaskContext = cell.FindTask(_parentTaskName);
-					float characteristic = cellTaskContext.GetCharacteristic(CharacteristicType.Relationship);
+					CellTaskContext parentTask = cell.FindTask(_parentTaskName);
+					float relation = parentTask.GetCharacteristic(CharacteristicType.Relationship);
 					// Notifications and danger changes happen only once relation reaches 33 and
 					// had not already passed 99 before this turn.
-					if (!(characteristic < 33f) && !(previousRelation > 99f))
+					if (!(relation < 33f) && !(previousRelation > 99f))
 					{
-						string text = string.Empty;
+						string notificationKey = string.Empty;
 						// Above 99 danger is zeroed; crossing 33 halves it, crossing 66 zeroes it.
 						// For example 32 to 35 turns danger 10 into 5.
-						if (characteristic > 99f)
+						if (relation > 99f)
 						{
-							text = "task_animal_relation_changed_best_text";
-							cellTaskContext.ChangeCharacteristic(CharacteristicType.Danger, cellTaskContext.GetCharacteristic(CharacteristicType.Danger) * -1f);
+							notificationKey = "task_animal_relation_changed_best_text";
+							parentTask.ChangeCharacteristic(CharacteristicType.Danger, parentTask.GetCharacteristic(CharacteristicType.Danger) * -1f);
 						}
-						else if (previousRelation < 33f && characteristic >= 33f)
+						else if (previousRelation < 33f && relation >= 33f)
 						{
-							text = (_badAnimal ? "task_badanimal_relation_changed_neutral_text" : "task_goodanimal_relation_changed_neutral_text");
-							cellTaskContext.ChangeCharacteristic(CharacteristicType.Danger, cellTaskContext.GetCharacteristic(CharacteristicType.Danger) * -0.5f);
+							notificationKey = (_badAnimal ? "task_badanimal_relation_changed_neutral_text" : "task_goodanimal_relation_changed_neutral_text");
+							parentTask.ChangeCharacteristic(CharacteristicType.Danger, parentTask.GetCharacteristic(CharacteristicType.Danger) * -0.5f);
 						}
-						else if (previousRelation < 66f && characteristic >= 66f)
+						else if (previousRelation < 66f && relation >= 66f)
 						{
-							text = (_badAnimal ? "task_badanimal_relation_changed_good_text" : "task_goodanimal_relation_changed_good_text");
-							cellTaskContext.ChangeCharacteristic(CharacteristicType.Danger, cellTaskContext.GetCharacteristic(CharacteristicType.Danger) * -1f);
+							notificationKey = (_badAnimal ? "task_badanimal_relation_changed_good_text" : "task_goodanimal_relation_changed_good_text");
+							parentTask.ChangeCharacteristic(CharacteristicType.Danger, parentTask.GetCharacteristic(CharacteristicType.Danger) * -1f);
 						}
-						if (!string.IsNullOrEmpty(text))
+						if (!string.IsNullOrEmpty(notificationKey))
 						{
-							UserInterfaceProvider.AddNotification(cell, _notificationIconId, "menu_green", string.Empty, LocalizationManager.Get(text, LocalizationManager.Get(_animalNameKey)));
+							UserInterfaceProvider.AddNotification(cell, _notificationIconId, "menu_green", string.Empty, LocalizationManager.Get(notificationKey, LocalizationManager.Get(_animalNameKey)));
 						}
 					}
 				});
