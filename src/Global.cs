@@ -1022,10 +1022,10 @@ public static class Global
         string[] divStr = { "_upkeep_" };
         for (int i = 0; i < tasks.Length; i++)
         {
-            string temp = tasks[i].Name.Split(divStr, StringSplitOptions.RemoveEmptyEntries)[1];
-            var tmpSource = GameContext.Current.ResourcesContext[temp].GetSourceById(tasks[i].ModelID());
-            if (tmpSource!=null)
-                tmpSource.Consumption *= value;
+            string resourceId = tasks[i].Name.Split(divStr, StringSplitOptions.RemoveEmptyEntries)[1];
+            var upkeepSource = GameContext.Current.ResourcesContext[resourceId].GetSourceById(tasks[i].ModelID());
+            if (upkeepSource!=null)
+                upkeepSource.Consumption *= value;
         }
     }
 
@@ -1037,10 +1037,10 @@ public static class Global
         string[] divStr = { "_upkeep_" };
         for (int i = 0; i < tasks.Length; i++)
         {
-            string temp = tasks[i].Name.Split(divStr, StringSplitOptions.RemoveEmptyEntries)[1];
-            var tmpSource = GameContext.Current.ResourcesContext[temp].GetSourceById(tasks[i].ModelID());
-            if (tmpSource != null)
-                tmpSource.Consumption *= 1+0.01f*value;
+            string resourceId = tasks[i].Name.Split(divStr, StringSplitOptions.RemoveEmptyEntries)[1];
+            var upkeepSource = GameContext.Current.ResourcesContext[resourceId].GetSourceById(tasks[i].ModelID());
+            if (upkeepSource != null)
+                upkeepSource.Consumption *= 1+0.01f*value;
         }
     }
 
@@ -1068,22 +1068,22 @@ public static class Global
     /// </summary>
     public static void AddSpeedUpWonder(string wonderId)
     {
-        var list = GameContext.Current.Events["globals"].Get<List<string>>("SpeedUpWonders");
-        list.Add(wonderId);
+        var speedUpWonders = GameContext.Current.Events["globals"].Get<List<string>>("SpeedUpWonders");
+        speedUpWonders.Add(wonderId);
         AddExtraChanceToRunEvilEvents(0.01f * CreateWonderTaskTemplate.EvilEventChances);
-        GameContext.Current.Events["globals"].Set("SpeedUpWonders", list);
+        GameContext.Current.Events["globals"].Set("SpeedUpWonders", speedUpWonders);
     }
 
     public static void RemoveSpeedUpWonder(string wonderId)
     {
-        var list = GameContext.Current.Events["globals"].Get<List<string>>("SpeedUpWonders");
-        if (list.Contains(wonderId))
+        var speedUpWonders = GameContext.Current.Events["globals"].Get<List<string>>("SpeedUpWonders");
+        if (speedUpWonders.Contains(wonderId))
         {
             AddExtraChanceToRunEvilEvents(-0.01f * CreateWonderTaskTemplate.EvilEventChances);
-            list.Remove(wonderId);
+            speedUpWonders.Remove(wonderId);
         }
         
-        GameContext.Current.Events["globals"].Set("SpeedUpWonders", list);
+        GameContext.Current.Events["globals"].Set("SpeedUpWonders", speedUpWonders);
     }
 
     // Прирост к шансу запустить Злое Событие
@@ -1418,16 +1418,16 @@ public static class Global
         // On the city map neighbours one step away count as well. Farming can be added alongside
         // one of fishing, gathering, cattle breeding or hunting, checked in that order of
         // priority.
-        var listCell = GameContext.Current.GetConnectedCells(cell.ID, 1).Select(x => map.Cells[x.Key]).ToList();
-        if (cell.CellLandscape.ID == "h_floodplain" || cell.CellLandscape.ID == "landscape_oasis" || listCell.Any((c) => c.CellLandscape.ID == "h_floodplain")) {
+        var neighborCells = GameContext.Current.GetConnectedCells(cell.ID, 1).Select(x => map.Cells[x.Key]).ToList();
+        if (cell.CellLandscape.ID == "h_floodplain" || cell.CellLandscape.ID == "landscape_oasis" || neighborCells.Any((c) => c.CellLandscape.ID == "h_floodplain")) {
             result.Add("farming");
         }
         if (!egyptMap)
         {
-            if (cell.CellLandscape.ID == "h_river" || listCell.Any((c) => c.CellLandscape.ID == "h_river"))
+            if (cell.CellLandscape.ID == "h_river" || neighborCells.Any((c) => c.CellLandscape.ID == "h_river"))
             {
                 result.Add("fishing");
-            } else if (cell.CellLandscape.ID == "h_shore" || cell.CellLandscape.ID == "h_floodplain" || listCell.Any((c) => c.CellLandscape.ID == "h_shore") || listCell.Any((c) => c.CellLandscape.ID == "h_floodplain"))
+            } else if (cell.CellLandscape.ID == "h_shore" || cell.CellLandscape.ID == "h_floodplain" || neighborCells.Any((c) => c.CellLandscape.ID == "h_shore") || neighborCells.Any((c) => c.CellLandscape.ID == "h_floodplain"))
             {
                 result.Add("gathering");
             } else if (cell.CellLandscape.ID == "landscape_mountains" || cell.CellLandscape.ID == "landscape_savannah" || cell.CellLandscape.ID == "landscape_desert")
@@ -1444,49 +1444,49 @@ public static class Global
 
     public static CellContext GetRandomCellWithAnyBuild(string[] types)
     {
-        List<CellContext> list = new List<CellContext>();
+        List<CellContext> matchingCells = new List<CellContext>();
         foreach (var pair in GameContext.Current.City.Cells)
         {
             foreach(string type in types)
             if (pair.Value.AssignedTasks.Any(x => x.Name == type))
             {
-                list.Add(pair.Value);
+                matchingCells.Add(pair.Value);
                 break;
             }
         }
-        // Random(0, 0) returns 0 and list[0] then throws when no city cell has any of these tasks.
-        return list[Random(0, list.Count)];
+        // Random(0, 0) returns 0 and matchingCells[0] then throws when no city cell has any of these tasks.
+        return matchingCells[Random(0, matchingCells.Count)];
     }
 
     public static List<CellContext> GetListCellWithAnyBuild(string[] types)
     {
-        List<CellContext> list = new List<CellContext>();
+        List<CellContext> matchingCells = new List<CellContext>();
         foreach (var pair in GameContext.Current.City.Cells)
         {
             foreach (string type in types)
                 if (pair.Value.AssignedTasks.Any(x => x.Name == type))
                 {
-                    list.Add(pair.Value);
+                    matchingCells.Add(pair.Value);
                     break;
                 }
         }
-        return list;
+        return matchingCells;
     }
 
     public static CellContext GetRandomCellWithBuild(string[] types)
     {
-        List<CellContext> list = new List<CellContext>();
+        List<CellContext> matchingCells = new List<CellContext>();
         foreach (var pair in GameContext.Current.City.Cells)
         {
-            bool has = false;
+            bool missesType = false;
             foreach (string type in types)
             {
-                if (!pair.Value.AssignedTasks.Any(x => x.Name == type)) has = true;
+                if (!pair.Value.AssignedTasks.Any(x => x.Name == type)) missesType = true;
             }
-            if (!has)
-                list.Add(pair.Value);
+            if (!missesType)
+                matchingCells.Add(pair.Value);
         }
-        return list[Random(0, list.Count)];
+        return matchingCells[Random(0, matchingCells.Count)];
     }
 
     /// <summary>
@@ -2548,7 +2548,7 @@ public static class Global
     /// </summary>
     static Global()
     {
-        var dict = new Dictionary<int, string[]>()
+        var loaderHints = new Dictionary<int, string[]>()
                     {
                         {
                             0, new[]
@@ -2729,7 +2729,7 @@ public static class Global
                             }
                         };
 
-        _loaderData = dict;
+        _loaderData = loaderHints;
     }
 
     private static readonly Dictionary<int, string[]> _loaderData;
