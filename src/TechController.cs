@@ -181,13 +181,11 @@ public class TechController : ContextView, IDialog
 
 	private void UpdateVisible()
 	{
-		// Scrolling right recycles the left column once it is off screen; scrolling left recycles
-		// the right one.
-		if (_scrollingToRight && !IsRectVisible(_firstTech))
-			MoveTechViewToEdge(_firstTech);
+		// Scrolling right recycles the left column while it is off screen; scrolling left recycles
+		// the right one. A jump of several columns recycles as many, till an end of the tree.
+		while (_scrollingToRight && !IsRectVisible(_firstTech) && MoveTechViewToEdge(_firstTech)) { }
 
-		if (!_scrollingToRight && !IsRectVisible(_lastTech))
-			MoveTechViewToEdge(_lastTech);
+		while (!_scrollingToRight && !IsRectVisible(_lastTech) && MoveTechViewToEdge(_lastTech)) { }
 	}
 
 	private bool IsRectVisible(TechView tech)
@@ -201,7 +199,7 @@ public class TechController : ContextView, IDialog
 		return false;
 	}
 
-	private void MoveTechViewToEdge(TechView techView)
+	private bool MoveTechViewToEdge(TechView techView)
 	{
 		int siblingIndex = techView.RectTransformCache.GetSiblingIndex();
 		// Sibling index 0 means the first column is being moved to the end.
@@ -214,9 +212,10 @@ public class TechController : ContextView, IDialog
 		// X is 1-based, so the last column's X is the 0-based index of the next column and X - 2
 		// is the one before the first.
 		int siblingPos = moveBefore ? _lastTech.GetContext().X : _firstTech.GetContext().X - 2;
-		// At either end of the tree there is no column to bind, so the cards stay put.
+		// At either end of the tree there is no column to bind, so the cards stay put and false is
+		// returned.
 		if (siblingPos < 0 || siblingPos >= _maxTechX)
-			return;
+			return false;
 		for (int i = 0; i < 3; ++i)
 		{
 			_techesToSwap[i].Unsubscribe();
@@ -252,6 +251,7 @@ public class TechController : ContextView, IDialog
 			_firstTech = techView;
 			_lastTech = _techViews[ContentTrans.GetChild(ContentTrans.childCount - 3).gameObject.GetInstanceID()];
 		}
+		return true;
 	}
 
 	public void Hide()

@@ -41,6 +41,22 @@ public class TechCultWonderTests
         Assert.Contains(Object.FindObjectsOfType<TechView>(), v => v.GetContext().X == 23);
     }
 
+    // A jump of the tree's scroll bar to its end, in one move, brings the cards to every column then in view.
+    [Fact]
+    public void ScrollBarJumpShowsACardInEveryColumnInView()
+    {
+        var game = Play();
+        CloseDialogs();
+        Click("Techs");
+        Frames(30);
+        var scroll = Object.FindObjectOfType<TechController>().TechScrollRect;
+        scroll.horizontalNormalizedPosition = 1;
+        Frames(5);
+        float left = -scroll.content.anchoredPosition.x, width = ((RectTransform)scroll.transform).rect.width;
+        var cards = Object.FindObjectsOfType<TechView>().Select(v => (v.GetContext().X, v.RectTransformCache.anchoredPosition.x)).ToList();
+        for (int x = (int)(left / 512) + 1; (x - 1) * 512 < left + width; x++) Assert.Contains((x, (x - 1) * 512f), cards);
+    }
+
     // A levelled tech (of the last columns) is researched again and again, a level up each time: its own price rises 1.3
     // times a research, the other levelled ones' 1.1 times, rounded up to hundreds.
     [Fact]
