@@ -142,6 +142,15 @@ public class StoryAndEndTests
         Click("general_after_play_choice_1");
         Click("ui_yes");
         Assert.True(Global.EndlessModeEnabled);
+
+        // Only a hire that is paid for raises the endless price of the next.
+        var (created, resources) = (Global.GlobalsEvent.EndlessModeWorkersCreated, GameContext.Current.ResourcesContext);
+        resources["food"].Count = 0;
+        GameContext.Current.CreateWorker();
+        Assert.Equal(created, Global.GlobalsEvent.EndlessModeWorkersCreated);
+        resources["food"].Count = resources["luxury"].Count = 1000;
+        GameContext.Current.CreateWorker();
+        Assert.Equal(created + 1, Global.GlobalsEvent.EndlessModeWorkersCreated);
     }
 
     // The restart from the game-over dialog of a starved city drops the last turn's pending autosave: the new game

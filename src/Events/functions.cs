@@ -59,11 +59,10 @@ namespace Events
                 GC.Population = GC.Population + 1;
                 SS.Play("order_invite_click6");
                 Global.GlobalsEvent.WorkerCreated = true;
+                // Each hire in endless mode raises the next price.
+                if (Global.EndlessModeEnabled)
+                    ++Global.GlobalsEvent.EndlessModeWorkersCreated;
             }
-            // Outside the affordability check, so the endless counter also grows on a failed hire
-            // and raises the next price.
-            if (Global.EndlessModeEnabled)
-                ++Global.GlobalsEvent.EndlessModeWorkersCreated;
         }
 
         public void KillWorker()
