@@ -21,9 +21,9 @@ namespace Events
                     return null;
                 }
 
-                // Throws if the society has been removed from Societies while the tribute is still
-                // running.
-                return GC.Societies[_payToSocietyId];
+                // A society removed while the tribute still runs is found among the removed ones, so
+                // the dialogs and End still work.
+                return GC.Societies.ContainsKey(_payToSocietyId) ? GC.Societies[_payToSocietyId] : GC.RemovedSocieties[_payToSocietyId];
             }
             set
             {
