@@ -112,6 +112,7 @@ public class ScareEnemyWithSethTaskTemplate : TaskTemplateSource
 			Variables =
 			{
 				["_cellId"] = _cell.ID,
+				["_societyId"] = _society.SocietyId,
 				["_duration"] = _duration,
 				["_luxuryTaken"] = _luxuryTaken,
 				["_attackReason"] = _attackReason
@@ -128,6 +129,7 @@ public class ScareEnemyWithSethTaskTemplate : TaskTemplateSource
 		_luxuryTaken = Convert.ToBoolean(state.Variables["_luxuryTaken"]);
 		_attackReason = (string)state.Variables["_attackReason"];
 		_globals = GameContext.Current.Events["Globals"] as Events.Globals;
+		_society = GameContext.Current.Societies[(string)state.Variables["_societyId"]];
 	}
 
 	private Effect TakeLuxury()

@@ -126,6 +126,35 @@ public class SocietyCombatTests
         Assert.Null(target.FindTask(CellUnderSocietyAttack.TaskName));
     }
 
+    // Seth's scare of a raid on the player's cell, as the attack's ability starts it, keeps its text across a load.
+    [Fact]
+    public void SethsScareOfARaidKeepsItsTextAcrossALoad()
+    {
+        var (game, society, _) = Game();
+        var target = game.City.Cells[Global.StartCell];
+        target.AddWorker();
+        SocietyAttacks(game, society, target, "SocietyRaidPlayer");
+        TaskTemplate.CreateTaskFrom(new ScareEnemyWithSethTaskTemplate(society, "raid", target), target);
+        game.RestoreCellTasks();
+        Assert.StartsWith("ability_scare_seth_society_active_text", target.FindTask(ScareEnemyWithSethTaskTemplate.TaskName).DynamicText);
+    }
+
+    // A toll war given up hands its payee to the tribute, which takes a tenth of food, production and luxury till its
+    // turns run out, then stops, even when the payee is gone from the map by then.
+    [Fact]
+    public void TributeStopsWhenItsPayeeIsGone()
+    {
+        var (game, society, _) = Game();
+        var tribute = (Events.TributePayment)game.Events["TributePayment"];
+        tribute.PayToSociety = society;
+        game.RunEvent("TributePayment");
+        WaitFor("event_tributePayment_started_dialog_header");
+        SocietyController.Instance.RemoveSociety(society.SocietyId);
+        tribute.Duration = 1;
+        EndTurn();
+        Assert.All(new[] { "food", "production", "luxury" }, r => Assert.Null(game.ResourcesContext[r].GetSourceById(tribute.ModelID)));
+    }
+
     // The rules of a battle the player starts: a far larger side wins and the loser's army falls (a won raid
     // can devastate the society); a retreat before the fight costs nothing.
     [Theory]
