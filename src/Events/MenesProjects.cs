@@ -29,7 +29,8 @@ namespace Events
     
     public override void Begin()
     {
-      // Raises the flood chance for as long as the quest lasts.
+      // A draw of the damaging flood is redrawn 30% of the time (_waterfloodDebuff); like the food
+      // bonus, this stays after the quest.
       GC.Events["Globals"].Set("WaterfloodChance", 0.7f);
       Global.AbsolutBonusSet(this, "food", _foodBonus);
 
