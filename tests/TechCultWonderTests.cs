@@ -45,7 +45,7 @@ public class TechCultWonderTests
     [Fact]
     public void ScrollBarJumpShowsACardInEveryColumnInView()
     {
-        var game = Play();
+        Play();
         CloseDialogs();
         Click("Techs");
         Frames(30);
